@@ -1,0 +1,61 @@
+namespace RalraTra.BusinessObjects
+{
+    using System.Drawing;
+    using System.IO;
+    using System.Windows;
+    using System.Windows.Interop;
+    using System.Windows.Media.Imaging;
+
+    using RalraTra.DataLayer;
+
+    /// <summary>
+    /// Decodes BMP data through System.Drawing and converts it to a WPF bitmap. The decoder owns
+    /// the stream and disposes it after one load.
+    /// </summary>
+    internal class WPFBmpImageDecoder : IImageDecoder
+    {
+        // The file we are loaded from
+        private readonly Stream _imageFile;
+
+        public WPFBmpImageDecoder(Stream imageFile)
+        {
+            _imageFile = imageFile;
+        }
+
+        public BitmapSource LoadImage()
+        {
+            if (_imageFile == null)
+            {
+                return null;
+            }
+            
+            using (Stream bmpStream = _imageFile)
+            {
+                // Convert to BitmapSource using some cumbersome (but functional) code.
+                var image = new Bitmap(_imageFile);
+                // The HBITMAP from GetHbitmap is a GDI handle that is not released here, and the
+                // Bitmap is not disposed.
+                BitmapSource source = Imaging.CreateBitmapSourceFromHBitmap(
+                    image.GetHbitmap(),
+                    System.IntPtr.Zero,
+                    Int32Rect.Empty,
+                    BitmapSizeOptions.FromEmptyOptions());
+                // Freezing makes the bitmap read-only, so other threads can use it.
+                source.Freeze();
+
+                return source;
+            }
+        }
+    
+        public TwoDImageValues LoadImageValues()
+        {
+            // Bmp files don't have rescale values
+            return null;
+        }
+
+        public void Dispose()
+        {
+            _imageFile.Dispose();
+        }
+    }
+}

@@ -1,0 +1,52 @@
+using System;
+using System.Drawing.Imaging;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+using Size = System.Drawing.Size;
+using pxf = System.Windows.Media.PixelFormat;
+using pxf2 = System.Drawing.Imaging.PixelFormat;
+
+namespace RalraTra.DexBusinessObjects
+{
+    /// <summary>
+    /// 1-bit indexed bitmap; its palette determines whether it is treated as grayscale.
+    /// </summary>
+    internal class DexBitmapColor1 : DexBitmapBase
+    {
+        private readonly bool _isGray;
+
+        public DexBitmapColor1(BitmapSource bmp) : base(bmp, 1)
+        {
+            // Copies all pixels because the rectangle is empty, into the buffer the base allocated
+            // for one bit per pixel.
+            bmp.CopyPixels(
+                System.Windows.Int32Rect.Empty,
+                Scan,
+                _bfrSize, Stride);
+
+            Palette = bmp.Palette;
+            // Computed only in this constructor; the pointer constructor leaves it false.
+            _isGray = IsGrayScale(Palette);
+        }
+
+        /// <summary>
+        /// Wraps existing pixel memory, with no palette assigned and IsGray false.
+        /// </summary>
+        public DexBitmapColor1(Size size, int stride, IntPtr scan) : base(size, stride, scan)
+        {
+        }
+
+        public override int BitsPerPixel { get { return 1; } }
+        public override bool IsGray { get { return _isGray; } }
+
+        protected override pxf GetPixelFormat()
+        {
+            return PixelFormats.Indexed1;
+        }
+
+        protected override pxf2 GetGdiPixelFormat()
+        {
+            return pxf2.Format1bppIndexed;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.ComponentLicensing
+{
+
+    /// <summary>
+    /// None is the default value, meaning unlicensed.
+    /// </summary>
+    public enum LicenseStatus { None, Full, Trial }
+}
