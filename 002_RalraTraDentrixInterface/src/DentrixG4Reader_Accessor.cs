@@ -164,7 +164,7 @@ public class DentrixG4Reader_Accessor :
         set
         {
             // The setter unwraps a shadow to its Target before storing it; null clears the field.
-            m_privateObject.SetField("_patientList", ((value == null) ? null : ((value is BaseShadow) ? ((BaseShadow)(value)).Target : value)));
+            m_privateObject.SetField("_patientList", ((value == null) ? null : (((object)value is BaseShadow) ? ((BaseShadow)((object)value)).Target : value)));
         }
     }
 }
