@@ -355,9 +355,9 @@ namespace RalraTra.DevicePlugins.StandInSensor
             for (var y = 0; y < height; y++)
             {
                 var v = (double)y / height;
-                var t = (v - 0.4) / 0.5;
-                var rootHalfWidth = 0.07 * (1 - 0.85 * t);
-                var rootOffset = 0.09 * (1 + 0.3 * t);
+                var t = (v - 0.38) / 0.5;
+                var rootHalfWidth = 0.06 * (1 - 0.8 * t);
+                var rootOffset = 0.05 * (1 + 0.2 * t);
                 for (var x = 0; x < width; x++)
                 {
                     var u = (double)x / width;
@@ -368,13 +368,13 @@ namespace RalraTra.DevicePlugins.StandInSensor
                         if (d <= rootHalfWidth)
                             value = d <= rootHalfWidth * 0.2 ? 130 : 195;
                     }
-                    var ex = (u - 0.5) / 0.2;
-                    var ey = (v - 0.32) / 0.2;
-                    var crown = ex * ex + ey * ey;
+                    var ex = (u - 0.5) / 0.16;
+                    var ey = (v - 0.3) / 0.17;
+                    var crown = ex * ex * ex * ex + ey * ey * ey * ey;
                     if (crown <= 1)
-                        value = crown > 0.64 ? 235 : 205;
-                    var px = (u - 0.5) / 0.07;
-                    var py = (v - 0.38) / 0.08;
+                        value = crown > 0.5 ? 235 : 205;
+                    var px = (u - 0.5) / 0.06;
+                    var py = (v - 0.34) / 0.08;
                     if (px * px + py * py <= 1)
                         value = 120;
                     data[y * width + x] = (byte)value;

@@ -76,11 +76,11 @@ namespace DTI.ImageMan.Twain
                 for (var x = 0; x < width; x++)
                 {
                     var u = (double)x / width;
-                    // Gum-coloured gradient, then a tooth crown (ellipse) with a shaded edge.
+                    // Gum-coloured gradient, then a tooth crown (rounded square) with a shaded edge.
                     double r = 150 + 60 * v, g = 70 + 30 * v, b = 80 + 30 * u;
-                    var ex = (u - 0.5) / 0.22;
+                    var ex = (u - 0.5) / 0.2;
                     var ey = (v - 0.45) / 0.3;
-                    var crown = ex * ex + ey * ey;
+                    var crown = ex * ex * ex * ex + ey * ey * ey * ey;
                     if (crown <= 1)
                     {
                         var shade = 1 - 0.25 * crown;
