@@ -215,12 +215,12 @@ namespace RalraTra.BusinessObjects
             // greyscale X-ray modalities, then RGB with tooth or anatomy data, then any other RGB.
             // Anything else leaves the category unchanged.
             if (modality == "IO" && (photometricInterpretation == "MONOCHROME2" || photometricInterpretation == "MONOCHROME1"))
-                imageValues.ImageCategory = ImageCategory.DentalRadiograph;
+                imageValues.ImageCategory = ImageCategory.Xray;
             else if ((modality == "DX" || modality == "PX" || modality == "CR") && (photometricInterpretation == "MONOCHROME2" || photometricInterpretation == "MONOCHROME1"))
-                imageValues.ImageCategory = ImageCategory.GeneralRadiograph;
+                imageValues.ImageCategory = ImageCategory.ExtraoralXray;
             else if ((dataset.ExistsWithValue(CStdTags.PrimaryAnatomicStructureSequence) || dataset.ExistsWithValue((CTagID)"DX_Teeth"))
                      && photometricInterpretation == "RGB") imageValues.ImageCategory = ImageCategory.PhotoReferenceToracic;
-            else if (photometricInterpretation == "RGB") imageValues.ImageCategory = ImageCategory.GeneralImage;
+            else if (photometricInterpretation == "RGB") imageValues.ImageCategory = ImageCategory.Photo;
         }
 
         

@@ -85,10 +85,10 @@ namespace RalraTra.BusinessObjects
                 ICompositeImage generatedImage;
                 switch (_imageValues.ImageCategory)
                 {
-                    case ImageCategory.OralXRay:
+                    case ImageCategory.Xray:
                         generatedImage = GenerateIOXrayImage();
                         break;
-                    case ImageCategory.ExtraOralXRay:
+                    case ImageCategory.ExtraoralXray:
                         generatedImage = GenerateEOXrayImage();
                         break;
                     case ImageCategory.Photo:

@@ -138,7 +138,7 @@ namespace RalraTra.BusinessObjects
         return null;
       }
 
-      var pat = PatientBo.GetPatientById(factory, patID, PersonAccessType.AllFields);
+      var pat = PatientBo.GetPatientById(factory, patID, PersonAccessType.None);
       // A missing patient makes this line throw, since pat is not checked for null.
       if (string.Compare(pat.ExternalId, pid, true) != 0)
       {

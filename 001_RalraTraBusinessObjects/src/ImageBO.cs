@@ -100,7 +100,7 @@ namespace RalraTra.BusinessObjects
       {
         // PatientBo.GetPatientById can return null, and patient.Removed is read below without a
         // check.
-        using (PatientBo patient = PatientBo.GetPatientById(factory, personId.Key, PersonAccessType.Fast))
+        using (PatientBo patient = PatientBo.GetPatientById(factory, personId.Key, PersonAccessType.None))
         {
           // Only a patient already marked removed and with no studies and no reports is deleted;
           // active patients stay even when empty.

@@ -651,7 +651,7 @@ namespace RalraTra.BusinessObjects
             values.StudyInstanceUID = study.UID;
             values.DicomTags = study.DicomTags;
 
-            var patient = PatientBo.GetPatientById(factory, study.PatientId, PersonAccessType.PersonOnly);
+            var patient = PatientBo.GetPatientById(factory, study.PatientId, PersonAccessType.None);
             if (patient == null)
             {
                 return values;
@@ -659,9 +659,9 @@ namespace RalraTra.BusinessObjects
 
             // The patient name is set only when a Display name exists; otherwise PatientName keeps
             // its default.
-            if (patient.Names.ContainsKey(DBName.NameType.Display))
+            if (patient.Names.ContainsKey(DBName.NameType.PUBLIC))
             {
-                values.PatientName = PersonBo.DicomName(patient.Names[DBName.NameType.Display]);
+                values.PatientName = PersonBo.DicomName(patient.Names[DBName.NameType.PUBLIC]);
             }
             values.ExternalId = patient.ExternalId;
             values.DateOfBirth = patient.DateOfBirth;
@@ -669,17 +669,17 @@ namespace RalraTra.BusinessObjects
 
             if (study.ProviderId != null)
             {
-                var provider = ProviderBo.GetProviderById(study.ProviderId.Value, factory, PersonAccessType.PersonOnly);
-                if (provider != null && provider.Names.ContainsKey(DBName.NameType.Display))
+                var provider = ProviderBo.GetProviderById(study.ProviderId.Value, factory, PersonAccessType.None);
+                if (provider != null && provider.Names.ContainsKey(DBName.NameType.PUBLIC))
                 {
-                    values.ProviderName = PersonBo.DicomName(provider.Names[DBName.NameType.Display]);
+                    values.ProviderName = PersonBo.DicomName(provider.Names[DBName.NameType.PUBLIC]);
                 }
             }
             if (study.ReferrerId != null)
             {
-                var referrer = ReferrerBo.GetReferrerById(study.ReferrerId.Value, factory, PersonAccessType.PersonOnly);
-                if (referrer != null && referrer.Names.ContainsKey(DBName.NameType.Display))
-                    values.ReferrerName = PersonBo.DicomName(referrer.Names[DBName.NameType.Display]);
+                var referrer = ReferrerBo.GetReferrerById(study.ReferrerId.Value, factory, PersonAccessType.None);
+                if (referrer != null && referrer.Names.ContainsKey(DBName.NameType.PUBLIC))
+                    values.ReferrerName = PersonBo.DicomName(referrer.Names[DBName.NameType.PUBLIC]);
             }
             // Practice name, device and exposure are set only when the whole chain resolves. An
             // early return leaves them unset even though they do not depend on the series, study

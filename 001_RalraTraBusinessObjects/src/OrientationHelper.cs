@@ -3,7 +3,7 @@ using RalraTra.DataLayer;
 namespace RalraTra.BusinessObjects
 {
     /// <summary>
-    /// Converts between integer orientation codes 1 to 8 and DexisOrientation values; each method
+    /// Converts between integer orientation codes 1 to 8 and SydaviaOrientation values; each method
     /// is the inverse of the other for those codes.
     /// </summary>
     public static class OrientationHelper
@@ -11,26 +11,26 @@ namespace RalraTra.BusinessObjects
         /// <summary>
         /// Code 1 and any value outside 2 to 8, including 0, map to None.
         /// </summary>
-        public static DexisOrientation ToOrientation(int orientation)
+        public static SydaviaOrientation ToOrientation(int orientation)
         {
             switch (orientation)
             {
                 default:
-                    return DexisOrientation.None;
+                    return SydaviaOrientation.OK_Left;
                 case 2:
-                    return DexisOrientation.Clockwise;
+                    return SydaviaOrientation.R0_Left;
                 case 3:
-                    return DexisOrientation.UpsideDown;
+                    return SydaviaOrientation.R1_Left;
                 case 4:
-                    return DexisOrientation.CounterClockwise;
+                    return SydaviaOrientation.R2_Left;
                 case 5:
-                    return DexisOrientation.Horizontal;
+                    return SydaviaOrientation.NOK_Right;
                 case 6:
-                    return DexisOrientation.HorizontalRotate90;
+                    return SydaviaOrientation.Rn0_Left;
                 case 7:
-                    return DexisOrientation.HorizontalUpsideDown;
+                    return SydaviaOrientation.Rn1_Left;
                 case 8:
-                    return DexisOrientation.HorizontalRotate270;
+                    return SydaviaOrientation.Rn2_Left;
             }
         }
 
@@ -38,25 +38,25 @@ namespace RalraTra.BusinessObjects
         /// None and any unlisted enum value map to 1, so ToInt never returns 0 and a round trip of
         /// an unknown code ends at 1.
         /// </summary>
-        public static int ToInt(this DexisOrientation orientation)
+        public static int ToInt(this SydaviaOrientation orientation)
         {
             switch (orientation)
             {
                 default:
                     return 1;
-                case DexisOrientation.Clockwise:
+                case SydaviaOrientation.R0_Left:
                     return 2;
-                case DexisOrientation.UpsideDown:
+                case SydaviaOrientation.R1_Left:
                     return 3;
-                case DexisOrientation.CounterClockwise:
+                case SydaviaOrientation.R2_Left:
                     return 4;
-                case DexisOrientation.Horizontal:
+                case SydaviaOrientation.NOK_Right:
                     return 5;
-                case DexisOrientation.HorizontalRotate90:
+                case SydaviaOrientation.Rn0_Left:
                     return 6;
-                case DexisOrientation.HorizontalUpsideDown:
+                case SydaviaOrientation.Rn1_Left:
                     return 7;
-                case DexisOrientation.HorizontalRotate270:
+                case SydaviaOrientation.Rn2_Left:
                     return 8;
             }
         }

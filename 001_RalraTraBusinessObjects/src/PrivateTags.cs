@@ -112,7 +112,7 @@ namespace RalraTra.BusinessObjects
             // its ref arguments.
             try {
                 // create known default values
-                var rvalue = OrientationHelper.ToInt(DexisOrientation.Xabs1);
+                var rvalue = OrientationHelper.ToInt(SydaviaOrientation.OK_Left);
                 int lx = 0;
                 int ly = 0;
                 // 255 is the upper display limit for 8-bit data, with 0 as the lower limit.

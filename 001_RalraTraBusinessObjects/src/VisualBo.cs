@@ -154,13 +154,13 @@ namespace RalraTra.BusinessObjects
 				{
 					string rotation = Settings.GetString(RotationKey);
 					if (String.IsNullOrEmpty(rotation))
-						return SydaviaOrientation.None;
+						return SydaviaOrientation.OK_Left;
 
 					return (SydaviaOrientation)Enum.Parse(typeof(SydaviaOrientation), rotation, true);
 				}
 				catch
 				{
-					return SydaviaOrientation.None;
+					return SydaviaOrientation.OK_Left;
 				}
 			}
 

@@ -3,6 +3,7 @@ using System.Windows;
 using System.IO;
 using System.Windows.Media.Imaging;
 using System.Windows.Media.Effects;
+using RalraTra.DataLayer;
 
 
 namespace RalraTra.BusinessObjects

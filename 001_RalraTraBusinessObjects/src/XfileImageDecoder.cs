@@ -168,7 +168,7 @@ namespace RalraTra.BusinessObjects
       {
         if (XfileMethods.XfileTryReadAcquisitionDateTime(_path, pAcqDate, pAcqTime))
         {
-          if (DateTimeUtil.TryParseDateTime(Marshal.PtrToStringAnsi(pAcqDate), Marshal.PtrToStringAnsi(pAcqTime), ref acqDateTime))
+          if (DateTimeUtil.TryParseDateTime(Marshal.PtrToStringAnsi(pAcqDate), Marshal.PtrToStringAnsi(pAcqTime), out acqDateTime))
           {
             imageValues.AcquisitionDate = new UtcDateTimeWithOffset(acqDateTime);
           }

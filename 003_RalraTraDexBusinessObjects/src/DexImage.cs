@@ -248,7 +248,7 @@ namespace RalraTra.DexBusinessObjects {
         public void SaveThumbnailImage(DexBitmapBase newImage) {
             // Thumbnails are always written in the PngDentaurum format, whatever the format of the
             // main image.
-            _image.SaveThumbnailImage(newImage.ToBitmapSource(), RalraTra.DataLayer.FileFormat.PngDentaurum);
+            _image.SaveThumbnailImage(newImage.ToBitmapSource(), RalraTra.DataLayer.FileFormat.Png);
         }
         public void DeleteThumbnailImage() {
             _image.DeleteThumbnailImage();

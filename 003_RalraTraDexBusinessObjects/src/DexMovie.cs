@@ -155,7 +155,7 @@ namespace RalraTra.DexBusinessObjects
         {
             // Always saved as TIFF. A null image becomes a null source before it reaches
             // SaveThumbnail.
-            _movie.SaveThumbnail(DexBitmap.ToBitmapSource(image), FileFormat.Tiff);
+            _movie.SaveThumbnail(DexBitmap.ToBitmapSource(image), FileFormat.Tif);
         }
 
         public bool DeleteThumbnail()

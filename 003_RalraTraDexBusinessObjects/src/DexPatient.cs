@@ -259,7 +259,7 @@ namespace RalraTra.DexBusinessObjects
         {
             // The patient is disposed as soon as its ID is read; an unknown id returns an empty
             // string rather than null.
-            using (DexPatient patient = GetPatientByID(id, PersonAccessType.Read))
+            using (DexPatient patient = GetPatientByID(id, PersonAccessType.None))
             {
                 if (patient != null) return patient.ExternalID;
             }

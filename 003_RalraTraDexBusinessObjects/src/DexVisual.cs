@@ -277,7 +277,7 @@ namespace RalraTra.DexBusinessObjects
             if (existingSeries == null)
             {
                 PatientBo patient = PatientBo.GetPatientById(DexLayer.DefaultFactory, newVisual.PatientID,
-                                                                        PersonAccessType.Logged);
+                                                                        PersonAccessType.None);
 
                 if (patient == null)
                 {

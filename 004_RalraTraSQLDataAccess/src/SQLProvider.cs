@@ -114,7 +114,7 @@ namespace RalraTra.SQLDataAccess
                     {
                         // Bulk reads build providers with no access, so listing everyone takes no
                         // write locks.
-                        yield return BuildProvider(reader, PersonAccessType.none);
+                        yield return BuildProvider(reader, PersonAccessType.None);
                     }
             }
         }
@@ -255,7 +255,7 @@ namespace RalraTra.SQLDataAccess
                     // The lock taken before the insert was keyed to an ID that only exists after
                     // Add, so it is swapped for a write lock on the stored ID once the transaction
                     // has committed.
-                    newProvider.PracticeData.PersonData.Lock = SqlAccessFactory.PersonLockProvder.AcquireLock(newProvider.PracticeData.PersonData.Id, PersonAccessType.write);
+                    newProvider.PracticeData.PersonData.Lock = SqlAccessFactory.PersonLockProvder.AcquireLock(newProvider.PracticeData.PersonData.Id, PersonAccessType.ReadWrite);
                     newProvider.PracticeData.PersonData.DbFactory = SqlAccessFactory;
                 }
                 catch

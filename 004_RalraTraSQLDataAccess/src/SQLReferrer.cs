@@ -108,7 +108,7 @@ namespace RalraTra.SQLDataAccess
 					{
 						if (selectReader != null)
 							while (selectReader.Read())
-								yield return BuildReferrer(selectReader, PersonAccessType.ReadOnlyAccess);
+								yield return BuildReferrer(selectReader, PersonAccessType.None);
 					}
 				}
 			}
@@ -250,7 +250,7 @@ namespace RalraTra.SQLDataAccess
 						// lock is released and a full-access lock is taken on the id that Add
 						// assigned.
 						SqlAccessFactory.PersonLockProvder.ReleaseLock(newReferrer.PracticeData.PersonData.Lock);
-						newReferrer.PracticeData.PersonData.Lock = SqlAccessFactory.PersonLockProvder.AcquireLock(newReferrer.PracticeData.PersonData.Id, PersonAccessType.FullAccess);
+						newReferrer.PracticeData.PersonData.Lock = SqlAccessFactory.PersonLockProvder.AcquireLock(newReferrer.PracticeData.PersonData.Id, PersonAccessType.ReadWrite);
 						// Set only on success, so the record refers back to this factory only once
 						// it is stored.
 						newReferrer.PracticeData.PersonData.DbFactory = SqlAccessFactory;

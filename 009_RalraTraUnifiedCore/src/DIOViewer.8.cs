@@ -369,28 +369,28 @@ namespace RalraTra.Unified_Core
             var mirror = false;
             switch (orientation)
             {
-                case SydaviaOrientation.MirroredNormal:
+                case SydaviaOrientation.NOK_Right:
                     mirror = true;
                     break;
-                case SydaviaOrientation.MirroredReverse90:
+                case SydaviaOrientation.Rn0_Left:
                     mirror = true;
                     rotation = 90f;
                     break;
-                case SydaviaOrientation.Reverse90:
+                case SydaviaOrientation.R0_Left:
                     rotation = 90f;
                     break;
-                case SydaviaOrientation.MirroredReverse180:
+                case SydaviaOrientation.Rn1_Left:
                     mirror = true;
                     rotation = 180f;
                     break;
-                case SydaviaOrientation.Reverse180:
+                case SydaviaOrientation.R1_Left:
                     rotation = 180f;
                     break;
-                case SydaviaOrientation.MirroredReverse270:
+                case SydaviaOrientation.Rn2_Left:
                     mirror = true;
                     rotation = 270f;
                     break;
-                case SydaviaOrientation.Reverse270:
+                case SydaviaOrientation.R2_Left:
                     rotation = 270f;
                     break;
                 default:
@@ -465,33 +465,33 @@ namespace RalraTra.Unified_Core
                             // stored coordinates.
                             switch (orientation)
                             {
-                                case SydaviaOrientation.Undefined:
-                                case SydaviaOrientation.Normal:
+                                case SydaviaOrientation.OK_Left:
+                                case SydaviaOrientation.OK_Right:
                                     break;
-                                case SydaviaOrientation.Reverse90:
+                                case SydaviaOrientation.R0_Left:
                                     ao.Rotate90(pt90);
                                     break;
-                                case SydaviaOrientation.Reverse180:
-                                    ao.Rotate90(pt90);
-                                    ao.Rotate90(pt720);
-                                    break;
-                                case SydaviaOrientation.Reverse270:
+                                case SydaviaOrientation.R1_Left:
                                     ao.Rotate90(pt90);
                                     ao.Rotate90(pt720);
+                                    break;
+                                case SydaviaOrientation.R2_Left:
+                                    ao.Rotate90(pt90);
+                                    ao.Rotate90(pt720);
                                     ao.Rotate90(pt90);
                                     break;
-                                case SydaviaOrientation.MirroredNormal:
+                                case SydaviaOrientation.NOK_Right:
                                     ao.Mirror((int)Math.Round(rotS.Width));
                                     break;
-                                case SydaviaOrientation.MirroredReverse90:
+                                case SydaviaOrientation.Rn0_Left:
                                     ao.Mirror((int)Math.Round(rotS.Width));
-                                    goto case SydaviaOrientation.Reverse90;
-                                case SydaviaOrientation.MirroredReverse180:
+                                    goto case SydaviaOrientation.R0_Left;
+                                case SydaviaOrientation.Rn1_Left:
                                     ao.Mirror((int)Math.Round(rotS.Width));
-                                    goto case SydaviaOrientation.Reverse180;
-                                case SydaviaOrientation.MirroredReverse270:
+                                    goto case SydaviaOrientation.R1_Left;
+                                case SydaviaOrientation.Rn2_Left:
                                     ao.Mirror((int)Math.Round(rotS.Width));
-                                    goto case SydaviaOrientation.Reverse270;
+                                    goto case SydaviaOrientation.R2_Left;
                                 default:
                                     throw new ArgumentOutOfRangeException("orientation");
                             }
@@ -523,30 +523,30 @@ namespace RalraTra.Unified_Core
                 // Convert the orientation to the appropriate mirror type of orientation.
                 switch (orientation)
                 {
-                    case SydaviaOrientation.Undefined:
-                    case SydaviaOrientation.Normal:
-                        orientation = SydaviaOrientation.MirroredNormal;
+                    case SydaviaOrientation.OK_Left:
+                    case SydaviaOrientation.OK_Right:
+                        orientation = SydaviaOrientation.NOK_Right;
                         break;
-                    case SydaviaOrientation.Reverse90:
-                        orientation = SydaviaOrientation.MirroredReverse90;
+                    case SydaviaOrientation.R0_Left:
+                        orientation = SydaviaOrientation.Rn0_Left;
                         break;
-                    case SydaviaOrientation.Reverse180:
-                        orientation = SydaviaOrientation.MirroredReverse180;
+                    case SydaviaOrientation.R1_Left:
+                        orientation = SydaviaOrientation.Rn1_Left;
                         break;
-                    case SydaviaOrientation.Reverse270:
-                        orientation = SydaviaOrientation.MirroredReverse270;
+                    case SydaviaOrientation.R2_Left:
+                        orientation = SydaviaOrientation.Rn2_Left;
                         break;
-                    case SydaviaOrientation.MirroredNormal:
-                        orientation = SydaviaOrientation.Normal;
+                    case SydaviaOrientation.NOK_Right:
+                        orientation = SydaviaOrientation.OK_Right;
                         break;
-                    case SydaviaOrientation.MirroredReverse90:
-                        orientation = SydaviaOrientation.Reverse90;
+                    case SydaviaOrientation.Rn0_Left:
+                        orientation = SydaviaOrientation.R0_Left;
                         break;
-                    case SydaviaOrientation.MirroredReverse180:
-                        orientation = SydaviaOrientation.Reverse180;
+                    case SydaviaOrientation.Rn1_Left:
+                        orientation = SydaviaOrientation.R1_Left;
                         break;
-                    case SydaviaOrientation.MirroredReverse270:
-                        orientation = SydaviaOrientation.Reverse270;
+                    case SydaviaOrientation.Rn2_Left:
+                        orientation = SydaviaOrientation.R2_Left;
                         break;
                     default:
                         throw new ArgumentOutOfRangeException("orientation");
@@ -578,37 +578,37 @@ namespace RalraTra.Unified_Core
                 var ao = annotation.Clone();
                 switch (orientation)
                 {
-                    case SydaviaOrientation.Undefined:
-                    case SydaviaOrientation.Normal:
+                    case SydaviaOrientation.OK_Left:
+                    case SydaviaOrientation.OK_Right:
                         break;
-                    case SydaviaOrientation.Reverse90:
+                    case SydaviaOrientation.R0_Left:
                         // Three quarter turns undo the single turn applied when a Reverse90 record
                         // was loaded.
                         ao.Rotate90(pt090);
                         ao.Rotate90(pt1800);
                         ao.Rotate90(pt090);
                         break;
-                    case SydaviaOrientation.Reverse180:
+                    case SydaviaOrientation.R1_Left:
                         ao.Rotate90(pt090);
                         ao.Rotate90(pt1800);
                         break;
-                    case SydaviaOrientation.Reverse270:
+                    case SydaviaOrientation.R2_Left:
                         // One quarter turn undoes the three applied when a Reverse270 record was
                         // loaded.
                         ao.Rotate90(pt090);
                         break;
-                    case SydaviaOrientation.MirroredNormal:
+                    case SydaviaOrientation.NOK_Right:
                         ao.Mirror((int)Math.Round(rotS.Width));
                         break;
-                    case SydaviaOrientation.MirroredReverse90:
+                    case SydaviaOrientation.Rn0_Left:
                         ao.Mirror((int)Math.Round(rotS.Width));
-                        goto case SydaviaOrientation.Reverse90;
-                    case SydaviaOrientation.MirroredReverse180:
+                        goto case SydaviaOrientation.R0_Left;
+                    case SydaviaOrientation.Rn1_Left:
                         ao.Mirror((int)Math.Round(rotS.Width));
-                        goto case SydaviaOrientation.Reverse180;
-                    case SydaviaOrientation.MirroredReverse270:
+                        goto case SydaviaOrientation.R1_Left;
+                    case SydaviaOrientation.Rn2_Left:
                         ao.Mirror((int)Math.Round(rotS.Width));
-                        goto case SydaviaOrientation.Reverse270;
+                        goto case SydaviaOrientation.R2_Left;
                     default:
                         throw new ArgumentOutOfRangeException("orientation");
                 }

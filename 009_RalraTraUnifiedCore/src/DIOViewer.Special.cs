@@ -615,27 +615,27 @@ namespace RalraTra.Unified_Core
             // listed give no rotation and no flip.
             switch (DexImage.Orientation)
             {
-                case DexisOrientation.FlippedUpsideDown:
+                case SydaviaOrientation.NOK_Right:
                     filpx = true;
                     break;
-                case DexisOrientation.Rotated90Clockwise:
+                case SydaviaOrientation.R0_Left:
                     rotation = 90;
                     break;
-                case DexisOrientation.Rotated180Clockwise:
+                case SydaviaOrientation.R1_Left:
                     rotation = 180;
                     break;
-                case DexisOrientation.Rotated270Clockwise:
+                case SydaviaOrientation.R2_Left:
                     rotation = 270;
                     break;
-                case DexisOrientation.FlippedUpsideDown270Clockwise:
+                case SydaviaOrientation.Rn2_Left:
                     filpx = true;
                     rotation = 270;
                     break;
-                case DexisOrientation.FlippedUpsideDown90Clockwise:
+                case SydaviaOrientation.Rn0_Left:
                     filpx = true;
                     rotation = 90;
                     break;
-                case DexisOrientation.FlippedUpsideDown180Clockwise:
+                case SydaviaOrientation.Rn1_Left:
                     filpx = true;
                     rotation = 180;
                     break;

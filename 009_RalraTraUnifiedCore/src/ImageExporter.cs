@@ -72,11 +72,11 @@ namespace RalraTra.Unified_Core
 
             switch (OutputFileFormat)
             {
-                case FileFormat.BMP:
+                case FileFormat.Bmp:
                     encoder.SaveFile(bitmap.ToBitmapSource(), imageValues);
                     break;
 
-                case FileFormat.DICOM:
+                case FileFormat.Dicom:
                     if (IncludeDrawingsAndImplants)
                     {
                         ApplyToolsToImage(ref bitmap, dexImage, imageValues, false);
@@ -108,8 +108,8 @@ namespace RalraTra.Unified_Core
                     }
                     break;
 
-                case FileFormat.PNG:
-                case FileFormat.JPEG:
+                case FileFormat.Png:
+                case FileFormat.Jpg:
                     // PNG and JPEG always get orientation, levels and flip applied, since these
                     // formats carry no place for the viewing settings; ClearVu is optional here
                     // but never applied for DICOM.
@@ -136,17 +136,17 @@ namespace RalraTra.Unified_Core
             IImageEncoder encoder = null;
             switch (OutputFileFormat)
             {
-                case FileFormat.JPEG:
-                    encoder = WPFImageEncoderBase.GetEncoder(path, FileFormat.JPEG);
+                case FileFormat.Jpg:
+                    encoder = WPFImageEncoderBase.GetEncoder(path, FileFormat.Jpg);
                     break;
-                case FileFormat.PNG:
-                    encoder = WPFImageEncoderBase.GetEncoder(path, FileFormat.PNG);
+                case FileFormat.Png:
+                    encoder = WPFImageEncoderBase.GetEncoder(path, FileFormat.Png);
                     break;
-                case FileFormat.BMP:
-                    encoder = WPFImageEncoderBase.GetEncoder(path, FileFormat.BMP);
+                case FileFormat.Bmp:
+                    encoder = WPFImageEncoderBase.GetEncoder(path, FileFormat.Bmp);
                     break;
-                case FileFormat.DICOM:
-                    encoder = WPFImageEncoderBase.GetEncoder(path, FileFormat.DICOM);
+                case FileFormat.Dicom:
+                    encoder = WPFImageEncoderBase.GetEncoder(path, FileFormat.Dicom);
                     break;
             }
             return encoder;
@@ -166,34 +166,34 @@ namespace RalraTra.Unified_Core
                 // Undo the orientation of the image...
                 switch (dexImage.Orientation)
                 {
-                    case DexisOrientation.Normal:
-                    case DexisOrientation.Rotate0:
+                    case SydaviaOrientation.OK_Right:
+                    case SydaviaOrientation.OK_Left:
                         // Do nothing
                         break;
-                    case DexisOrientation.FlipHorizontal:
+                    case SydaviaOrientation.NOK_Right:
                         dio.Mirror(true);
                         break;
-                    case DexisOrientation.Rotate90:
+                    case SydaviaOrientation.R0_Left:
                         dio.Rotate90(true);
                         break;
-                    case DexisOrientation.Rotate90FlipHorizontal:
+                    case SydaviaOrientation.Rn0_Left:
                         // For flipped orientations the mirror is undone before the rotation;
                         // swapping these two calls gives a different result for the 90 and 270
                         // cases.
                         dio.Mirror(true);
                         dio.Rotate90(false);
                         break;
-                    case DexisOrientation.Rotate180:
+                    case SydaviaOrientation.R1_Left:
                         dio.Rotate180(true);
                         break;
-                    case DexisOrientation.Rotate180FlipHorizontal:
+                    case SydaviaOrientation.Rn1_Left:
                         dio.Mirror(true);
                         dio.Rotate180(false);
                         break;
-                    case DexisOrientation.Rotate270:
+                    case SydaviaOrientation.R2_Left:
                         dio.Rotate270(true);
                         break;
-                    case DexisOrientation.Rotate270FlipHorizontal:
+                    case SydaviaOrientation.Rn2_Left:
                         dio.Mirror(true);
                         dio.Rotate270(false);
                         break;
@@ -228,10 +228,10 @@ namespace RalraTra.Unified_Core
                 // Orientation has been baked into the pixels above, so the stored rotation is
                 // reset to Rotate0; leaving the old value would make a reader rotate the image a
                 // second time.
-                twoDImageValues.TotalRotation = DexisOrientation.Rotate0;
+                twoDImageValues.TotalRotation = SydaviaOrientation.OK_Left;
                 // The flip flag is passed again so the serialized annotations match the flipped
                 // pixels.
-                twoDImageValues.Annotations = dioViewer.SerializeAnnotations(DexisOrientation.Rotate0,
+                twoDImageValues.Annotations = dioViewer.SerializeAnnotations(SydaviaOrientation.OK_Left,
                                                                           DEXISSpecific.Preferences.DEXISPreferences.DEXIS.NeedsFlippedView(dexImage.ImageCategory));
             }
         }

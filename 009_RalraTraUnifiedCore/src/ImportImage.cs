@@ -47,7 +47,7 @@ namespace RalraTra.Unified_Core
             _toImageCategory = toImageCategory;
             _acqType = acqType;
             _questionImage = resourceImage;
-            _fileFormat = FileFormat.None;
+            _fileFormat = FileFormat.Unknown;
             FileName = string.Empty;
             _decoder = null;
             DexVisualId = string.Empty;
@@ -61,7 +61,7 @@ namespace RalraTra.Unified_Core
             _toImageCategory = toImageCategory;
             _acqType = acqType;
             _questionImage = resourceImage;
-            _fileFormat = FileFormat.None;
+            _fileFormat = FileFormat.Unknown;
             _decoder = null;
             // The record ID is kept as text and converted back to an int in UndeleteImage.
             DexVisualId = data.ID.ToString();
@@ -75,7 +75,7 @@ namespace RalraTra.Unified_Core
         public ImportImage(DexPatient toPatient, string fileName)
         {
             _toPatient = toPatient;
-            _fileFormat = FileFormat.None;
+            _fileFormat = FileFormat.Unknown;
             FileName = string.Empty;
             _decoder = null;
             DexVisualId = string.Empty;
@@ -302,11 +302,11 @@ namespace RalraTra.Unified_Core
         {
             // The default is used when there are no tags, and also when no bitmap is available to
             // inspect.
-            var retValue = ImageCategory.ExtraoralColor;
+            var retValue = ImageCategory.Photo;
 
             if (ImageTagValues == null)
             {
-                Log.Info("ImportImage::GetImageCategory ImageTagValues is null returns default ImageCategory.ExtraoralColor");
+                Log.Info("ImportImage::GetImageCategory ImageTagValues is null returns default ImageCategory.Photo");
                 return retValue;
             }
             // A category already stored in the tags is used as it is.
@@ -325,12 +325,12 @@ namespace RalraTra.Unified_Core
                     if (bitmap.IsGray)
                     {
                         // Set the ImageCategory based upon whether teeth are defined or not
-                        retValue = ImageTagValues.Teeth.TriadanTeeth.Count() != 0 ? ImageCategory.IntraoralBw : ImageCategory.ExtraoralBw;
+                        retValue = ImageTagValues.Teeth.InternationalTeeth.Count() != 0 ? ImageCategory.Xray : ImageCategory.ExtraoralXray;
                     }
                     else
                     {
                         // Set the ImageCategory based upon whether teeth are defined or not
-                        retValue = ImageTagValues.Teeth.TriadanTeeth.Count() != 0 ? ImageCategory.IntraoralColor : ImageCategory.ExtraoralColor;
+                        retValue = ImageTagValues.Teeth.InternationalTeeth.Count() != 0 ? ImageCategory.PhotoReferenceToracic : ImageCategory.Photo;
                     }
                 }
             }
@@ -439,10 +439,10 @@ namespace RalraTra.Unified_Core
             try
             {
                 FileName = fileName;
-                // An empty file name gives FileFormat.None with no decoder and no log entry; the
+                // An empty file name gives FileFormat.Unknown with no decoder and no log entry; the
                 // bitmap and tags stay null.
-                _fileFormat = string.Empty == FileName ? FileFormat.None : WPFImageDecoderBase.DecodeFormat(FileName);
-                if (FileFormat.None != _fileFormat)
+                _fileFormat = string.Empty == FileName ? FileFormat.Unknown : WPFImageDecoderBase.DecodeFormat(FileName);
+                if (FileFormat.Unknown != _fileFormat)
                 {
                     _decoder = WPFImageDecoderBase.GetDecoder(FileName);
                     ImageBitmap = _decoder.LoadImage();
@@ -454,7 +454,7 @@ namespace RalraTra.Unified_Core
                     if (null == ImageTagValues.UnitSize)
                         ImageTagValues.UnitSize = new DBUnitSize();
                 }
-                else if (FileFormat.None == _fileFormat && !string.IsNullOrEmpty(FileName))
+                else if (FileFormat.Unknown == _fileFormat && !string.IsNullOrEmpty(FileName))
                 {
                     Log.Info("ImportImage::LoadFromFile Unknown file format '" + FileName + "'");
                     return;
@@ -530,7 +530,7 @@ namespace RalraTra.Unified_Core
 
                 // The name is taken from the patient record that owns the image, not from the
                 // image file. A missing patient gives empty name parts.
-                var patient = DexPatient.GetPatientByID(dexImage.PatientID, PersonAccessType.Undocumented) ?? new DexPatient();
+                var patient = DexPatient.GetPatientByID(dexImage.PatientID, PersonAccessType.None) ?? new DexPatient();
                 var personName = new DexPersonName
                                      {
                                          Prefix = string.Empty,

@@ -311,7 +311,7 @@ namespace RalraTra.Unified_Core.Acquisition
             RasterImage ri = new RasterImage(imageData);
 
             IImageEncoder encoder = WPFImageEncoderBase.GetEncoder(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + 
-                @"\" + BackupFileName + ".tiff", FileFormat.TIF);
+                @"\" + BackupFileName + ".tiff", FileFormat.Tif);
             TwoDImageValues vals = new TwoDImageValues();
             // The patient ID current at capture time is stored, so it must be set before
             // acquisition starts.

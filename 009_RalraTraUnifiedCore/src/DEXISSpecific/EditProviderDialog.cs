@@ -37,7 +37,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific {
                 // A logo loaded in EditProviderDialog_Load is saved again here even when
                 // unchanged.
                 if (rasterImageViewerLogo.Image != null) {
-                    using (DexProvider provider = DexProvider.GetProviderByID(ProviderService.Physician.ID, DataLayer.PersonAccessType.AuthoredPerson)) {
+                    using (DexProvider provider = DexProvider.GetProviderByID(ProviderService.Physician.ID, DataLayer.PersonAccessType.None)) {
                         provider.SaveLogo(rasterImageViewerLogo.Image.CreateDexBitmap());
                     }
                 }
@@ -95,7 +95,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific {
         private void ButtonDeleteLogo_Click(object sender, EventArgs e) {
             if (rasterImageViewerLogo.Image == null || MessageBox.Show(this, Resources.StringDeleteProviderLogoConfirmationMessage, Resources.StringDeleteProviderLogoConfirmationTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes) return;
             rasterImageViewerLogo.Image = null;
-            DexProvider provider = DexProvider.GetProviderByID(ProviderService.Physician.ID, DataLayer.PersonAccessType.AuthoredPerson);
+            DexProvider provider = DexProvider.GetProviderByID(ProviderService.Physician.ID, DataLayer.PersonAccessType.None);
             if (provider != null && provider.LogoExists) provider.DeleteLogo();
         }
 
@@ -117,7 +117,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific {
             textBoxLicense.Text = ProviderService.Physician.LicenseNumber;
 
             if (ProviderService.Physician.LogoExists) {
-                using (DexProvider provider = DexProvider.GetProviderByID(ProviderService.Physician.ID, DataLayer.PersonAccessType.AuthoredPerson)) {
+                using (DexProvider provider = DexProvider.GetProviderByID(ProviderService.Physician.ID, DataLayer.PersonAccessType.None)) {
                     rasterImageViewerLogo.Image = new RasterImage(provider.LoadLogo());
                 }
             }

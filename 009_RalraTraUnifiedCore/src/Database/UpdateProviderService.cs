@@ -11,7 +11,7 @@ namespace RalraTra.Unified_Core.Database
 
 		public UpdateProviderService(int providerId)
 		{
-			Provider = DexProvider.GetProviderByID(providerId, PersonAccessType.ForUpdate);
+			Provider = DexProvider.GetProviderByID(providerId, PersonAccessType.ReadWrite);
 			PhysicianInternal = new Physician(Provider);
 			Title = Properties.Resources.StringEditProvider;
 		}

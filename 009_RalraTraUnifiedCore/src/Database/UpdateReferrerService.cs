@@ -18,7 +18,7 @@ namespace RalraTra.Unified_Core.Database
 
 		public UpdateReferrerService(int referrerId)
 		{
-            Referrer = DexReferrer.GetReferrerByID(referrerId, PersonAccessType.JustDemographic);
+            Referrer = DexReferrer.GetReferrerByID(referrerId, PersonAccessType.ReadWrite);
             this.PhysicianInternal = new Physician(Referrer);
 
             Title = Properties.Resources.StringEditReferrer;

@@ -105,9 +105,9 @@ namespace RalraTra.Unified_Core.PatientBridge
         private static ConflictWinnerEnum IsGenderConflict(SexEnum patientGender, string bridgeGender)
         {
             SexEnum bridgePatientGender = PatientBridgeValueConverter.GetGenderFrom(bridgeGender);
-            if (patientGender == SexEnum.None && bridgePatientGender == SexEnum.None)   return ConflictWinnerEnum.Draw;                 //Neither have a gender, no conflict
-            if (patientGender == SexEnum.None)                                          return ConflictWinnerEnum.PracticeManagement;   //Practice Management not assigned, the bridge takes the win
-            if (bridgePatientGender == SexEnum.None)                                    return ConflictWinnerEnum.Datastore;            //Bridge has no gender, the data store takes the win
+            if (patientGender == SexEnum.Unspecified && bridgePatientGender == SexEnum.Unspecified)   return ConflictWinnerEnum.Draw;                 //Neither have a gender, no conflict
+            if (patientGender == SexEnum.Unspecified)                                          return ConflictWinnerEnum.PracticeManagement;   //Practice Management not assigned, the bridge takes the win
+            if (bridgePatientGender == SexEnum.Unspecified)                                    return ConflictWinnerEnum.Datastore;            //Bridge has no gender, the data store takes the win
             return (patientGender == bridgePatientGender) ? ConflictWinnerEnum.Draw : ConflictWinnerEnum.Datastore;
         }
         #endregion

@@ -26,7 +26,7 @@ namespace RalraTra.Unified_Core.PatientBridge
                         return SexEnum.Female;
                 }
             }
-            return SexEnum.Not_Specified;
+            return SexEnum.Unspecified;
         }
 
         /// <summary>

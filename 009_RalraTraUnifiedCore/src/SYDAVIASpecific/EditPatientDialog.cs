@@ -206,7 +206,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific
                 // With neither radio button checked the sex is saved as Unknown. The Load handler
                 // checks neither button for Unknown, so an unknown sex stays unknown when the
                 // dialog is reopened.
-                PatientService.Patient.Sex = SexEnum.Unknown;
+                PatientService.Patient.Sex = SexEnum.Unspecified;
             }
 
             // A renumbering is logged only when the record already had an external ID and it

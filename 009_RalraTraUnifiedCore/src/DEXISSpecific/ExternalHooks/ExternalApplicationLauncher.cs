@@ -349,7 +349,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific.ExternalHooks
                 var img = e.ActiveImage.LoadImage();
                 var writer = new ExportImageWriter(Path.Combine(xprogsDir, command.File));
                 var format = FileExtensions.GetFormat(command.File);
-                if (format == FileFormat.Empty) return;
+                if (format == FileFormat.Unknown) return;
                 var values = e.ActiveImage.UpdateImageValues();
                 ImageBo.WriteImage(writer, img.ToBitmapSource(), format, values);
                 FileExport(this, new FileExportedEventArgs(command.File, true));

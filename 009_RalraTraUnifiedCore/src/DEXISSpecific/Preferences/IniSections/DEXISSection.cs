@@ -742,7 +742,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.IniSections
             // Both conditions must hold: the image must be a Bitewing or Extra_Oral category, and
             // FlippedView must be on. Every other category returns false even when FlippedView is
             // true, and these two return false when it is off.
-            return (ImageCategory.Bitewing == imageCategory || ImageCategory.Extra_Oral == imageCategory) &&
+            return (ImageCategory.Bitewing == imageCategory || ImageCategory.ExtraoralXray == imageCategory) &&
                     FlippedView;
         }
         #endregion

@@ -346,9 +346,9 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
             {
                 // Panoramic images are counted as pans and Color plus Extension as color pictures,
                 // matching the last report line.
-                if (img.ImageCategory == DataLayer.ImageCategory.IntraOral) xrayCount++;
-                if (img.ImageCategory == DataLayer.ImageCategory.Panoramic) saveImageCount++;
-                if (img.ImageCategory == DataLayer.ImageCategory.Color || img.ImageCategory == DataLayer.ImageCategory.Extension) tempImageCount++;
+                if (img.ImageCategory == DataLayer.ImageCategory.Xray) xrayCount++;
+                if (img.ImageCategory == DataLayer.ImageCategory.ExtraoralXray) saveImageCount++;
+                if (img.ImageCategory == DataLayer.ImageCategory.Photo || img.ImageCategory == DataLayer.ImageCategory.Extension) tempImageCount++;
             }
 
             // Write the data to text file on desktop

@@ -41,9 +41,9 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
 
 			switch (SYDAVIAPreferences.SYDAVIA.ImageFormat)
 			{
-			case DataLayer.FileFormat.DicomStandard: radioButtonDICOM.Checked = true; break;
-			case DataLayer.FileFormat.TiffUncompressed: radioButtonTIFF.Checked = true; break;
-			case DataLayer.FileFormat.Sydavia:
+			case DataLayer.FileFormat.Dicom: radioButtonDICOM.Checked = true; break;
+			case DataLayer.FileFormat.Tif: radioButtonTIFF.Checked = true; break;
+			case DataLayer.FileFormat.Dex:
 			// Any format other than DICOM or TIFF, including unknown enum values, selects the
 			// SYDAVIA button.
 			default: radioButtonSYDAVIA.Checked = true; break;
@@ -101,11 +101,11 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
 			switch ((DataLayer.FileFormat)SYDAVIAPreferences.GetSettingsDefault
 				(typeof(SYDAVIASection), "ImageFormat"))
 			{
-			case DataLayer.FileFormat.DicomStandard: radioButtonDICOM.Checked = true; break;
+			case DataLayer.FileFormat.Dicom: radioButtonDICOM.Checked = true; break;
 
-			case DataLayer.FileFormat.TiffUncompressed: radioButtonTIFF.Checked = true; break;
+			case DataLayer.FileFormat.Tif: radioButtonTIFF.Checked = true; break;
 
-			case DataLayer.FileFormat.Sydavia:
+			case DataLayer.FileFormat.Dex:
 			// Mirrors the load mapping, so an unrecognised default format also falls back to
 			// SYDAVIA.
 			default: radioButtonSYDAVIA.Checked = true; break;
@@ -168,11 +168,11 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
 
 			// If no format button is checked, ImageFormat keeps its previous value.
 			if (radioButtonSYDAVIA.Checked)
-			{ SYDAVIAPreferences.SYDAVIA.ImageFormat = DataLayer.FileFormat.Sydavia; }
+			{ SYDAVIAPreferences.SYDAVIA.ImageFormat = DataLayer.FileFormat.Dex; }
 			else if (radioButtonDICOM.Checked)
-			{ SYDAVIAPreferences.SYDAVIA.ImageFormat = DataLayer.FileFormat.DicomStandard; }
+			{ SYDAVIAPreferences.SYDAVIA.ImageFormat = DataLayer.FileFormat.Dicom; }
 			else if (radioButtonTIFF.Checked)
-			{ SYDAVIAPreferences.SYDAVIA.ImageFormat = DataLayer.FileFormat.TiffUncompressed; }
+			{ SYDAVIAPreferences.SYDAVIA.ImageFormat = DataLayer.FileFormat.Tif; }
 
 			SYDAVIAPreferences.SYDAVIA.IntraoralGraySize = (int)numericUpDownIntraoralGraySize.Value;
 			SYDAVIAPreferences.SYDAVIA.ExtraoralGraySize = (int)numericUpDownExtraoralGraySize.Value;
