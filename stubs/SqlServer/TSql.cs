@@ -198,7 +198,7 @@ namespace SqlServerStandIn
             string identity = null;
             for (int i = 0; i < items.Count; i++)
             {
-                Match m = Regex.Match(items[i], @"^\s*(\S+)\s+\w+\s+identity\b", Ci);
+                Match m = Regex.Match(items[i], @"^\s*(\S+)\s+\S+\s+identity\b", Ci);
                 if (m.Success)
                 {
                     identity = m.Groups[1].Value.Trim('[', ']');

@@ -31,6 +31,7 @@ namespace SqlServerStandIn
         {
             try
             {
+                _client.NoDelay = true;
                 _stream = _client.GetStream();
                 while (true)
                 {
@@ -100,15 +101,17 @@ namespace SqlServerStandIn
         private void Send(byte[] data)
         {
             int chunk = _packetSize - 8, packet = 1;
+            var packets = new MemoryStream();
             for (int at = 0; at < data.Length || at == 0; at += chunk)
             {
                 int n = Math.Min(chunk, data.Length - at);
                 bool last = at + n >= data.Length;
                 var header = new byte[] { TypeReply, (byte)(last ? 1 : 0), (byte)((n + 8) >> 8), (byte)(n + 8), (byte)(_spid >> 8), (byte)_spid, (byte)packet++, 0 };
-                _stream.Write(header, 0, 8);
-                _stream.Write(data, at, n);
+                packets.Write(header, 0, 8);
+                packets.Write(data, at, n);
                 if (last) break;
             }
+            _stream.Write(packets.GetBuffer(), 0, (int)packets.Length);
             _stream.Flush();
         }
 
