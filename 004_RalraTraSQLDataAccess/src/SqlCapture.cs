@@ -110,12 +110,12 @@ namespace RalraTra.SQLDataAccess
             // UnitSize is sent without null conversion, unlike Exposure and the string columns, so
             // it is called on a value that must not be null.
             updateCommand.Parameters.AddWithValue(UnitSizeColumn, capture.UnitSize.ToString());
-            updateCommand.Parameters.AddWithValue(ExposureColumn, capture.Exposure.ToString().DBConvertNullableParam());
-            updateCommand.Parameters.AddWithValue(AnnotationsColumn, capture.Annotations.DBConvertNullableParam());
-            updateCommand.Parameters.AddWithValue(SourceSystemColumn, capture.SourceSystem.DBConvertNullableParam());
+            updateCommand.Parameters.AddWithValue(ExposureColumn, DBConvertNullableParam(capture.Exposure.ToString()));
+            updateCommand.Parameters.AddWithValue(AnnotationsColumn, DBConvertNullableParam(capture.Annotations));
+            updateCommand.Parameters.AddWithValue(SourceSystemColumn, DBConvertNullableParam(capture.SourceSystem));
             // DicomTags is stored as one serialized string and read back through
             // DBSettings.Deserialize in BuildCapture.
-            updateCommand.Parameters.AddWithValue(DicomTagsColumn, capture.DicomTags.Serialize().DBConvertNullableParam());
+            updateCommand.Parameters.AddWithValue(DicomTagsColumn, DBConvertNullableParam(capture.DicomTags.Serialize()));
             // The command returns no result set; ExecuteScalar is used only to run it.
             updateCommand.ExecuteScalar();
         }
@@ -136,10 +136,10 @@ namespace RalraTra.SQLDataAccess
             insertCommand.Parameters.AddWithValue(VisualIDColumn, newCapture.VisualData.Id);
             insertCommand.Parameters.AddWithValue(AcquisitionTypeColumn, newCapture.AcquisitionType);
             insertCommand.Parameters.AddWithValue(UnitSizeColumn, newCapture.UnitSize.ToString());
-            insertCommand.Parameters.AddWithValue(ExposureColumn, newCapture.Exposure.ToString().DBConvertNullableParam());
-            insertCommand.Parameters.AddWithValue(AnnotationsColumn, newCapture.Annotations.DBConvertNullableParam());
-            insertCommand.Parameters.AddWithValue(SourceSystemColumn, newCapture.SourceSystem.DBConvertNullableParam());
-            insertCommand.Parameters.AddWithValue(DicomTagsColumn, newCapture.DicomTags.Serialize().DBConvertNullableParam());
+            insertCommand.Parameters.AddWithValue(ExposureColumn, DBConvertNullableParam(newCapture.Exposure.ToString()));
+            insertCommand.Parameters.AddWithValue(AnnotationsColumn, DBConvertNullableParam(newCapture.Annotations));
+            insertCommand.Parameters.AddWithValue(SourceSystemColumn, DBConvertNullableParam(newCapture.SourceSystem));
+            insertCommand.Parameters.AddWithValue(DicomTagsColumn, DBConvertNullableParam(newCapture.DicomTags.Serialize()));
             insertCommand.ExecuteScalar();
         }
         #endregion

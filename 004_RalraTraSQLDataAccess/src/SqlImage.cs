@@ -710,7 +710,7 @@ namespace RalraTra.SQLDataAccess
             using (var command = new SqlCommand(newerThan.HasValue ? "select Visual.VisualID,UID,ModifiedDate from Image,Visual where Image.VisualID=Visual.VisualID and Visual.ModifiedDate>@ModifiedDate" : "select Visual.VisualID,UID,ModifiedDate from Image,Visual where Image.VisualID=Visual.VisualID", connection))
             {
                 if (newerThan.HasValue)
-                    command.Parameters.AddWithValue("ModifiedDate", newerThan.DbConvertNullableDateTime());
+                    command.Parameters.AddWithValue("ModifiedDate", DbConvertNullableDateTime(newerThan));
 
                 using (var reader = command.ExecuteReader())
                 {
@@ -739,8 +739,8 @@ namespace RalraTra.SQLDataAccess
                     {
                         command.Parameters.AddWithValue(VisualIDColumn, image.CaptureData.VisualData.Id);
                         command.Parameters.AddWithValue(SeriesIDColumn, image.CaptureData.VisualData.SeriesId);
-                        command.Parameters.AddWithValue(SecurityHashColumn, image.SecurityHash.DBConvertNullableParam());
-                        command.Parameters.AddWithValue(UIDColumn, image.UID.DBConvertNullableParam());
+                        command.Parameters.AddWithValue(SecurityHashColumn, DBConvertNullableParam(image.SecurityHash));
+                        command.Parameters.AddWithValue(UIDColumn, DBConvertNullableParam(image.UID));
                         // ImageNum is written as given. No renumbering happens on update.
                         command.Parameters.AddWithValue(ImageNumColumn, image.ImageNum);
 
@@ -779,14 +779,14 @@ namespace RalraTra.SQLDataAccess
                     {
                         command.Parameters.AddWithValue(VisualIDColumn, newImage.CaptureData.VisualData.Id);
                         command.Parameters.AddWithValue(SeriesIDColumn, newImage.CaptureData.VisualData.SeriesId);
-                        command.Parameters.AddWithValue(UIDColumn, newImage.UID.DBConvertNullableParam());
+                        command.Parameters.AddWithValue(UIDColumn, DBConvertNullableParam(newImage.UID));
                         // The assign-number query takes its number from @newId, so @ImageNum is
                         // sent only when the caller supplied a number.
                         if (newImage.ImageNum > 0)
                         {
                             command.Parameters.AddWithValue(ImageNumColumn, newImage.ImageNum);
                         }
-                        command.Parameters.AddWithValue(SecurityHashColumn, newImage.SecurityHash.DBConvertNullableParam());
+                        command.Parameters.AddWithValue(SecurityHashColumn, DBConvertNullableParam(newImage.SecurityHash));
                         using (var reader = command.ExecuteReader())
                         {
                             // With no row returned, the method leaves without committing.
@@ -841,7 +841,7 @@ namespace RalraTra.SQLDataAccess
                                                           connection, dbTrans))
                     {
                         command.Parameters.AddWithValue("@VisualID", key);
-                        command.Parameters.AddWithValue("@SecurityHash", securityHash.DBConvertNullableParam());
+                        command.Parameters.AddWithValue("@SecurityHash", DBConvertNullableParam(securityHash));
 
                         // An update returns no result set, so the scalar here is null and converts
                         // to 0. The value is discarded.
@@ -872,7 +872,7 @@ namespace RalraTra.SQLDataAccess
                                                           connection, dbTrans))
                     {
                         command.Parameters.AddWithValue("@VisualID", key);
-                        command.Parameters.AddWithValue("@WorkingSecurityHash", workingSecurityHash.DBConvertNullableParam());
+                        command.Parameters.AddWithValue("@WorkingSecurityHash", DBConvertNullableParam(workingSecurityHash));
 
                         Convert.ToInt32(command.ExecuteScalar());
                         dbTrans.Commit();
