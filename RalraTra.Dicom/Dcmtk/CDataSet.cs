@@ -35,6 +35,25 @@ namespace RalraTra.Dicom.Dcmtk
         public CDataSet(string path)
         {
             _transferSyntax = DicomFile.Read(path, _meta, _root);
+            DecodeText(_root, Encoding);
+        }
+
+        /// <summary>
+        /// Turns the text values read from the file into strings, so that they are saved right
+        /// even after the character set of the data set changes.
+        /// </summary>
+        private static void DecodeText(DicomItem item, Encoding encoding)
+        {
+            foreach (var element in item.Values)
+            {
+                if (element.Items != null)
+                    element.Items.ForEach(i => DecodeText(i, encoding));
+                else if (element.Bytes != null && DicomElement.IsText(element.VR))
+                {
+                    element.Text = element.GetString(encoding);
+                    element.Bytes = null;
+                }
+            }
         }
 
         /// <summary>
