@@ -15,8 +15,6 @@ namespace RalraTra.Dicom.Dcmtk
 
         internal const string ImplicitVRLittleEndian = "1.2.840.10008.1.2";
         internal const string ExplicitVRLittleEndian = "1.2.840.10008.1.2.1";
-        internal const string ExplicitVRBigEndian = "1.2.840.10008.1.2.2";
-        internal const string DeflatedExplicitVRLittleEndian = "1.2.840.10008.1.2.1.99";
         internal const string VerificationSopClass = "1.2.840.10008.1.1";
         internal const string ApplicationContext = "1.2.840.10008.3.1.1.1";
 

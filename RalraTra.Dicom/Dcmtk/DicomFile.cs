@@ -54,6 +54,18 @@ namespace RalraTra.Dicom.Dcmtk
         }
 
         /// <summary>
+        /// Reads a bare data set, such as a DIMSE command set (implicit VR little endian).
+        /// </summary>
+        public static DicomItem ReadDataSet(byte[] bytes, bool explicitVR)
+        {
+            var file = new DicomFile(bytes);
+            var dataset = new DicomItem();
+            while (file._pos < bytes.Length)
+                file.ReadElement(dataset, explicitVR);
+            return dataset;
+        }
+
+        /// <summary>
         /// Reads one element into the item; returns false at an item delimiter.
         /// </summary>
         private bool ReadElement(DicomItem item, bool explicitVR)
@@ -171,7 +183,7 @@ namespace RalraTra.Dicom.Dcmtk
             }
         }
 
-        private static void WriteItem(BinaryWriter writer, DicomItem item, bool explicitVR, Encoding encoding)
+        public static void WriteItem(BinaryWriter writer, DicomItem item, bool explicitVR, Encoding encoding)
         {
             foreach (var element in item.Values)
                 WriteElement(writer, element, explicitVR, encoding);
