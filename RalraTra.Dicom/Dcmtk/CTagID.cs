@@ -32,7 +32,9 @@ namespace RalraTra.Dicom.Dcmtk
         }
 
         /// <summary>
-        /// The tag as written in bridge and worklist files: "gggg,eeee" in upper-case hex.
+        /// The tag as written in bridge and worklist files: "gggg,eeee". The commit does not say
+        /// which case the hex digits take; upper case, as in the standard's tables, is chosen
+        /// here (so Study Instance UID is "0020,000D").
         /// </summary>
         public static string ToBridgeTag(CTagID tag)
         {
