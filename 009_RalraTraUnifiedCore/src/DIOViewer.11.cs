@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
-using RalraTra.Unified_Core.SYDAVIASpecific;
+using RalraTra.Unified_Core.DEXISSpecific;
 
 namespace RalraTra.Unified_Core
 {
@@ -516,7 +516,7 @@ namespace RalraTra.Unified_Core
         private System.Windows.Forms.Label labelLocation;
         private System.Windows.Forms.Label labelIntensity;
         private System.Windows.Forms.Button buttonDone;
-        private RalraTra.Unified_Core.SYDAVIASpecific.Help.PDFHelpProvider LineDensityGraphHelp;
+        private RalraTra.Unified_Core.DEXISSpecific.Help.PDFHelpProvider LineDensityGraphHelp;
         private System.ComponentModel.IContainer components = null;
 		#endregion
 
@@ -640,7 +640,7 @@ namespace RalraTra.Unified_Core
             this.labelValue = new System.Windows.Forms.Label();
             this.labelLocation = new System.Windows.Forms.Label();
             this.labelIntensity = new System.Windows.Forms.Label();
-            this.LineDensityGraphHelp = new RalraTra.Unified_Core.SYDAVIASpecific.Help.PDFHelpProvider();
+            this.LineDensityGraphHelp = new RalraTra.Unified_Core.DEXISSpecific.Help.PDFHelpProvider();
             this.panelInfo.SuspendLayout();
             this.SuspendLayout();
             // 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
-using RalraTra.Unified_Core.SYDAVIASpecific;
+using RalraTra.Unified_Core.DEXISSpecific;
 
 namespace RalraTra.Unified_Core
 {
@@ -151,7 +151,7 @@ namespace RalraTra.Unified_Core
                                Width = 300,
                                Height = 50,
                                StartPosition = FormStartPosition.CenterScreen,
-                               BackColor = SydaviaColors.SydaviaBackColor,
+                               BackColor = DexisColors.DexisBackColor,
                                ShowInTaskbar = false,
                                Text = Title,
                                Icon = Icon

@@ -9,7 +9,7 @@ using Leadtools.ImageProcessing;
 using Leadtools.ImageProcessing.Color;
 using Leadtools.ImageProcessing.Effects;
 using RalraTra.DexBusinessObjects;
-using RalraTra.Unified_Core.SYDAVIASpecific;
+using RalraTra.Unified_Core.DEXISSpecific;
 using RalraTra.Unified_Core.Properties;
 using RalraTra.Unified_Core.WinAPI;
 using RalraTra.Unified_Device_Interface;

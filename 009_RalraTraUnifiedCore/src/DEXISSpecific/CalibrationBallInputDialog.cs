@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-using DIOViewer;
+using static RalraTra.Unified_Core.DIOViewer;
 
 namespace RalraTra.Unified_Core.DEXISSpecific
 {

@@ -39,7 +39,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific
             return dexvideoProcess;
         }
 
-        public Process LaunchDexis(int? dataStorePatientId, DEXISLaunchMode launchMode, EventHandler exitHandler) {
+        public Process LaunchDexis(int? dataStorePatientId, SYDAVIALaunchMode launchMode, EventHandler exitHandler) {
             var process = new Process {
 				StartInfo = 
 				{
@@ -61,7 +61,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific
 			return process;
 		}
 
-		public Process LaunchDexisWithBridgeFile(string bridgeFilePath, DEXISLaunchMode launchMode, EventHandler exitHandler) {
+		public Process LaunchDexisWithBridgeFile(string bridgeFilePath, SYDAVIALaunchMode launchMode, EventHandler exitHandler) {
 			var process = new Process {
 				StartInfo = 
 				{

@@ -75,7 +75,7 @@ namespace RalraTra.Unified_Core.PatientBridge
         public bool IsDebug { get; set; }
 
         public bool IsInternalDexisLaunch { get; set; }
-        public DEXISLaunchMode? DexisLaunchMode { get; set; }
+        public SYDAVIALaunchMode? DexisLaunchMode { get; set; }
 
         public static PatientBridgeCommands Parse(string[] rawParameters, IFileLoader fileLoader)
         {
@@ -236,7 +236,7 @@ namespace RalraTra.Unified_Core.PatientBridge
 
                                     // The parse is case-sensitive, and an unknown name throws,
                                     // which the catch turns into no match.
-                                    Enum.Parse(typeof(DEXISLaunchMode), s);
+                                    Enum.Parse(typeof(SYDAVIALaunchMode), s);
                                     return true;
                                 }
                                 catch
@@ -244,7 +244,7 @@ namespace RalraTra.Unified_Core.PatientBridge
                                     return false;
                                 }
                             },
-                        (s, i) => { IsInternalDexisLaunch = true; DexisLaunchMode = (DEXISLaunchMode) Enum.Parse(typeof (DEXISLaunchMode), s[i]); return i; })
+                        (s, i) => { IsInternalDexisLaunch = true; DexisLaunchMode = (SYDAVIALaunchMode) Enum.Parse(typeof (SYDAVIALaunchMode), s[i]); return i; })
                 };
         }
 

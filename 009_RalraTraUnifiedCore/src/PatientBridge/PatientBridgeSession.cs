@@ -20,7 +20,7 @@ namespace RalraTra.Unified_Core.PatientBridge
 		/// </summary>
 		private static readonly ILog Log = LogManager.GetLogger(typeof(PatientBridgeSession));
 
-		private DEXISLaunchMode _currentLaunchMode;
+		private SYDAVIALaunchMode _currentLaunchMode;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="PatientBridgeSession"/> class.
@@ -30,7 +30,7 @@ namespace RalraTra.Unified_Core.PatientBridge
 		/// <param name="provider">The provider.</param>
 		/// <param name="referrer">The referrer.</param>
 		/// <param name="dexisLaunchMode">The dexis launch mode.</param>
-		public PatientBridgeSession(DexPatient patient, PatientBridgeCommands parameters, DexProvider provider, DexReferrer referrer, DEXISLaunchMode dexisLaunchMode, RemoteServerType serverType)
+		public PatientBridgeSession(DexPatient patient, PatientBridgeCommands parameters, DexProvider provider, DexReferrer referrer, SYDAVIALaunchMode dexisLaunchMode, RemoteServerType serverType)
 		{
 			Patient = patient;
 			Parameters = parameters;
@@ -66,7 +66,7 @@ namespace RalraTra.Unified_Core.PatientBridge
 		/// <summary>
 		/// Dexis launch mode
 		/// </summary>
-		public DEXISLaunchMode DexisLaunchMode { get; private set; }
+		public SYDAVIALaunchMode DexisLaunchMode { get; private set; }
 
 		public bool LaunchPatientAdminOnExit { get; set; }
 
@@ -110,7 +110,7 @@ namespace RalraTra.Unified_Core.PatientBridge
 		/// Reloads the patient under the access type for the given imaging mode, so the record lock
 		/// matches the mode in use.
 		/// </summary>
-		public void UpdatePatientAccess(DEXISLaunchMode mode)
+		public void UpdatePatientAccess(SYDAVIALaunchMode mode)
 		{
 			// Acquire-only patients never switch access type.
 			if (Patient.AcquireOnly)
@@ -130,19 +130,19 @@ namespace RalraTra.Unified_Core.PatientBridge
 			PersonAccessType accessType;
 			switch (_currentLaunchMode)
 			{
-				case DEXISLaunchMode.IntraoralGray:
+				case SYDAVIALaunchMode.IntraoralGray:
 					accessType = PersonAccessType.IntraoralGrayscaleImageLaunch;
 					break;
 
-				case DEXISLaunchMode.ExtraoralGray:
+				case SYDAVIALaunchMode.ExtraoralGray:
 					accessType = PersonAccessType.ExtraoralGrayscaleImageLaunch;
 					break;
 
-				case DEXISLaunchMode.IntraoralColor:
+				case SYDAVIALaunchMode.IntraoralColor:
 					accessType = PersonAccessType.IntraoralColorImageLaunch;
 					break;
 
-				case DEXISLaunchMode.ExtraoralColor:
+				case SYDAVIALaunchMode.ExtraoralColor:
 					accessType = PersonAccessType.ExtraoralColorImageLaunch;
 					break;
 
@@ -167,20 +167,20 @@ namespace RalraTra.Unified_Core.PatientBridge
 		/// <summary>
 		/// Must stay in step with the switch in UpdatePatientAccess.
 		/// </summary>
-		private PersonAccessType LaunchModeToAccessType(DEXISLaunchMode mode)
+		private PersonAccessType LaunchModeToAccessType(SYDAVIALaunchMode mode)
 		{
 			switch (mode)
 			{
-				case DEXISLaunchMode.IntraoralGray:
+				case SYDAVIALaunchMode.IntraoralGray:
 					return PersonAccessType.IntraoralGrayscaleImageLaunch;
 
-				case DEXISLaunchMode.ExtraoralGray:
+				case SYDAVIALaunchMode.ExtraoralGray:
 					return PersonAccessType.ExtraoralGrayscaleImageLaunch;
 
-				case DEXISLaunchMode.IntraoralColor:
+				case SYDAVIALaunchMode.IntraoralColor:
 					return PersonAccessType.IntraoralColorImageLaunch;
 
-				case DEXISLaunchMode.ExtraoralColor:
+				case SYDAVIALaunchMode.ExtraoralColor:
 					return PersonAccessType.ExtraoralColorImageLaunch;
 
 				default:

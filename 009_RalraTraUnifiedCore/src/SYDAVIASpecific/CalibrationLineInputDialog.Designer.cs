@@ -1,4 +1,4 @@
-namespace RalraTra.Unified_Core.SYDAVIASpecific
+namespace RalraTra.Unified_Core.DEXISSpecific
 {
    partial class CalibrationLineInputDialog
    {
@@ -34,7 +34,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific
          this.label1 = new System.Windows.Forms.Label();
          this._buttonOK = new System.Windows.Forms.Button();
          this._numericUpDownLength = new System.Windows.Forms.NumericUpDown();
-         this.CalibrationLineInputHelp = new RalraTra.Unified_Core.SYDAVIASpecific.Help.PDFHelpProvider();
+         this.CalibrationLineInputHelp = new RalraTra.Unified_Core.DEXISSpecific.Help.PDFHelpProvider();
          ((System.ComponentModel.ISupportInitialize)(this.pictureBox)).BeginInit();
          ((System.ComponentModel.ISupportInitialize)(this._numericUpDownLength)).BeginInit();
          this.SuspendLayout();
@@ -114,6 +114,6 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific
       private System.Windows.Forms.Label label1;
       private System.Windows.Forms.Button _buttonOK;
       private System.Windows.Forms.NumericUpDown _numericUpDownLength;
-      private RalraTra.Unified_Core.SYDAVIASpecific.Help.PDFHelpProvider CalibrationLineInputHelp;
+      private RalraTra.Unified_Core.DEXISSpecific.Help.PDFHelpProvider CalibrationLineInputHelp;
    }
 }

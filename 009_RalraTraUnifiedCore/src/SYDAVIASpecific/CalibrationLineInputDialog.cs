@@ -3,12 +3,12 @@
 using System;
 using System.Windows.Forms;
 using System.Diagnostics;
-using RalraTra.Unified_Core.SYDAVIASpecific.Help;
+using RalraTra.Unified_Core.DEXISSpecific.Help;
 using RalraTra.Unified_Core.Properties;
 
 #endregion // Using Directives
 
-namespace RalraTra.Unified_Core.SYDAVIASpecific
+namespace RalraTra.Unified_Core.DEXISSpecific
 {
    #region Class: CalibrationLineInputDialog
 
@@ -22,7 +22,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific
       {
          InitializeComponent();
 
-         this.BackColor = SydaviaColors.SydaviaBackColor;
+         this.BackColor = DexisColors.DexisBackColor;
       }
 
       #endregion

@@ -5,12 +5,12 @@ using System.Linq;
 using System.Windows.Forms;
 using RalraTra.DataLayer;
 using RalraTra.DexBusinessObjects;
-using RalraTra.Unified_Core.SYDAVIASpecific.Help;
+using RalraTra.Unified_Core.DEXISSpecific.Help;
 using RalraTra.Unified_Core.Database;
-using RalraTra.Unified_Core.SYDAVIASpecific.Preferences;
+using RalraTra.Unified_Core.DEXISSpecific.Preferences;
 using RalraTra.Unified_Core.Properties;
 
-namespace RalraTra.Unified_Core.SYDAVIASpecific
+namespace RalraTra.Unified_Core.DEXISSpecific
 {
     public class EditPatientDialog : Form
     {
@@ -61,7 +61,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific
         {
             InitializeComponent();
 
-            BackColor = SydaviaColors.SydaviaBackColor;
+            BackColor = DexisColors.DexisBackColor;
         }
         #endregion Class Constructor(s)
 
@@ -134,21 +134,21 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific
                 // The camera preference picks the source. "No Device" lets the user browse for a
                 // file, "Memory Card" lists the configured folder with the New button off, and any
                 // other value is taken as a TWAIN device name to acquire from.
-                if (SYDAVIAPreferences.DigitalCameraAcquisition.DigitalCameraDevice == "No Device")
+                if (DEXISPreferences.DigitalCameraAcquisition.DigitalCameraDevice == "No Device")
                 {
                     dlg.NewButtonEnabled = true;
                     dlg.BrowseOnNewButton = true;
                 }
-                else if (SYDAVIAPreferences.DigitalCameraAcquisition.DigitalCameraDevice == "Memory Card")
+                else if (DEXISPreferences.DigitalCameraAcquisition.DigitalCameraDevice == "Memory Card")
                 {
                     dlg.NewButtonEnabled = false;
-                    dlg.PopulateFromFolder(SYDAVIAPreferences.DigitalCameraAcquisition.MemoryCardFolder, false, new string[0]);
+                    dlg.PopulateFromFolder(DEXISPreferences.DigitalCameraAcquisition.MemoryCardFolder, false, new string[0]);
                 }
                 else
                 {
                     dlg.NewButtonEnabled = true;
                     dlg.BrowseOnNewButton = false;
-                    dlg.AcquireFromTWAIN(SYDAVIAPreferences.DigitalCameraAcquisition.DigitalCameraDevice);
+                    dlg.AcquireFromTWAIN(DEXISPreferences.DigitalCameraAcquisition.DigitalCameraDevice);
                 }
 
                 dlg.ShowDialog(this);

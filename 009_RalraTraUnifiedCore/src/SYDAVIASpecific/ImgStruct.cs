@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace RalraTra.Unified_Core.SYDAVIASpecific
+namespace RalraTra.Unified_Core.DEXISSpecific
 {
     /// <summary>
     /// StdCall must match the native caller, or the stack is corrupted.

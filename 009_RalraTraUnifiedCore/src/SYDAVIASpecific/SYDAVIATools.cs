@@ -4,10 +4,10 @@ using System.Security;
 using System.Text;
 using RalraTra.DataLayer;
 using RalraTra.DexBusinessObjects;
-using RalraTra.Unified_Core.SYDAVIASpecific.Preferences;
+using RalraTra.Unified_Core.DEXISSpecific.Preferences;
 using Leadtools;
 using Leadtools.ImageProcessing;
-namespace RalraTra.Unified_Core.SYDAVIASpecific
+namespace RalraTra.Unified_Core.DEXISSpecific
 {
     public static class SYDAVIATools
     {
@@ -189,7 +189,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific
                 white = 0;
             }
 
-            if (SYDAVIAPreferences.XrayAcquisition.UseClassicClearVuMode)
+            if (DEXISPreferences.XrayAcquisition.UseClassicClearVuMode)
             {
                 dio.ClearVuClassic(ref black, ref white);
             }
@@ -440,7 +440,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific
                 white = 0;
                 // Buffer that the native call writes the position text into.
                 StringBuilder assessedposition = new StringBuilder(16);
-                if (RalraTra.Unified_Core.SYDAVIASpecific.XfilterMethods.XfilterTryFindCrownPos(ref transportimage, assessedposition, ref black, ref white))
+                if (RalraTra.Unified_Core.DEXISSpecific.XfilterMethods.XfilterTryFindCrownPos(ref transportimage, assessedposition, ref black, ref white))
                 {
                     position = assessedposition.ToString();
                     return true;

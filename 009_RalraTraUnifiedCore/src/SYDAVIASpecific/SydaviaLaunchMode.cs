@@ -1,4 +1,4 @@
-namespace RalraTra.Unified_Core.SYDAVIASpecific {
+namespace RalraTra.Unified_Core.DEXISSpecific {
     public enum SYDAVIALaunchMode { IntraoralGray, ExtraoralGray, IntraoralColor, ExtraoralColor, Overview };
     public enum FilterType { Default, DefaultHidden, Sydavia, SydaviaHidden };
 	/// <summary>

@@ -1,7 +1,7 @@
 using System.Windows.Forms;
 using System.IO;
 
-namespace RalraTra.Unified_Core.SYDAVIASpecific
+namespace RalraTra.Unified_Core.DEXISSpecific
 {
     /// <summary>
     /// SYDAVIA has specific requirements for how single-key shortcuts translate to commands

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Threading;
 using System.Globalization;
 
-using RalraTra.Unified_Core.Exceptions;
 using RalraTra.Unified_Core.Properties;
 using RalraTra.Unified_Core.DEXISSpecific.Preferences.IniSections;
 

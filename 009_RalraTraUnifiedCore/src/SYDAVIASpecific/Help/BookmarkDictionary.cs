@@ -5,7 +5,7 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 
-namespace RalraTra.Unified_Core.SYDAVIASpecific.Help
+namespace RalraTra.Unified_Core.DEXISSpecific.Help
 {
     /// <summary>
     /// Maps help topics to pages in the pdf manual.

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 using RalraTra.Unified_Core.WinAPI;
 
-namespace RalraTra.Unified_Core.SYDAVIASpecific.Help
+namespace RalraTra.Unified_Core.DEXISSpecific.Help
 {
     /// <summary>
     /// Helper class that emulates the caption Help button behaviour.

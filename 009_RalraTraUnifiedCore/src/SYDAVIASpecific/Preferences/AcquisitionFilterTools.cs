@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences
+namespace RalraTra.Unified_Core.DEXISSpecific.Preferences
 {
     /// <summary>
     /// The converter defines the string form used by ToString, and so the stored form of these

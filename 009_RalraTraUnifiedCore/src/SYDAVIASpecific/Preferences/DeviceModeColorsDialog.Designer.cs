@@ -1,4 +1,4 @@
-namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences
+namespace RalraTra.Unified_Core.DEXISSpecific.Preferences
 {
     partial class DeviceModeColorsDialog
     {
@@ -35,7 +35,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences
             this.labelColor = new System.Windows.Forms.Label();
             this.buttonColor = new System.Windows.Forms.Button();
             this.buttonDone = new System.Windows.Forms.Button();
-            this.DeviceModeColorsHelp = new RalraTra.Unified_Core.SYDAVIASpecific.Help.PDFHelpProvider();
+            this.DeviceModeColorsHelp = new RalraTra.Unified_Core.DEXISSpecific.Help.PDFHelpProvider();
             this._toolTip = new System.Windows.Forms.ToolTip(this.components);
             this.SuspendLayout();
             // 

@@ -5,11 +5,11 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using RalraTra.Unified_Device_Interface;
-using RalraTra.Unified_Core.SYDAVIASpecific.Help;
+using RalraTra.Unified_Core.DEXISSpecific.Help;
 
 #endregion // Using Directives
 
-namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences
+namespace RalraTra.Unified_Core.DEXISSpecific.Preferences
 {
    #region Class: DeviceModeColorsDialog
 
@@ -38,7 +38,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences
          InitializeComponent();
 
          // set background color
-         this.BackColor = SydaviaColors.SydaviaBackColor;
+         this.BackColor = DexisColors.DexisBackColor;
       }
 
       #endregion // Constructor

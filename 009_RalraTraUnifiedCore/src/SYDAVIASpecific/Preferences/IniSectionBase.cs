@@ -6,9 +6,10 @@ using System.Text;
 using System.Windows.Forms;
 using System.Diagnostics;
 using System.Globalization;
+using System.Runtime.CompilerServices;
 using RalraTra.Unified_Core.WinAPI;
 
-namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences
+namespace RalraTra.Unified_Core.DEXISSpecific.Preferences
 {
     /// <summary>
     /// Each property is stored under its own name as the key within SectionName, with its default
@@ -30,7 +31,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences
 
         #region Methods
 
-        protected object ReadIniValue(string propertyName)
+        protected object ReadIniValue([CallerMemberName] string propertyName = null)
         {
             var userOverride = false;
             var pi = GetType().GetProperty(propertyName);
@@ -78,7 +79,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences
 
             if (defaultValue.Contains(DataFolderPathKey))
             {
-                defaultValue = defaultValue.Replace(DataFolderPathKey, SYDAVIAPreferences.Data.DataDirectory);
+                defaultValue = defaultValue.Replace(DataFolderPathKey, DEXISPreferences.Data.DataDirectory);
             }
             
             // Values longer than 255 characters come back truncated to fit this buffer.
@@ -125,6 +126,15 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences
             // A user-scoped value always goes to the user file, so later reads prefer it over the
             // application file.
             Kernel32.WritePrivateProfileString(SectionName, propertyName, strValue, userOverride ? UserIniFile : ApplicationIniFile);
+        }
+
+        /// <summary>
+        /// Writes value under the calling property's name. The name parameter is an object so that
+        /// a call with a name and a string value still picks WriteIniValue(string, object).
+        /// </summary>
+        protected void WriteIniValue(object value, [CallerMemberName] object propertyName = null)
+        {
+            WriteIniValue((string)propertyName, value);
         }
         #endregion
     }

@@ -1,4 +1,4 @@
-namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences
+namespace RalraTra.Unified_Core.DEXISSpecific.Preferences
 {
     partial class ReportTextDialog
     {
@@ -22,7 +22,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences
             this._buttonOK = new System.Windows.Forms.Button();
             this._buttonCancel = new System.Windows.Forms.Button();
             this._textBox = new System.Windows.Forms.TextBox();
-            this.ReportTextHelp = new RalraTra.Unified_Core.SYDAVIASpecific.Help.PDFHelpProvider();
+            this.ReportTextHelp = new RalraTra.Unified_Core.DEXISSpecific.Help.PDFHelpProvider();
             this.toolTip = new System.Windows.Forms.ToolTip(this.components);
             this.SuspendLayout();
             // 
@@ -82,7 +82,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences
         private System.Windows.Forms.Button _buttonOK;
         private System.Windows.Forms.Button _buttonCancel;
         private System.Windows.Forms.TextBox _textBox;
-        private RalraTra.Unified_Core.SYDAVIASpecific.Help.PDFHelpProvider ReportTextHelp;
+        private RalraTra.Unified_Core.DEXISSpecific.Help.PDFHelpProvider ReportTextHelp;
         private System.Windows.Forms.ToolTip toolTip;
     }
 }

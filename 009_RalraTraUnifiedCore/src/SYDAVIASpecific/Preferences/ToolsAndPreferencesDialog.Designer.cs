@@ -1,8 +1,8 @@
 using System;
-using RalraTra.Unified_Core.SYDAVIASpecific.Preferences.Security;
-using RalraTra.Unified_Core.SYDAVIASpecific.Utility;
+using RalraTra.Unified_Core.DEXISSpecific.Preferences.Security;
+using static RalraTra.Unified_Core.Utility;
 
-namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences
+namespace RalraTra.Unified_Core.DEXISSpecific.Preferences
 {
     partial class ToolsAndPreferencesDialog
     {
@@ -40,7 +40,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences
             this.panelSettingContainer = new System.Windows.Forms.Panel();
             this.listBoxSettingPanel = new System.Windows.Forms.ListBox();
             this._toolTip = new System.Windows.Forms.ToolTip(this.components);
-            this.ToolsAndPreferencesHelp = new RalraTra.Unified_Core.SYDAVIASpecific.Help.PDFHelpProvider();
+            this.ToolsAndPreferencesHelp = new RalraTra.Unified_Core.DEXISSpecific.Help.PDFHelpProvider();
             this.SuspendLayout();
             // 
             // buttonPageDefaults
@@ -160,6 +160,6 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences
         private System.Windows.Forms.Panel panelSettingContainer;
         private System.Windows.Forms.ListBox listBoxSettingPanel;
         private System.Windows.Forms.ToolTip _toolTip;
-        private RalraTra.Unified_Core.SYDAVIASpecific.Help.PDFHelpProvider ToolsAndPreferencesHelp;
+        private RalraTra.Unified_Core.DEXISSpecific.Help.PDFHelpProvider ToolsAndPreferencesHelp;
     }
 }

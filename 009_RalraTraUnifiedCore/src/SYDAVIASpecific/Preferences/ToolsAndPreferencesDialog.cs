@@ -2,10 +2,10 @@ using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using RalraTra.Unified_Core.SYDAVIASpecific.Preferences.Security;
+using RalraTra.Unified_Core.DEXISSpecific.Preferences.Security;
 using RalraTra.Unified_Core.Properties;
 
-namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences
+namespace RalraTra.Unified_Core.DEXISSpecific.Preferences
 {
     /// <summary>
     /// Dialog that hosts the preference panels and saves their settings.
@@ -39,7 +39,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences
 
         public override Color BackColor
         {
-            get { return SydaviaColors.SydaviaBackColor; }
+            get { return DexisColors.DexisBackColor; }
         }
 
         /// <summary>

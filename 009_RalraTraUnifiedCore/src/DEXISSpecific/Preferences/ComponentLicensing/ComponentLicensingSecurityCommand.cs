@@ -18,7 +18,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.ComponentLicensing
 		private Action m_WhenAvailable;
 		private Action m_WhenNotAvailable;
 
-		public ComponentLicensingSecurityCommand( LicensedComponent licensedComponent, ComponentLicensingService licensingService, IWin32Window owner, Action whenAvailable, Action whenNotAvailable )
+		public ComponentLicensingSecurityCommand( LicensedComponent licensedComponent, ComponentLicensingService licensingService, IWin32Window owner, Action whenAvailable = null, Action whenNotAvailable = null )
 		{
 			_licensedComponent = licensedComponent;
 			_licensingService = licensingService;

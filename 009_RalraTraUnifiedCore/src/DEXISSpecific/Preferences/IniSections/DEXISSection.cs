@@ -8,8 +8,6 @@ using System.IO;
 
 using RalraTra.DataLayer;
 using RalraTra.Unified_Core;
-using RalraTra.GlobalCollections;
-using RalraTra.BusinessObjects;
 
 using DTI.ImageMan.Twain;
 

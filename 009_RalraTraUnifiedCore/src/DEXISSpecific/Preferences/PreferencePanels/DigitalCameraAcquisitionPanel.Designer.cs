@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Windows.Forms;
-using RalraTra.Unified_Core.DEXISSpecific.Common.Controls;
 using RalraTra.Unified_Core.DEXISSpecific.Help;
 using System.Diagnostics.CodeAnalysis;
 

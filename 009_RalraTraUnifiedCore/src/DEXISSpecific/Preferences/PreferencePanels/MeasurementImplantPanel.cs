@@ -4,8 +4,6 @@ using System.Data;
 using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
-using DTI.Language.Services;
-using RalraTra.Unified_Core.Database;
 using RalraTra.Unified_Core.DEXISSpecific;
 namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.PreferencePanels
 {

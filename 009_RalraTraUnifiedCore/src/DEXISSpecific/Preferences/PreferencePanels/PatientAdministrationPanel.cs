@@ -11,7 +11,6 @@ using RalraTra.SQLDataAccess;
 using RalraTra.Unified_Core.DEXISSpecific.Help;
 using RalraTra.Unified_Core.DEXISSpecific.Preferences.Security;
 using RalraTra.Unified_Core.Properties;
-using RalraTra.Unified_Core.DEXISSpecific.Preferences.DataDomain;
 using RalraTra.Unified_Core.DEXISSpecific.Preferences.IniSections;
 
 namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.PreferencePanels
@@ -137,7 +136,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.PreferencePanels
             DEXISPreferences.PatientAdministration.InitialColorModeMouth = _checkBoxColorMouth.Checked;
 
             // A SelectedIndex of -1 would be cast to DEXISLaunchMode unchanged.
-            DEXISPreferences.PatientAdministration.InitialDEXISLaunchMode = (DEXISLaunchMode)_comboBoxInitialStartupView.SelectedIndex;
+            DEXISPreferences.PatientAdministration.InitialDEXISLaunchMode = (SYDAVIALaunchMode)_comboBoxInitialStartupView.SelectedIndex;
 
             int result;
             // Non-numeric lifetime text is ignored, so the previously stored value stays in place.

@@ -9,7 +9,6 @@ namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.PreferencePanels
   using RalraTra.Unified_Core.DEXISSpecific.Preferences.ComponentLicensing;
   using RalraTra.Unified_Core.DEXISSpecific.Preferences.IniSections;
   using RalraTra.Unified_Core.DEXISSpecific.Preferences.Security;
-  using RalraTra.Unified_Core.Globalization.Language;
   using RalraTra.Unified_Core.Properties;
   using RalraTra.Unified_Device_Interface;
   using DTI.ImageMan.Twain;

@@ -10,7 +10,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.Security
         private readonly ProtectedActions _requestedAction;
         private readonly IWin32Window _owner;
 
-        public DexSecurityCommand(ProtectedActions requestedAction, IWin32Window owner, Action whenAvailable, Action whenNotAvailable)
+        public DexSecurityCommand(ProtectedActions requestedAction, IWin32Window owner, Action whenAvailable = null, Action whenNotAvailable = null)
         {
             _requestedAction = requestedAction;
             _owner = owner;

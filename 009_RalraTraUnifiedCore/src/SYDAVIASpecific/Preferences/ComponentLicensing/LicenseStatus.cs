@@ -1,4 +1,4 @@
-namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.ComponentLicensing
+namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.ComponentLicensing
 {
 
     /// <summary>

@@ -1,6 +1,6 @@
 #pragma warning disable 1591
 
-namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.ComponentLicensing
+namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.ComponentLicensing
    {
    // matching originals (can't require DicomBang library)
 

@@ -1,9 +1,9 @@
 using System.Configuration;
 using System.Drawing;
 using System.Windows.Forms;
-using DIOViewer;
+using static RalraTra.Unified_Core.DIOViewer;
 
-namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.IniSections
+namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.IniSections
 {
     /// <summary>
     /// Clone tool window placement and brush settings, stored in the "Clone" INI section.

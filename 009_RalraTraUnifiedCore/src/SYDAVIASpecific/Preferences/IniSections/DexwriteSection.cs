@@ -3,7 +3,7 @@ using System.Configuration;
 using System.IO;
 using System.Windows.Forms;
 
-namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.IniSections {
+namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.IniSections {
     public class DexwriteSection : IniSectionBase {
         #region Properties
         /// <summary>
@@ -18,7 +18,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.IniSections {
         [DefaultSettingValue("")]
         public string Desktop {
             get {
-                var result = (string)ReadIniValue("Desktop", Path.Combine(Path.GetDirectoryName(SYDAVIAPreferences.ApplicationIniFile), DexwrtIni));
+                var result = (string)ReadIniValue("Desktop", Path.Combine(Path.GetDirectoryName(DEXISPreferences.ApplicationIniFile), DexwrtIni));
                 if (result != string.Empty) {
                     return result;
                 }

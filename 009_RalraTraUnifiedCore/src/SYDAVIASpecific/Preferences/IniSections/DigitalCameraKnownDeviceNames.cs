@@ -1,6 +1,6 @@
-using RalraTra.Unified_Core.SYDAVIASpecific.Preferences.IniSections;
+using RalraTra.Unified_Core.DEXISSpecific.Preferences.IniSections;
 
-namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.IniSections {
+namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.IniSections {
     /// <summary>
     /// Some digital cameras additionally supply drive letter support to camera folder locations.
     /// </summary>

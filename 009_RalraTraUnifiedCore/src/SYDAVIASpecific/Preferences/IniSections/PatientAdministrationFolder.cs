@@ -1,7 +1,7 @@
-using RalraTra.Unified_Core.SYDAVIASpecific.Preferences;
-using RalraTra.Unified_Core.SYDAVIASpecific.Preferences.IniSections;
+using RalraTra.Unified_Core.DEXISSpecific.Preferences;
+using RalraTra.Unified_Core.DEXISSpecific.Preferences.IniSections;
 
-namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.IniSections {
+namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.IniSections {
     /// <summary>
     /// Numbered from 1; None is 4, not 0, so a default-initialised value is none of these members.
     /// </summary>

@@ -1,7 +1,7 @@
-using RalraTra.Unified_Core.SYDAVIASpecific.Preferences.IniSections;
-using RalraTra.Unified_Core.SYDAVIASpecific.Preferences;
+using RalraTra.Unified_Core.DEXISSpecific.Preferences.IniSections;
+using RalraTra.Unified_Core.DEXISSpecific.Preferences;
 
-namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.IniSections {
+namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.IniSections {
     /// <summary>
     /// Explicit values; None is 0, the default.
     /// </summary>

@@ -1,9 +1,9 @@
 using System.Drawing;
 using System.Configuration;
 using System.Windows.Forms;
-using DIOViewer;
+using static RalraTra.Unified_Core.DIOViewer;
 
-namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.IniSections
+namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.IniSections
 {
     public class PullSection: IniSectionBase
     {

@@ -1,9 +1,9 @@
 using System.Drawing;
 using System.Windows.Forms;
-using DIOViewer;
+using static RalraTra.Unified_Core.DIOViewer;
 using System.Configuration;
 
-namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.IniSections
+namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.IniSections
 {
     /// <summary>
     /// Every setting here is user-scoped, so values are written to the user INI file under [Smile

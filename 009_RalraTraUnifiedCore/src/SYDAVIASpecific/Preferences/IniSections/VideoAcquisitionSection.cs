@@ -1,4 +1,4 @@
-namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.IniSections {
+namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.IniSections {
     using System.Configuration;
     using System.Drawing;
     using System.Windows.Forms;

@@ -1,4 +1,4 @@
-namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels {
+namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.PreferencePanels {
     partial class DicomPacsPanel {
         /// <summary> 
         /// Required designer variable.
@@ -42,7 +42,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels {
             this.ModalityWorklist_comboBox = new System.Windows.Forms.ComboBox();
             this.SelectImages_comboBox = new System.Windows.Forms.ComboBox();
             this.SynchronizeWith_checkBox = new System.Windows.Forms.CheckBox();
-            this.PreferencePanelsHelp = new RalraTra.Unified_Core.SYDAVIASpecific.Help.PDFHelpProvider();
+            this.PreferencePanelsHelp = new RalraTra.Unified_Core.DEXISSpecific.Help.PDFHelpProvider();
             this.label1 = new System.Windows.Forms.Label();
             this.ConnectionTimeout_textBox = new System.Windows.Forms.TextBox();
             this.toolTip = new System.Windows.Forms.ToolTip(this.components);

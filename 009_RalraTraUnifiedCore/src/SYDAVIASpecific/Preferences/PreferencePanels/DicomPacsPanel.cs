@@ -2,16 +2,16 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
-using RalraTra.Unified_Core.SYDAVIASpecific.Preferences.IniSections;
+using RalraTra.Unified_Core.DEXISSpecific.Preferences.IniSections;
 using RalraTra.Unified_Core.Properties;
 
-namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
+namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.PreferencePanels
 {
     public partial class DicomPacsPanel : PreferencePanelBase
     {
         #region private variables
 
-        private BindingList<SydaviaDicomServer> BoundServerList { get; set; }
+        private BindingList<DexisDicomServer> BoundServerList { get; set; }
         private int MaxNumberOfServers { get; set; }
 
         #endregion
@@ -25,9 +25,9 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
             // Saving strips it, deletes fall back to it, and MaxNumberOfServers counts it as one
             // entry.
             BoundServerList = 
-                new BindingList<SydaviaDicomServer>
+                new BindingList<DexisDicomServer>
                     {
-                        new SydaviaDicomServer {FriendlyName = EmptyFriendlyName}
+                        new DexisDicomServer {FriendlyName = EmptyFriendlyName}
                     };
 
             // Each combo box gets its own BindingSource over the same list. The four selections
@@ -49,17 +49,17 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
 
             MachineName_textBox.Text = Environment.MachineName;
 
-            InputPort_textBox.Text = SYDAVIAPreferences.DicomPacs.Port.ToString();
+            InputPort_textBox.Text = DEXISPreferences.DicomPacs.Port.ToString();
 
-            AETitle_textBox.Text = SYDAVIAPreferences.DicomPacs.AETitle;
+            AETitle_textBox.Text = DEXISPreferences.DicomPacs.AETitle;
 
-            ConnectionTimeout_textBox.Text = SYDAVIAPreferences.DicomPacs.ConnectionTimeout.ToString();
+            ConnectionTimeout_textBox.Text = DEXISPreferences.DicomPacs.ConnectionTimeout.ToString();
 
             #region ComboBoxes
 
             LoadSavedServerList();
-            SetComboBoxIndexToServer(ModalityWorklist_comboBox, SYDAVIAPreferences.DicomPacs.WorklistServer);
-            SetComboBoxIndexToServer(SelectImages_comboBox, SYDAVIAPreferences.DicomPacs.QueryRetrieveServer);
+            SetComboBoxIndexToServer(ModalityWorklist_comboBox, DEXISPreferences.DicomPacs.WorklistServer);
+            SetComboBoxIndexToServer(SelectImages_comboBox, DEXISPreferences.DicomPacs.QueryRetrieveServer);
 
             #endregion ComboBoxes
 
@@ -68,12 +68,12 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
             // These run after the combo boxes are set on purpose. Choosing a real server in
             // SelectImages_comboBox unchecks autoload and synchronize, so setting them earlier
             // would lose the stored state.
-            AutoloadImages_checkBox.Checked = !string.IsNullOrEmpty(SYDAVIAPreferences.DicomPacs.AutoLoadServer);
-            SynchronizeWith_checkBox.Checked = !string.IsNullOrEmpty(SYDAVIAPreferences.DicomPacs.SynchronizeServer);
+            AutoloadImages_checkBox.Checked = !string.IsNullOrEmpty(DEXISPreferences.DicomPacs.AutoLoadServer);
+            SynchronizeWith_checkBox.Checked = !string.IsNullOrEmpty(DEXISPreferences.DicomPacs.SynchronizeServer);
 
             // Vista hides the image-fetch controls only. SaveSettingsInternal still writes
             // whatever state the hidden controls hold.
-            if( SYDAVIAPreferences.DicomPacs.Vista )
+            if( DEXISPreferences.DicomPacs.Vista )
             {
                 SelectImages_comboBox.Visible = false;
                 SelectImages_checkBox.Visible = false;
@@ -94,26 +94,26 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
 
             MachineName_textBox.Text = Environment.MachineName;
             
-            InputPort_textBox.Text = SYDAVIAPreferences.GetSettingsDefault(typeof(DicomPacsSection), "Port").ToString();
+            InputPort_textBox.Text = DEXISPreferences.GetSettingsDefault(typeof(DicomPacsSection), "Port").ToString();
 
-            AETitle_textBox.Text = (string)SYDAVIAPreferences.GetSettingsDefault(typeof(DicomPacsSection), "AETitle");
+            AETitle_textBox.Text = (string)DEXISPreferences.GetSettingsDefault(typeof(DicomPacsSection), "AETitle");
 
-            ConnectionTimeout_textBox.Text = SYDAVIAPreferences.GetSettingsDefault(typeof(DicomPacsSection), "ConnectionTimeout").ToString();
+            ConnectionTimeout_textBox.Text = DEXISPreferences.GetSettingsDefault(typeof(DicomPacsSection), "ConnectionTimeout").ToString();
 
             #region ComboBoxes
 
             LoadDefaultServerList();
-            SetComboBoxIndexToServer(ModalityWorklist_comboBox, (string)SYDAVIAPreferences.GetSettingsDefault(typeof(DicomPacsSection), "WorklistServer"));
-            SetComboBoxIndexToServer(SelectImages_comboBox, (string)SYDAVIAPreferences.GetSettingsDefault(typeof(DicomPacsSection), "QueryRetrieveServer"));
+            SetComboBoxIndexToServer(ModalityWorklist_comboBox, (string)DEXISPreferences.GetSettingsDefault(typeof(DicomPacsSection), "WorklistServer"));
+            SetComboBoxIndexToServer(SelectImages_comboBox, (string)DEXISPreferences.GetSettingsDefault(typeof(DicomPacsSection), "QueryRetrieveServer"));
 
             #endregion ComboBoxes
 
             #region Checkboxes
 
-            AutoloadImages_checkBox.Checked = !string.IsNullOrEmpty((string) SYDAVIAPreferences.GetSettingsDefault(typeof (DicomPacsSection), "AutoLoadServer"));
-            SynchronizeWith_checkBox.Checked = !string.IsNullOrEmpty((string) SYDAVIAPreferences.GetSettingsDefault(typeof (DicomPacsSection), "SynchronizeServer"));
+            AutoloadImages_checkBox.Checked = !string.IsNullOrEmpty((string) DEXISPreferences.GetSettingsDefault(typeof (DicomPacsSection), "AutoLoadServer"));
+            SynchronizeWith_checkBox.Checked = !string.IsNullOrEmpty((string) DEXISPreferences.GetSettingsDefault(typeof (DicomPacsSection), "SynchronizeServer"));
 
-            if (SYDAVIAPreferences.DicomPacs.Vista)
+            if (DEXISPreferences.DicomPacs.Vista)
             {
                 SelectImages_comboBox.Visible = false;
                 SelectImages_checkBox.Visible = false;
@@ -136,28 +136,28 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
             // Text that is not a number, or is zero or negative (for example "0" or "abc"), stores
             // the default port and reports an error. The rest of the save still goes ahead.
             if(int.TryParse(InputPort_textBox.Text, out temp) && temp > 0)
-                SYDAVIAPreferences.DicomPacs.Port = temp;
+                DEXISPreferences.DicomPacs.Port = temp;
             else
             {
-                SYDAVIAPreferences.DicomPacs.Port = (int)SYDAVIAPreferences.GetSettingsDefault(typeof(DicomPacsSection), "Port");
+                DEXISPreferences.DicomPacs.Port = (int)DEXISPreferences.GetSettingsDefault(typeof(DicomPacsSection), "Port");
                 MessageBox.Show(Resources.String_Input_PORT_must_be_a_positive_integer, Resources.StringError);
             }
 
             if (int.TryParse(ConnectionTimeout_textBox.Text, out temp) && temp > 0)
-                SYDAVIAPreferences.DicomPacs.ConnectionTimeout = temp;
+                DEXISPreferences.DicomPacs.ConnectionTimeout = temp;
             else
             {
-                SYDAVIAPreferences.DicomPacs.ConnectionTimeout = (int)SYDAVIAPreferences.GetSettingsDefault(typeof(DicomPacsSection), "ConnectionTimeout");
+                DEXISPreferences.DicomPacs.ConnectionTimeout = (int)DEXISPreferences.GetSettingsDefault(typeof(DicomPacsSection), "ConnectionTimeout");
                 MessageBox.Show(Resources.String_Connection_timeout_must_be_a_positive_integer, Resources.StringError);
             }
 
-            SYDAVIAPreferences.DicomPacs.AETitle = AETitle_textBox.Text;
+            DEXISPreferences.DicomPacs.AETitle = AETitle_textBox.Text;
 
             #region Save Server Info to File
 
             // The placeholder is never written to the file. It is recreated on every load.
             var serversToSave = BoundServerList.Where(server => server.FriendlyName != EmptyFriendlyName).ToList();
-            SydaviaDicomServer.WriteListToIniFile(serversToSave);
+            DexisDicomServer.WriteListToIniFile(serversToSave);
 
             #endregion Save Server Info to File
 
@@ -165,12 +165,12 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
 
             // An unchecked box, the placeholder or an empty selection saves an empty string.
             // Loading reads an empty string as "off".
-            SYDAVIAPreferences.DicomPacs.WorklistServer = GetComboBoxServer(ModalityWorklist_checkBox, ModalityWorklist_comboBox);
-            SYDAVIAPreferences.DicomPacs.QueryRetrieveServer = GetComboBoxServer(SelectImages_checkBox, SelectImages_comboBox);
+            DEXISPreferences.DicomPacs.WorklistServer = GetComboBoxServer(ModalityWorklist_checkBox, ModalityWorklist_comboBox);
+            DEXISPreferences.DicomPacs.QueryRetrieveServer = GetComboBoxServer(SelectImages_checkBox, SelectImages_comboBox);
             // Synchronize and autoload have no combo box of their own. They store the server
             // chosen for image selection, but only when their own box is checked.
-            SYDAVIAPreferences.DicomPacs.SynchronizeServer = GetComboBoxServer(SynchronizeWith_checkBox, SelectImages_comboBox);
-            SYDAVIAPreferences.DicomPacs.AutoLoadServer = GetComboBoxServer(AutoloadImages_checkBox, SelectImages_comboBox);
+            DEXISPreferences.DicomPacs.SynchronizeServer = GetComboBoxServer(SynchronizeWith_checkBox, SelectImages_comboBox);
+            DEXISPreferences.DicomPacs.AutoLoadServer = GetComboBoxServer(AutoloadImages_checkBox, SelectImages_comboBox);
 
             #endregion
 
@@ -180,7 +180,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
 
         #region Private Methods
 
-        private static void BindServerListToComboBox(ComboBox box, BindingList<SydaviaDicomServer> list)
+        private static void BindServerListToComboBox(ComboBox box, BindingList<DexisDicomServer> list)
         {
             box.DataSource = new BindingSource(list, null);
             box.DisplayMember = "FriendlyName";
@@ -197,7 +197,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
         /// </summary>
         private static string GetComboBoxServer(CheckBox checkBox, ComboBox comboBox)
         {
-            var server = (SydaviaDicomServer) comboBox.SelectedItem;
+            var server = (DexisDicomServer) comboBox.SelectedItem;
 
             return server != null &&
                    server.FriendlyName != EmptyFriendlyName &&
@@ -208,12 +208,12 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
         {
             // Adds one for the placeholder. Example: a stored maximum of 3 gives 4, so Add is
             // disabled once the list holds "--" plus 3 servers.
-            MaxNumberOfServers = SYDAVIAPreferences.DicomPacs.MaxNumberOfServers + 1;
+            MaxNumberOfServers = DEXISPreferences.DicomPacs.MaxNumberOfServers + 1;
 
             BoundServerList.Clear();
-            BoundServerList.Add(new SydaviaDicomServer {FriendlyName = EmptyFriendlyName});
+            BoundServerList.Add(new DexisDicomServer {FriendlyName = EmptyFriendlyName});
 
-            var list = SydaviaDicomServer.ReadListFromIniFile();
+            var list = DexisDicomServer.ReadListFromIniFile();
             foreach (var s in list)
             {
                 BoundServerList.Add(s);
@@ -228,12 +228,12 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
         private void LoadDefaultServerList()
         {
             // Same +1 for the placeholder as in LoadSavedServerList.
-            MaxNumberOfServers = ((int) SYDAVIAPreferences.GetSettingsDefault(typeof(DicomPacsSection), "MaxNumberOfServers")) + 1;
+            MaxNumberOfServers = ((int) DEXISPreferences.GetSettingsDefault(typeof(DicomPacsSection), "MaxNumberOfServers")) + 1;
 
             BoundServerList.Clear();
-            BoundServerList.Add(new SydaviaDicomServer { FriendlyName = EmptyFriendlyName });
+            BoundServerList.Add(new DexisDicomServer { FriendlyName = EmptyFriendlyName });
 
-            var list = SydaviaDicomServer.ReadDefaultsFromIniFile();
+            var list = DexisDicomServer.ReadDefaultsFromIniFile();
             foreach (var s in list)
             {
                 BoundServerList.Add(s);
@@ -275,7 +275,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
 
         private void ModalityWorklist_SelectedIndexChanged(object sender, EventArgs e)
         {
-            var server = (SydaviaDicomServer) ((ComboBox) sender).SelectedItem;
+            var server = (DexisDicomServer) ((ComboBox) sender).SelectedItem;
 
             // Selecting the placeholder disables the worklist box and unchecks it. Any real server
             // checks it automatically.
@@ -295,7 +295,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
 
         private void SelectImages_SelectedIndexChanged(object sender, EventArgs e)
         {
-            var server = (SydaviaDicomServer)((ComboBox)sender).SelectedItem;
+            var server = (DexisDicomServer)((ComboBox)sender).SelectedItem;
 
             if (server == null || server.FriendlyName == EmptyFriendlyName)
             {
@@ -319,7 +319,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
 
         private void ModifyServer_SelectedIndexChanged(object sender, EventArgs e)
         {
-            var server = (SydaviaDicomServer)((ComboBox)sender).SelectedItem;
+            var server = (DexisDicomServer)((ComboBox)sender).SelectedItem;
 
             if (server == null || server.FriendlyName == EmptyFriendlyName)
                 ModifyServer_button.Enabled = false;
@@ -329,7 +329,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
 
         private void DeleteServer_SelectedIndexChanged(object sender, EventArgs e)
         {
-            var server = (SydaviaDicomServer)((ComboBox)sender).SelectedItem;
+            var server = (DexisDicomServer)((ComboBox)sender).SelectedItem;
 
             if (server == null || server.FriendlyName == EmptyFriendlyName)
                 DeleteServer_button.Enabled = false;
@@ -351,7 +351,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
                     // int.Parse assumes the dialog has already accepted Port and Timeout as
                     // integers. A value it let through that is not an integer would throw here.
                     BoundServerList.Add(
-                        new SydaviaDicomServer
+                        new DexisDicomServer
                         {
                             FriendlyName = dialog.FriendlyName,
                             Peer = dialog.Peer,
@@ -371,7 +371,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
 
         private void ModifyServer_Clicked(object sender, EventArgs e)
         {
-            var value = (SydaviaDicomServer) ModifyServer_comboBox.SelectedItem;
+            var value = (DexisDicomServer) ModifyServer_comboBox.SelectedItem;
 
             // The server being edited may keep its own name. Any other existing name is rejected.
             var test = new DicomServerDialog.DuplicateTest(friendlyName =>
@@ -417,14 +417,14 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
             if (!_loading) OnIsDirty();
         }
 
-        private SydaviaDicomServer FindServer(string friendlyName)
+        private DexisDicomServer FindServer(string friendlyName)
         {
             return BoundServerList
                 .Where(s => s.FriendlyName == friendlyName)
                 .FirstOrDefault();
         }
 
-        private int ServerIndex(SydaviaDicomServer server)
+        private int ServerIndex(DexisDicomServer server)
         {
             if (server == null) return -1;
 
@@ -433,7 +433,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
 
         private void DeleteServer_Clicked(object sender, EventArgs e)
         {
-            var server = (SydaviaDicomServer)DeleteServer_comboBox.SelectedItem;
+            var server = (DexisDicomServer)DeleteServer_comboBox.SelectedItem;
 
             var result = MessageBox.Show(
                 string.Format(Resources.StringDicomPacsPanel_DeleteServer_Confirmation_Question, server.FriendlyName),

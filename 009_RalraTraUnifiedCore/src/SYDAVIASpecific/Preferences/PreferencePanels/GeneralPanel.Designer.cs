@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.Windows.Forms;
 
-namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
+namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.PreferencePanels
 {
     partial class GeneralPanel
     {

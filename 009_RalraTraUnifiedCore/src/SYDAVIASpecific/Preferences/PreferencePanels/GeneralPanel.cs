@@ -5,10 +5,10 @@ using System.Linq;
 using System.Management;
 using System.Text;
 using System.Windows.Forms;
-using RalraTra.Unified_Core.SYDAVIASpecific.Preferences.ComponentLicensing;
+using RalraTra.Unified_Core.DEXISSpecific.Preferences.ComponentLicensing;
 using Microsoft.Win32;
 
-namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
+namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.PreferencePanels
 {
     public partial class GeneralPanel : PreferencePanelBase
     {
@@ -45,27 +45,27 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
         {
             if (SpecialtyGeneral.Checked)
             {
-                SYDAVIAPreferences.SYDAVIA.Specialty = IniSections.PracticeSpecialtyEnum.General;
+                DEXISPreferences.DEXIS.Specialty = IniSections.PracticeSpecialtyEnum.General;
                 // General and Perio start X-ray acquisition in mouth mode; only Endo turns it off.
-                SYDAVIAPreferences.PatientAdministration.InitialXrayModeMouth = true;
+                DEXISPreferences.PatientAdministration.InitialXrayModeMouth = true;
             }
             else if (SpecialtyPerio.Checked)
             {
-                SYDAVIAPreferences.SYDAVIA.Specialty = IniSections.PracticeSpecialtyEnum.Perio;
-                SYDAVIAPreferences.PatientAdministration.InitialXrayModeMouth = true;
+                DEXISPreferences.DEXIS.Specialty = IniSections.PracticeSpecialtyEnum.Perio;
+                DEXISPreferences.PatientAdministration.InitialXrayModeMouth = true;
             }
             else if (SpecialtyEndo.Checked)
             {
-                SYDAVIAPreferences.SYDAVIA.Specialty = IniSections.PracticeSpecialtyEnum.Endo;
-                SYDAVIAPreferences.PatientAdministration.InitialXrayModeMouth = false;
+                DEXISPreferences.DEXIS.Specialty = IniSections.PracticeSpecialtyEnum.Endo;
+                DEXISPreferences.PatientAdministration.InitialXrayModeMouth = false;
             }
 
             // With no culture selected, for example when the stored name is not installed, the
             // SYDAVIASection default "Culture" is saved instead.
             if (comboBoxCulture.SelectedIndex > -1)
-                SYDAVIAPreferences.SYDAVIA.Culture = comboBoxCulture.SelectedItem.ToString();
+                DEXISPreferences.DEXIS.Culture = comboBoxCulture.SelectedItem.ToString();
             else
-                SYDAVIAPreferences.SYDAVIA.Culture = (string)SYDAVIAPreferences.GetSettingsDefault(typeof(IniSections.SYDAVIASection), "Culture");
+                DEXISPreferences.DEXIS.Culture = (string)DEXISPreferences.GetSettingsDefault(typeof(IniSections.DEXISSection), "Culture");
 
             SaveModeChange();
         }
@@ -97,19 +97,19 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
 
             // The warning and writes happen only on an actual change, so saving an unchanged mode
             // does not warn.
-            if (dicomChecked != SYDAVIAPreferences.PatientAdministration.DEXcom || vistaChecked != SYDAVIAPreferences.DicomPacs.Vista)
+            if (dicomChecked != DEXISPreferences.PatientAdministration.DEXcom || vistaChecked != DEXISPreferences.DicomPacs.Vista)
             {
-                MessageBox.Show(Properties.Resources.StringGeneralPreferencesSYDAVIAModeChanged, Properties.Resources.StringWarning);
+                MessageBox.Show(Properties.Resources.StringGeneralPreferencesDEXISModeChanged, Properties.Resources.StringWarning);
 
-                SYDAVIAPreferences.PatientAdministration.DEXcom = dicomChecked;
-                SYDAVIAPreferences.DicomPacs.Vista = vistaChecked;
+                DEXISPreferences.PatientAdministration.DEXcom = dicomChecked;
+                DEXISPreferences.DicomPacs.Vista = vistaChecked;
             }
         }
 
         private void LoadData()
         {
             // Specialty
-            switch (SYDAVIAPreferences.SYDAVIA.Specialty)
+            switch (DEXISPreferences.DEXIS.Specialty)
             {
                 case IniSections.PracticeSpecialtyEnum.General:
                     SpecialtyGeneral.Checked = true;
@@ -136,7 +136,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
                 comboBoxCulture.Items.Add(c);
             // FindStringExact returns -1 when the stored culture is not in the list, leaving
             // nothing selected.
-            comboBoxCulture.SelectedIndex = comboBoxCulture.FindStringExact(SYDAVIAPreferences.SYDAVIA.Culture);
+            comboBoxCulture.SelectedIndex = comboBoxCulture.FindStringExact(DEXISPreferences.DEXIS.Culture);
         }
 
         private void SetModeButtons()
@@ -153,9 +153,9 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
             ModeButtonDicom.Enabled = dicomComponent.IsLicensed;
             ModeButtonVaVista.Enabled = dicomVaComponent.IsLicensed;
 
-            if ((dicomComponent.IsLicensed || dicomVaComponent.IsLicensed) && SYDAVIAPreferences.PatientAdministration.DEXcom)
+            if ((dicomComponent.IsLicensed || dicomVaComponent.IsLicensed) && DEXISPreferences.PatientAdministration.DEXcom)
             {
-                ModeButtonVaVista.Checked = dicomVaComponent.IsLicensed && SYDAVIAPreferences.DicomPacs.Vista;
+                ModeButtonVaVista.Checked = dicomVaComponent.IsLicensed && DEXISPreferences.DicomPacs.Vista;
                 // VA takes precedence: DICOM is checked only if VA was not, so at most one mode is
                 // selected.
                 ModeButtonDicom.Checked = dicomComponent.IsLicensed && !ModeButtonVaVista.Checked;
@@ -163,10 +163,10 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
 
             // When neither component is licensed any longer the stored DEXcom flag is cleared
             // right away, even before the user saves.
-            if (!dicomComponent.IsLicensed && !dicomVaComponent.IsLicensed && SYDAVIAPreferences.PatientAdministration.DEXcom)
+            if (!dicomComponent.IsLicensed && !dicomVaComponent.IsLicensed && DEXISPreferences.PatientAdministration.DEXcom)
             {
                 //If both components expired, set DEXcom variable to false
-                SYDAVIAPreferences.PatientAdministration.DEXcom = false;
+                DEXISPreferences.PatientAdministration.DEXcom = false;
             }
         }
 
@@ -357,7 +357,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
             var file = new StreamWriter(targetFile, false);
             try
             {
-                file.WriteLine(Properties.Resources.GeneralPanel_WriteSysinfoDataToFile_Practice + SYDAVIAPreferences.PatientAdministration.PracticeName + "  " + SYDAVIAPreferences.PatientAdministration.PracticePhoneNumber);
+                file.WriteLine(Properties.Resources.GeneralPanel_WriteSysinfoDataToFile_Practice + DEXISPreferences.PatientAdministration.PracticeName + "  " + DEXISPreferences.PatientAdministration.PracticePhoneNumber);
                 file.WriteLine(Properties.Resources.GeneralPanel_WriteSysinfoDataToFile_Date + DateTime.Now.ToShortDateString());
                 file.WriteLine(Properties.Resources.GeneralPanel_WriteSysinfoDataToFile_Workstation + Environment.MachineName);
 
@@ -403,7 +403,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
                     file.WriteLine("{0,-22}{1}", setting.Key + ":", setting.Value);
                 }
 
-                file.WriteLine(Properties.Resources.GeneralPanel_WriteSysinfoDataToFile_Folders_software_in_0_data_in_1, stylesheetFolder, SYDAVIAPreferences.Data.DataDirectory);
+                file.WriteLine(Properties.Resources.GeneralPanel_WriteSysinfoDataToFile_Folders_software_in_0_data_in_1, stylesheetFolder, DEXISPreferences.Data.DataDirectory);
                 file.WriteLine(Properties.Resources.GeneralPanel_WriteSysinfoDataToFile_Data_0__patients, DexBusinessObjects.DexPatient.GetPatientCount(true));
                 file.WriteLine(Properties.Resources.GeneralPanel_WriteSysinfoDataToFile_0_intra_oral_X_rays_1_pans_2_color_pictures, xrayCount, saveImageCount, tempImageCount);
                 file.Close();

@@ -1,4 +1,4 @@
-namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
+namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.PreferencePanels
 {
 	partial class SYDAVIAPanel
 	{
@@ -59,7 +59,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
 			this._labelDEXimageBackgroundColor = new System.Windows.Forms.Label();
 			this._labelInitials = new System.Windows.Forms.Label();
 			this._maskedTextBoxInitials = new System.Windows.Forms.MaskedTextBox();
-			this.PreferencePanelsHelp = new RalraTra.Unified_Core.SYDAVIASpecific.Help.PDFHelpProvider();
+			this.PreferencePanelsHelp = new RalraTra.Unified_Core.DEXISSpecific.Help.PDFHelpProvider();
 			this._buttonResetOverview = new System.Windows.Forms.Button();
 			this.toolTip = new System.Windows.Forms.ToolTip(this.components);
 			this.panelContainer.SuspendLayout();
@@ -626,7 +626,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
 		private System.Windows.Forms.Button _buttonDEXrayBackgroundColor;
 		private System.Windows.Forms.MaskedTextBox _maskedTextBoxInitials;
 		private System.Windows.Forms.Label _labelInitials;
-		private SYDAVIASpecific.Help.PDFHelpProvider PreferencePanelsHelp;
+		private DEXISSpecific.Help.PDFHelpProvider PreferencePanelsHelp;
 		private System.Windows.Forms.ToolTip toolTip;
 		private System.Windows.Forms.Button _buttonResetOverview;
 	}

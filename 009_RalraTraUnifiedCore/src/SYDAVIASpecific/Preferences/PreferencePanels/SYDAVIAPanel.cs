@@ -3,11 +3,11 @@ using System.Windows.Forms;
 using System.Diagnostics.CodeAnalysis;
 
 using RalraTra.Unified_Core.Properties;
-using RalraTra.Unified_Core.SYDAVIASpecific.Help;
-using RalraTra.Unified_Core.SYDAVIASpecific.Preferences;
-using RalraTra.Unified_Core.SYDAVIASpecific.Preferences.IniSections;
+using RalraTra.Unified_Core.DEXISSpecific.Help;
+using RalraTra.Unified_Core.DEXISSpecific.Preferences;
+using RalraTra.Unified_Core.DEXISSpecific.Preferences.IniSections;
 
-namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
+namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.PreferencePanels
 {
 	/// <summary>
 	///   This is the SYDAVIA preference panel, built on the
@@ -35,11 +35,11 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
 			base.LoadSettingsInternal();
 
 			// set the ini-file settings
-			checkBoxSinglePatientOnScreen.Checked = SYDAVIAPreferences.SYDAVIA.SinglePatientOnScreen;
+			checkBoxSinglePatientOnScreen.Checked = DEXISPreferences.DEXIS.SinglePatientOnScreen;
 
-			checkBoxNavigator.Checked = SYDAVIAPreferences.SYDAVIA.UseNavigator;
+			checkBoxNavigator.Checked = DEXISPreferences.DEXIS.UseNavigator;
 
-			switch (SYDAVIAPreferences.SYDAVIA.ImageFormat)
+			switch (DEXISPreferences.DEXIS.ImageFormat)
 			{
 			case DataLayer.FileFormat.Dicom: radioButtonDICOM.Checked = true; break;
 			case DataLayer.FileFormat.Tif: radioButtonTIFF.Checked = true; break;
@@ -51,30 +51,30 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
 
 			// The size spin boxes have a minimum of 5. A stored value below that throws instead of
 			// being clamped.
-			numericUpDownIntraoralGraySize.Value = SYDAVIAPreferences.SYDAVIA.IntraoralGraySize;
-			numericUpDownExtraoralGraySize.Value = SYDAVIAPreferences.SYDAVIA.ExtraoralGraySize;
-			numericUpDownIntraoralColorSize.Value = SYDAVIAPreferences.SYDAVIA.IntraoralColorSize;
-			numericUpDownExtraoralColorSize.Value = SYDAVIAPreferences.SYDAVIA.ExtraoralColorSize;
+			numericUpDownIntraoralGraySize.Value = DEXISPreferences.DEXIS.IntraoralGraySize;
+			numericUpDownExtraoralGraySize.Value = DEXISPreferences.DEXIS.ExtraoralGraySize;
+			numericUpDownIntraoralColorSize.Value = DEXISPreferences.DEXIS.IntraoralColorSize;
+			numericUpDownExtraoralColorSize.Value = DEXISPreferences.DEXIS.ExtraoralColorSize;
 
 			// These spin boxes accept 0 to 9999. Values outside that range throw.
-			_numericUpDownHideImagesExceeding.Value = SYDAVIAPreferences.SYDAVIA.MaximumDexImageThumbnails;
-			_numericUpDownHideMoviesExceeding.Value = SYDAVIAPreferences.SYDAVIA.MaximumDexMovieThumbnails;
+			_numericUpDownHideImagesExceeding.Value = DEXISPreferences.DEXIS.MaximumDexImageThumbnails;
+			_numericUpDownHideMoviesExceeding.Value = DEXISPreferences.DEXIS.MaximumDexMovieThumbnails;
 
-			checkBoxFiveAnteriorFMX.Checked = SYDAVIAPreferences.SYDAVIA.FiveAnteriorFMX;
-			_checkBoxFlippedView.Checked = SYDAVIAPreferences.SYDAVIA.FlippedView;
+			checkBoxFiveAnteriorFMX.Checked = DEXISPreferences.DEXIS.FiveAnteriorFMX;
+			_checkBoxFlippedView.Checked = DEXISPreferences.DEXIS.FlippedView;
 
 			// A stored ShownBitewingSeries of 0 means no limit, so the checkbox is unchecked.
 			// Checking it fires CheckBox_CheckedChanged, which also enables or disables the spin
 			// box.
-			checkBoxLimitShownBWSeries.Checked = SYDAVIAPreferences.SYDAVIA.ShownBitewingSeries != 0;
+			checkBoxLimitShownBWSeries.Checked = DEXISPreferences.DEXIS.ShownBitewingSeries != 0;
 			// The spin box range is 0 to 9, so a stored value above 9 makes NumericUpDown throw
 			// ArgumentOutOfRangeException.
-			numericUpDownShownBWSeries.Value = SYDAVIAPreferences.SYDAVIA.ShownBitewingSeries;
+			numericUpDownShownBWSeries.Value = DEXISPreferences.DEXIS.ShownBitewingSeries;
 
-			_buttonDEXrayBackgroundColor.BackColor = SYDAVIAPreferences.SYDAVIA.DEXrayBackgroundColor;
-			_buttonDEXimageBackgroundColor.BackColor = SYDAVIAPreferences.SYDAVIA.DEXimageBackgroundColor;
+			_buttonDEXrayBackgroundColor.BackColor = DEXISPreferences.DEXIS.DEXrayBackgroundColor;
+			_buttonDEXimageBackgroundColor.BackColor = DEXISPreferences.DEXIS.DEXimageBackgroundColor;
 
-			_maskedTextBoxInitials.Text = SYDAVIAPreferences.SYDAVIA.Initials;
+			_maskedTextBoxInitials.Text = DEXISPreferences.DEXIS.Initials;
 
 			// The control assignments above raise change events. While _loading is still set, the
 			// handlers skip OnIsDirty, so loading does not mark the panel dirty. Clearing the flag
@@ -92,14 +92,14 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
 
 			// Each default is unboxed with a cast, so the default's runtime type must match
 			// exactly. For example, a boxed long here would throw InvalidCastException.
-			checkBoxSinglePatientOnScreen.Checked = (bool)SYDAVIAPreferences.GetSettingsDefault
-				(typeof(SYDAVIASection), "SinglePatientOnScreen");
+			checkBoxSinglePatientOnScreen.Checked = (bool)DEXISPreferences.GetSettingsDefault
+				(typeof(DEXISSection), "SinglePatientOnScreen");
 
-			checkBoxNavigator.Checked = (bool)SYDAVIAPreferences.GetSettingsDefault
-				(typeof(SYDAVIASection), "UseNavigator");
+			checkBoxNavigator.Checked = (bool)DEXISPreferences.GetSettingsDefault
+				(typeof(DEXISSection), "UseNavigator");
 
-			switch ((DataLayer.FileFormat)SYDAVIAPreferences.GetSettingsDefault
-				(typeof(SYDAVIASection), "ImageFormat"))
+			switch ((DataLayer.FileFormat)DEXISPreferences.GetSettingsDefault
+				(typeof(DEXISSection), "ImageFormat"))
 			{
 			case DataLayer.FileFormat.Dicom: radioButtonDICOM.Checked = true; break;
 
@@ -111,46 +111,46 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
 			default: radioButtonSYDAVIA.Checked = true; break;
 			}
 
-			numericUpDownIntraoralGraySize.Value = (int)SYDAVIAPreferences.GetSettingsDefault
-				(typeof(SYDAVIASection), "IntraoralGraySize");
+			numericUpDownIntraoralGraySize.Value = (int)DEXISPreferences.GetSettingsDefault
+				(typeof(DEXISSection), "IntraoralGraySize");
 
-			numericUpDownExtraoralGraySize.Value = (int)SYDAVIAPreferences.GetSettingsDefault
-				(typeof(SYDAVIASection), "ExtraoralGraySize");
+			numericUpDownExtraoralGraySize.Value = (int)DEXISPreferences.GetSettingsDefault
+				(typeof(DEXISSection), "ExtraoralGraySize");
 
-			numericUpDownIntraoralColorSize.Value = (int)SYDAVIAPreferences.GetSettingsDefault
-				(typeof(SYDAVIASection), "IntraoralColorSize");
+			numericUpDownIntraoralColorSize.Value = (int)DEXISPreferences.GetSettingsDefault
+				(typeof(DEXISSection), "IntraoralColorSize");
 
-			numericUpDownExtraoralColorSize.Value = (int)SYDAVIAPreferences.GetSettingsDefault
-				(typeof(SYDAVIASection), "ExtraoralColorSize");
+			numericUpDownExtraoralColorSize.Value = (int)DEXISPreferences.GetSettingsDefault
+				(typeof(DEXISSection), "ExtraoralColorSize");
 
-			_numericUpDownHideImagesExceeding.Value = (int)SYDAVIAPreferences.GetSettingsDefault
-				(typeof(SYDAVIASection), "MaximumDexImageThumbnails");
-			_numericUpDownHideMoviesExceeding.Value = (int)SYDAVIAPreferences.GetSettingsDefault
-				(typeof(SYDAVIASection), "MaximumDexMovieThumbnails");
+			_numericUpDownHideImagesExceeding.Value = (int)DEXISPreferences.GetSettingsDefault
+				(typeof(DEXISSection), "MaximumDexImageThumbnails");
+			_numericUpDownHideMoviesExceeding.Value = (int)DEXISPreferences.GetSettingsDefault
+				(typeof(DEXISSection), "MaximumDexMovieThumbnails");
 
-			checkBoxFiveAnteriorFMX.Checked = (bool)SYDAVIAPreferences.GetSettingsDefault
-				(typeof(SYDAVIASection), "FiveAnteriorFMX");
+			checkBoxFiveAnteriorFMX.Checked = (bool)DEXISPreferences.GetSettingsDefault
+				(typeof(DEXISSection), "FiveAnteriorFMX");
 
-			_checkBoxFlippedView.Checked = (bool)SYDAVIAPreferences.GetSettingsDefault
-				(typeof(SYDAVIASection), "FlippedView");
+			_checkBoxFlippedView.Checked = (bool)DEXISPreferences.GetSettingsDefault
+				(typeof(DEXISSection), "FlippedView");
 
 			// The same default is read twice, once for the checkbox state and once for the count.
 			// A default of 0 leaves the limit off.
-			checkBoxLimitShownBWSeries.Checked = (int)SYDAVIAPreferences.GetSettingsDefault
-				(typeof(SYDAVIASection), "ShownBitewingSeries") != 0;
-			numericUpDownShownBWSeries.Value = (int)SYDAVIAPreferences.GetSettingsDefault
-				(typeof(SYDAVIASection), "ShownBitewingSeries");
+			checkBoxLimitShownBWSeries.Checked = (int)DEXISPreferences.GetSettingsDefault
+				(typeof(DEXISSection), "ShownBitewingSeries") != 0;
+			numericUpDownShownBWSeries.Value = (int)DEXISPreferences.GetSettingsDefault
+				(typeof(DEXISSection), "ShownBitewingSeries");
 
 			_buttonDEXrayBackgroundColor.BackColor =
-				(System.Drawing.Color)SYDAVIAPreferences.GetSettingsDefault
-				(typeof(SYDAVIASection), "DEXrayBackgroundColor");
+				(System.Drawing.Color)DEXISPreferences.GetSettingsDefault
+				(typeof(DEXISSection), "DEXrayBackgroundColor");
 
 			_buttonDEXimageBackgroundColor.BackColor =
-				(System.Drawing.Color)SYDAVIAPreferences.GetSettingsDefault
-				(typeof(SYDAVIASection), "DEXimageBackgroundColor");
+				(System.Drawing.Color)DEXISPreferences.GetSettingsDefault
+				(typeof(DEXISSection), "DEXimageBackgroundColor");
 
-			_maskedTextBoxInitials.Text = (string)SYDAVIAPreferences.GetSettingsDefault
-				(typeof(SYDAVIASection), "Initials");
+			_maskedTextBoxInitials.Text = (string)DEXISPreferences.GetSettingsDefault
+				(typeof(DEXISSection), "Initials");
 		}
 
 		/// <summary>
@@ -162,40 +162,40 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
 			// underlying PreferenceSettings object
 			base.SaveSettingsInternal();
 
-			SYDAVIAPreferences.SYDAVIA.SinglePatientOnScreen = checkBoxSinglePatientOnScreen.Checked;
+			DEXISPreferences.DEXIS.SinglePatientOnScreen = checkBoxSinglePatientOnScreen.Checked;
 
-			SYDAVIAPreferences.SYDAVIA.UseNavigator = checkBoxNavigator.Checked;
+			DEXISPreferences.DEXIS.UseNavigator = checkBoxNavigator.Checked;
 
 			// If no format button is checked, ImageFormat keeps its previous value.
 			if (radioButtonSYDAVIA.Checked)
-			{ SYDAVIAPreferences.SYDAVIA.ImageFormat = DataLayer.FileFormat.Dex; }
+			{ DEXISPreferences.DEXIS.ImageFormat = DataLayer.FileFormat.Dex; }
 			else if (radioButtonDICOM.Checked)
-			{ SYDAVIAPreferences.SYDAVIA.ImageFormat = DataLayer.FileFormat.Dicom; }
+			{ DEXISPreferences.DEXIS.ImageFormat = DataLayer.FileFormat.Dicom; }
 			else if (radioButtonTIFF.Checked)
-			{ SYDAVIAPreferences.SYDAVIA.ImageFormat = DataLayer.FileFormat.Tif; }
+			{ DEXISPreferences.DEXIS.ImageFormat = DataLayer.FileFormat.Tif; }
 
-			SYDAVIAPreferences.SYDAVIA.IntraoralGraySize = (int)numericUpDownIntraoralGraySize.Value;
-			SYDAVIAPreferences.SYDAVIA.ExtraoralGraySize = (int)numericUpDownExtraoralGraySize.Value;
-			SYDAVIAPreferences.SYDAVIA.IntraoralColorSize = (int)numericUpDownIntraoralColorSize.Value;
-			SYDAVIAPreferences.SYDAVIA.ExtraoralColorSize = (int)numericUpDownExtraoralColorSize.Value;
+			DEXISPreferences.DEXIS.IntraoralGraySize = (int)numericUpDownIntraoralGraySize.Value;
+			DEXISPreferences.DEXIS.ExtraoralGraySize = (int)numericUpDownExtraoralGraySize.Value;
+			DEXISPreferences.DEXIS.IntraoralColorSize = (int)numericUpDownIntraoralColorSize.Value;
+			DEXISPreferences.DEXIS.ExtraoralColorSize = (int)numericUpDownExtraoralColorSize.Value;
 
-			SYDAVIAPreferences.SYDAVIA.MaximumDexImageThumbnails = (int)_numericUpDownHideImagesExceeding.Value;
-			SYDAVIAPreferences.SYDAVIA.MaximumDexMovieThumbnails = (int)_numericUpDownHideMoviesExceeding.Value;
+			DEXISPreferences.DEXIS.MaximumDexImageThumbnails = (int)_numericUpDownHideImagesExceeding.Value;
+			DEXISPreferences.DEXIS.MaximumDexMovieThumbnails = (int)_numericUpDownHideMoviesExceeding.Value;
 
-			SYDAVIAPreferences.SYDAVIA.FiveAnteriorFMX = checkBoxFiveAnteriorFMX.Checked;
+			DEXISPreferences.DEXIS.FiveAnteriorFMX = checkBoxFiveAnteriorFMX.Checked;
 
-			SYDAVIAPreferences.SYDAVIA.FlippedView = _checkBoxFlippedView.Checked;
+			DEXISPreferences.DEXIS.FlippedView = _checkBoxFlippedView.Checked;
 
 			// When the limit box is unchecked, 0 is stored whatever the spin box shows, keeping 0
 			// as the "no limit" value that loading relies on.
-			SYDAVIAPreferences.SYDAVIA.ShownBitewingSeries = (checkBoxLimitShownBWSeries.Checked)
+			DEXISPreferences.DEXIS.ShownBitewingSeries = (checkBoxLimitShownBWSeries.Checked)
 				? (int)numericUpDownShownBWSeries.Value : 0;
 
-			SYDAVIAPreferences.SYDAVIA.DEXrayBackgroundColor = _buttonDEXrayBackgroundColor.BackColor;
+			DEXISPreferences.DEXIS.DEXrayBackgroundColor = _buttonDEXrayBackgroundColor.BackColor;
 
-			SYDAVIAPreferences.SYDAVIA.DEXimageBackgroundColor = _buttonDEXimageBackgroundColor.BackColor;
+			DEXISPreferences.DEXIS.DEXimageBackgroundColor = _buttonDEXimageBackgroundColor.BackColor;
 
-			SYDAVIAPreferences.SYDAVIA.Initials = _maskedTextBoxInitials.Text;
+			DEXISPreferences.DEXIS.Initials = _maskedTextBoxInitials.Text;
 		}
 
 		#endregion // PreferencePanelBase methods implementation
@@ -311,14 +311,14 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
 			// The three ratios are written straight into the preferences here, not through
 			// SaveSettingsInternal. The panel is not marked dirty, and the reset is not undone by
 			// cancelling the panel.
-			SYDAVIAPreferences.SYDAVIA.OverviewGrayColorRatio = (int)SYDAVIAPreferences.GetSettingsDefault
-				(typeof(SYDAVIASection), "OverviewGrayColorRatio");
+			DEXISPreferences.DEXIS.OverviewGrayColorRatio = (int)DEXISPreferences.GetSettingsDefault
+				(typeof(DEXISSection), "OverviewGrayColorRatio");
 
-			SYDAVIAPreferences.SYDAVIA.OverviewGrayGrayRatio = (int)SYDAVIAPreferences.GetSettingsDefault
-				(typeof(SYDAVIASection), "OverviewGrayGrayRatio");
+			DEXISPreferences.DEXIS.OverviewGrayGrayRatio = (int)DEXISPreferences.GetSettingsDefault
+				(typeof(DEXISSection), "OverviewGrayGrayRatio");
 
-			SYDAVIAPreferences.SYDAVIA.OverviewColorColorRatio = (int)SYDAVIAPreferences.GetSettingsDefault
-				(typeof(SYDAVIASection), "OverviewColorColorRatio");
+			DEXISPreferences.DEXIS.OverviewColorColorRatio = (int)DEXISPreferences.GetSettingsDefault
+				(typeof(DEXISSection), "OverviewColorColorRatio");
 
 			// Confirms the reset only after all three ratios have been written.
 			MessageBox.Show(this, Resources.StringOverviewPanelReset);

@@ -5,11 +5,11 @@ using System.Windows.Forms;
 
 using RalraTra.Unified_Device_Interface;
 using RalraTra.Unified_Core.Acquisition;
-using RalraTra.Unified_Core.SYDAVIASpecific.Preferences.Security;
+using RalraTra.Unified_Core.DEXISSpecific.Preferences.Security;
 using RalraTra.Unified_Core.Properties;
-using RalraTra.Unified_Core.SYDAVIASpecific.Preferences.IniSections;
+using RalraTra.Unified_Core.DEXISSpecific.Preferences.IniSections;
 
-namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
+namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.PreferencePanels
 {
 	public class VideoAcquisitionPanel : PreferencePanelBase
     {
@@ -83,19 +83,19 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
             PopulateFootswitchDeviceComboBox();
             // The enum value is used directly as the list position, so the enum order must match
             // the four designer items in comboBoxFootswitchType and comboBoxPrimaryButtonType.
-            comboBoxPrimaryButtonType.SelectedIndex = (int)SYDAVIAPreferences.VideoAcquisition.CameraButtonFootswitchType;
-            comboBoxFootswitchType.SelectedIndex = (int)SYDAVIAPreferences.VideoAcquisition.FootswitchType;
-            checkBoxDeafultToMotionVideo.Checked = SYDAVIAPreferences.VideoAcquisition.DefaultToMotionVideo;
-            checkBoxAllowVideoUpsizing.Checked = SYDAVIAPreferences.VideoAcquisition.AllowVideoUpsizing;
-            checkBoxUseVMR9Rendering.Checked = SYDAVIAPreferences.VideoAcquisition.UseVMR9Rendering;
-            checkBoxIgnoreStillPin.Checked = SYDAVIAPreferences.VideoAcquisition.IgnoreStillPin;
-            checkBoxUseCapturePinForPreview.Checked = SYDAVIAPreferences.VideoAcquisition.UseCapturePinForPreview;
-            checkBoxIgnoreHolsterEvents.Checked = SYDAVIAPreferences.VideoAcquisition.IgnoreHolsterEvents;
-            textBoxVideoFolder.Text = SYDAVIAPreferences.VideoAcquisition.VideoFolder;
+            comboBoxPrimaryButtonType.SelectedIndex = (int)DEXISPreferences.VideoAcquisition.CameraButtonFootswitchType;
+            comboBoxFootswitchType.SelectedIndex = (int)DEXISPreferences.VideoAcquisition.FootswitchType;
+            checkBoxDeafultToMotionVideo.Checked = DEXISPreferences.VideoAcquisition.DefaultToMotionVideo;
+            checkBoxAllowVideoUpsizing.Checked = DEXISPreferences.VideoAcquisition.AllowVideoUpsizing;
+            checkBoxUseVMR9Rendering.Checked = DEXISPreferences.VideoAcquisition.UseVMR9Rendering;
+            checkBoxIgnoreStillPin.Checked = DEXISPreferences.VideoAcquisition.IgnoreStillPin;
+            checkBoxUseCapturePinForPreview.Checked = DEXISPreferences.VideoAcquisition.UseCapturePinForPreview;
+            checkBoxIgnoreHolsterEvents.Checked = DEXISPreferences.VideoAcquisition.IgnoreHolsterEvents;
+            textBoxVideoFolder.Text = DEXISPreferences.VideoAcquisition.VideoFolder;
 
             // This must run after the lists are filled. It overrides any plugin match made while
             // populating, because the simulation flag is stored apart from the plugin.
-            if (SYDAVIAPreferences.VideoAcquisition.UseVideoSimulation)
+            if (DEXISPreferences.VideoAcquisition.UseVideoSimulation)
                 comboBoxPrimaryDevice.SelectedIndex = comboBoxPrimaryDevice.Items.Count - 1;
 
             // Until here the change handlers skip OnIsDirty, so filling the controls from stored
@@ -112,23 +112,23 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
             comboBoxPrimaryDevice.SelectedIndex = 0;
             comboBoxSecondaryDevice.SelectedIndex = 0;
             comboBoxFootswitchDevice.SelectedIndex = 0;
-            comboBoxPrimaryButtonType.SelectedIndex = (int)SYDAVIAPreferences.GetSettingsDefault
+            comboBoxPrimaryButtonType.SelectedIndex = (int)DEXISPreferences.GetSettingsDefault
                 (typeof(VideoAcquisitionSection), "CameraButtonFootswitchType");
-            comboBoxFootswitchType.SelectedIndex = (int)SYDAVIAPreferences.GetSettingsDefault
+            comboBoxFootswitchType.SelectedIndex = (int)DEXISPreferences.GetSettingsDefault
                 (typeof(VideoAcquisitionSection), "FootswitchType");
-            checkBoxDeafultToMotionVideo.Checked = (bool)SYDAVIAPreferences.GetSettingsDefault
+            checkBoxDeafultToMotionVideo.Checked = (bool)DEXISPreferences.GetSettingsDefault
                 (typeof(VideoAcquisitionSection), "DefaultToMotionVideo");
-            checkBoxAllowVideoUpsizing.Checked = (bool)SYDAVIAPreferences.GetSettingsDefault
+            checkBoxAllowVideoUpsizing.Checked = (bool)DEXISPreferences.GetSettingsDefault
                 (typeof(VideoAcquisitionSection), "AllowVideoUpsizing");
-            checkBoxUseVMR9Rendering.Checked = (bool)SYDAVIAPreferences.GetSettingsDefault
+            checkBoxUseVMR9Rendering.Checked = (bool)DEXISPreferences.GetSettingsDefault
                 (typeof(VideoAcquisitionSection), "UseVMR9Rendering");
-            checkBoxIgnoreStillPin.Checked = (bool)SYDAVIAPreferences.GetSettingsDefault
+            checkBoxIgnoreStillPin.Checked = (bool)DEXISPreferences.GetSettingsDefault
                 (typeof(VideoAcquisitionSection), "IgnoreStillPin");
-            checkBoxUseCapturePinForPreview.Checked = (bool)SYDAVIAPreferences.GetSettingsDefault
+            checkBoxUseCapturePinForPreview.Checked = (bool)DEXISPreferences.GetSettingsDefault
                 (typeof(VideoAcquisitionSection), "UseCapturePinForPreview");
-            checkBoxIgnoreHolsterEvents.Checked = (bool)SYDAVIAPreferences.GetSettingsDefault
+            checkBoxIgnoreHolsterEvents.Checked = (bool)DEXISPreferences.GetSettingsDefault
                 (typeof(VideoAcquisitionSection), "IgnoreHolsterEvents");
-            textBoxVideoFolder.Text = (string)SYDAVIAPreferences.GetSettingsDefault
+            textBoxVideoFolder.Text = (string)DEXISPreferences.GetSettingsDefault
                 (typeof(VideoAcquisitionSection), "VideoFolder");
         }
 
@@ -138,25 +138,25 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
 
             // SelectedIndex is never -1 here, because populating forces index 0 when nothing
             // matched. A missing key would throw KeyNotFoundException.
-            SYDAVIAPreferences.VideoAcquisition.PrimaryVideoPlugin
+            DEXISPreferences.VideoAcquisition.PrimaryVideoPlugin
                 = _videoDeviceDictionary[comboBoxPrimaryDevice.SelectedIndex];
-            SYDAVIAPreferences.VideoAcquisition.SecondaryVideoPlugin
+            DEXISPreferences.VideoAcquisition.SecondaryVideoPlugin
                 = _videoDeviceDictionary[comboBoxSecondaryDevice.SelectedIndex];
-            SYDAVIAPreferences.VideoAcquisition.FootswitchPlugin
+            DEXISPreferences.VideoAcquisition.FootswitchPlugin
                 = _footswitchDeviceDictionary[comboBoxFootswitchDevice.SelectedIndex];
-            SYDAVIAPreferences.VideoAcquisition.CameraButtonFootswitchType
+            DEXISPreferences.VideoAcquisition.CameraButtonFootswitchType
                 = (FootswitchType)comboBoxPrimaryButtonType.SelectedIndex;
-            SYDAVIAPreferences.VideoAcquisition.FootswitchType = (FootswitchType)comboBoxFootswitchType.SelectedIndex;
-            SYDAVIAPreferences.VideoAcquisition.DefaultToMotionVideo = checkBoxDeafultToMotionVideo.Checked;
-            SYDAVIAPreferences.VideoAcquisition.AllowVideoUpsizing = checkBoxAllowVideoUpsizing.Checked;
-            SYDAVIAPreferences.VideoAcquisition.UseVMR9Rendering = checkBoxUseVMR9Rendering.Checked;
-            SYDAVIAPreferences.VideoAcquisition.IgnoreStillPin = checkBoxIgnoreStillPin.Checked;
-            SYDAVIAPreferences.VideoAcquisition.UseCapturePinForPreview = checkBoxUseCapturePinForPreview.Checked;
-            SYDAVIAPreferences.VideoAcquisition.IgnoreHolsterEvents = checkBoxIgnoreHolsterEvents.Checked;
-            SYDAVIAPreferences.VideoAcquisition.VideoFolder = textBoxVideoFolder.Text;
+            DEXISPreferences.VideoAcquisition.FootswitchType = (FootswitchType)comboBoxFootswitchType.SelectedIndex;
+            DEXISPreferences.VideoAcquisition.DefaultToMotionVideo = checkBoxDeafultToMotionVideo.Checked;
+            DEXISPreferences.VideoAcquisition.AllowVideoUpsizing = checkBoxAllowVideoUpsizing.Checked;
+            DEXISPreferences.VideoAcquisition.UseVMR9Rendering = checkBoxUseVMR9Rendering.Checked;
+            DEXISPreferences.VideoAcquisition.IgnoreStillPin = checkBoxIgnoreStillPin.Checked;
+            DEXISPreferences.VideoAcquisition.UseCapturePinForPreview = checkBoxUseCapturePinForPreview.Checked;
+            DEXISPreferences.VideoAcquisition.IgnoreHolsterEvents = checkBoxIgnoreHolsterEvents.Checked;
+            DEXISPreferences.VideoAcquisition.VideoFolder = textBoxVideoFolder.Text;
             // Simulation is saved only as this flag. The primary plugin stored above for that
             // index is Empty.
-            SYDAVIAPreferences.VideoAcquisition.UseVideoSimulation = (comboBoxPrimaryDevice.SelectedIndex
+            DEXISPreferences.VideoAcquisition.UseVideoSimulation = (comboBoxPrimaryDevice.SelectedIndex
                 == comboBoxPrimaryDevice.Items.Count - 1);
         }
         #endregion
@@ -177,9 +177,9 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
                 comboBoxPrimaryDevice.Items.Add(pluginInformation.Name);
                 comboBoxSecondaryDevice.Items.Add(pluginInformation.Name);
                 _videoDeviceDictionary.Add(comboBoxPrimaryDevice.Items.Count - 1, pluginInformation);
-                if (pluginInformation == SYDAVIAPreferences.VideoAcquisition.PrimaryVideoPlugin)
+                if (pluginInformation == DEXISPreferences.VideoAcquisition.PrimaryVideoPlugin)
                     comboBoxPrimaryDevice.SelectedIndex = comboBoxPrimaryDevice.Items.Count - 1;
-                if (pluginInformation == SYDAVIAPreferences.VideoAcquisition.SecondaryVideoPlugin)
+                if (pluginInformation == DEXISPreferences.VideoAcquisition.SecondaryVideoPlugin)
                     comboBoxSecondaryDevice.SelectedIndex = comboBoxSecondaryDevice.Items.Count - 1;
             }
 
@@ -210,7 +210,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
             {
                 comboBoxFootswitchDevice.Items.Add(pluginInformation.Name);
                 _footswitchDeviceDictionary.Add(comboBoxFootswitchDevice.Items.Count - 1, pluginInformation);
-                if (pluginInformation == SYDAVIAPreferences.VideoAcquisition.FootswitchPlugin)
+                if (pluginInformation == DEXISPreferences.VideoAcquisition.FootswitchPlugin)
                     comboBoxFootswitchDevice.SelectedIndex = comboBoxFootswitchDevice.Items.Count - 1;
             }
 
@@ -383,7 +383,7 @@ namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.PreferencePanels
             this.buttonBrowse = new System.Windows.Forms.Button();
             this.labelVideoFolder = new System.Windows.Forms.Label();
             this.textBoxVideoFolder = new System.Windows.Forms.TextBox();
-            this.PreferencePanelsHelp = new RalraTra.Unified_Core.SYDAVIASpecific.Help.PDFHelpProvider();
+            this.PreferencePanelsHelp = new RalraTra.Unified_Core.DEXISSpecific.Help.PDFHelpProvider();
             this.comboBoxPrimaryButtonType = new System.Windows.Forms.ComboBox();
             this.labelPrimaryButtonType = new System.Windows.Forms.Label();
             this.comboBoxSecondaryDevice = new System.Windows.Forms.ComboBox();

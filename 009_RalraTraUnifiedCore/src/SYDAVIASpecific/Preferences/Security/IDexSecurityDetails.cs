@@ -1,6 +1,6 @@
 using System;
 
-namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.Security
+namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.Security
 {
     /// <summary>
     /// Encapsulates the various ways the security preferences can be accessed in one place.

@@ -1,6 +1,6 @@
 using System;
 
-namespace RalraTra.Unified_Core.SYDAVIASpecific.Preferences.Security
+namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.Security
 {
     /// <summary>
     /// A command guarded by a security policy; Enforce decides which of the two actions applies.

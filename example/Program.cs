@@ -1,0 +1,35 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using RalraTra.Unified_Core.DEXISSpecific.Preferences;
+
+namespace Example
+{
+    /// <summary>
+    /// Does the host program's part for the libraries: the settings files and the culture, then
+    /// the main window. Optional argument: a folder for DEXIS.ini and DEXIS_User.ini (by default
+    /// the program data and local application data folders).
+    /// </summary>
+    internal static class Program
+    {
+        [STAThread]
+        private static void Main(string[] args)
+        {
+            if (args.Length > 0)
+                DEXISPreferences.InitializeIniFilePaths(Path.Combine(args[0], "DEXIS.ini"), Path.Combine(args[0], "DEXIS_User.ini"));
+            else
+                DEXISPreferences.InitializeIniFilePaths();
+            // A data directory the first time: a Data folder beside the settings.
+            if (string.IsNullOrEmpty(DEXISPreferences.Data.DataDirectory))
+            {
+                var dataDirectory = Path.Combine(Path.GetDirectoryName(DEXISPreferences.ApplicationIniFile), "Data");
+                Directory.CreateDirectory(dataDirectory);
+                DEXISPreferences.Data.DataDirectory = dataDirectory;
+            }
+            DEXISPreferences.SetCulture();
+
+            Application.EnableVisualStyles();
+            Application.Run(new MainForm());
+        }
+    }
+}
