@@ -5,7 +5,6 @@ namespace RalraTra.BusinessObjects
     using System.Windows.Interop;
 
     using RalraTra.DataLayer;
-    using RalraTra.Dicom.Bang;
     using RalraTra.Dicom.Dcmtk;
 
     public static class WPFImageDecoderBase

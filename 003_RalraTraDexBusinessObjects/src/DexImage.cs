@@ -128,11 +128,11 @@ namespace RalraTra.DexBusinessObjects {
             set { _image.Settings.SetDouble("RawGamma", value); }
         }
         public bool IsVerified {
-            // Only Success counts as verified; NotPopulated and every failure status give false.
+            // Only Verified counts as verified; HashNotPresent and every failure status give false.
             get {
                 var status = VerifyImage();
-                return status != RalraTra.BusinessObjects.SecurityStatus.NotPopulated &&
-                       status == RalraTra.BusinessObjects.SecurityStatus.Success;
+                return status != RalraTra.BusinessObjects.SecurityStatus.HashNotPresent &&
+                       status == RalraTra.BusinessObjects.SecurityStatus.Verified;
             }
         }
         public static System.Collections.Generic.IEnumerable<DexImage> GetAllImages() {

@@ -6,7 +6,6 @@ namespace RalraTra.DexBusinessObjects
     using System.Text;
     using RalraTra.BusinessObjects;
     using RalraTra.DataLayer;
-    using Logging;
 
     public class DexSeries
     {
