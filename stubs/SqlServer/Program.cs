@@ -74,7 +74,8 @@ namespace SqlServerStandIn
             string path = PathOf(name);
             if (path == null) throw new SqlError(3701, "Cannot drop the database '" + name + "', because it does not exist or you do not have permission.");
             lock (_attached) _attached.Remove(name);
-            if (path.StartsWith(Dir, StringComparison.Ordinal)) File.Delete(path);
+            if (path.StartsWith(Dir, StringComparison.Ordinal))
+                foreach (string suffix in new[] { "", "-wal", "-shm" }) File.Delete(path + suffix);
         }
 
         public void Attach(string name, string file)
