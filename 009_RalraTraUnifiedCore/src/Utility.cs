@@ -1035,7 +1035,7 @@ namespace RalraTra.Unified_Core
             return PointsToRectangle(pts[0], pts[1]);
         }
 
-        public static float Distance(PointF p1, PointF p2)
+        public static float Distance(this PointF p1, PointF p2)
         {
             float w = p2.X - p1.X;
             float h = p2.Y - p1.Y;

@@ -311,10 +311,10 @@ namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.IniSections
         /// File format to save Responsum images to.
         /// </summary>
         [UserScopedSetting()]
-        [DefaultSettingValue("DEXIS")]
+        [DefaultSettingValue("Dex")]
         public FileFormat ImageFormat
         {
-            // The default "DEXIS" must match a member of FileFormat by name.
+            // The default "Dex" must match a member of FileFormat by name.
             get { return (FileFormat)ReadIniValue("ImageFormat"); }
             set { WriteIniValue("ImageFormat", value); }
         }
