@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using DentrixConverter.Conversion;
 using DentrixConverter.DataProvider;
 using DentrixConverter.Misc;
-using RalraTra.Unified_Core.SYDAVIASpecific.Preferences;
+using RalraTra.Unified_Core.DEXISSpecific.Preferences;
 
 namespace DentrixConverter
 {
@@ -393,14 +393,14 @@ namespace DentrixConverter
             // If the delete throws, DentrixExists keeps its value.
             try
             {
-                string dataPath = System.IO.Path.Combine(Properties.Settings.Default.SYDAVIAPath, "ConvertDxImage.dat");
+                string dataPath = System.IO.Path.Combine(Properties.Settings.Default.DEXISPath, "ConvertDxImage.dat");
 
                 if (System.IO.File.Exists(dataPath))
                 {
                     System.IO.File.Delete(dataPath);
                 }
 
-                SYDAVIAPreferences.PatientAdministration.DentrixExists = false;
+                DEXISPreferences.PatientAdministration.DentrixExists = false;
             }
             catch (Exception ex)
             {
@@ -516,7 +516,7 @@ namespace DentrixConverter
 					DentrixMoviePath = Properties.Settings.Default.MoviesPath,
                     DentrixAudioPath = Properties.Settings.Default.AudioPath,
                     DentrixNotePath = Properties.Settings.Default.NotesPath,
-					SydaviaDataPath = Properties.Settings.Default.SYDAVIAPath,
+					SydaviaDataPath = Properties.Settings.Default.DEXISPath,
 					ImportAllImages = Properties.Settings.Default.ImportAllImages,
 					ImportFromDate = Properties.Settings.Default.ImportFromDate,
 					ImportToDate = Properties.Settings.Default.ImportToDate,
@@ -572,10 +572,10 @@ namespace DentrixConverter
 		{
 			// The global handle is reset to IntPtr.Zero after closing, so a second click does not
 			// close it again.
-			if (IntPtr.Zero != Global._mSydaviaDb)
+			if (IntPtr.Zero != Global._mDexisDb)
 			{
-				NativeMethods.XdbClose(Global._mSydaviaDb);
-				Global._mSydaviaDb = IntPtr.Zero;
+				NativeMethods.XdbClose(Global._mDexisDb);
+				Global._mDexisDb = IntPtr.Zero;
 			}
 		}
 	}

@@ -101,6 +101,16 @@ namespace DentrixConverter
         /// </summary>
         public int MissingImagesCount { get; private set; }
 
+        /// <summary>
+        /// Gets the number of missing patients in that session
+        /// </summary>
+        public int MissingPatientCount { get; private set; }
+
+        /// <summary>
+        /// Gets the number of images that failed to import in that session
+        /// </summary>
+        public int FailedImportImagesCount { get; private set; }
+
         private string SessionFolder
         {
             get

@@ -35,7 +35,7 @@ namespace DentrixConverter {
       get {
         var toothNumber = -1;
 
-        if (_toothNumberingScheme == ToothNumberingSchemeEnum.US) {
+        if (_toothNumberingScheme == ToothNumberingSchemeEnum.UnitedStates) {
           int i;
           if (int.TryParse(_toothNumber, out i)) {
             // Each US quadrant maps to a two-digit number; for example 1 gives 18, 9 gives 21, 17

@@ -89,6 +89,7 @@ namespace DentrixConverter.Conversion
             _dentrixMoviesPath = settings.DentrixMoviePath;
             _dentrixAudioAnnotationsPath = settings.DentrixAudioPath;
             _dentrixNotesPath = settings.DentrixNotePath;
+            _dexisPath = settings.SydaviaDataPath;
             _fromDate = settings.ImportFromDate;
             _toDate = settings.ImportToDate;
             _addAllImages = settings.ImportAllImages;
@@ -587,7 +588,7 @@ namespace DentrixConverter.Conversion
             return !skip;
         }
 
-        private string GetPatientAddErrorMessage(NewPatientService patientService)
+        private string GetPatientAddErrorMessage(IEditablePatientService patientService)
         {
             return string.Format("Add patient failed:  FirstName: {0} LastName:{1} ExternalId:{2} Reason: {3}", patientService.Patient.FirstName, patientService.Patient.LastName, patientService.Patient.ExternalID, Environment.NewLine);
         }
@@ -603,15 +604,15 @@ namespace DentrixConverter.Conversion
             return DateTime.TryParse(birthday, out output) ? (DateTime?) output : null;
         }
 
-        private SexEnum GetGender(DexisGenderType gender)
+        private SexEnum GetGender(SydaviaGenderType gender)
         {
             switch (gender)
             {
-                case DexisGenderType.Unknown:
+                case SydaviaGenderType.Unknown:
                     return SexEnum.Unspecified;
-                case DexisGenderType.Male:
+                case SydaviaGenderType.Male:
                     return SexEnum.Male;
-                case DexisGenderType.Female:
+                case SydaviaGenderType.Female:
                     return SexEnum.Female;
                 default:
                     throw new ArgumentOutOfRangeException("gender");
@@ -693,9 +694,9 @@ namespace DentrixConverter.Conversion
                                 // Photos keep the orientation left in the struct.
                                 if (_dentrixUsesFlippedViewMode)
                                 {
-                                    if(stImgParam._nImgType==(int)DexisImageType.IntraoralXray || stImgParam._nImgType==(int)DexisImageType.ExtraoralXray)
+                                    if(stImgParam._nImgType==(int)SydaviaImageType.IntraoralXray || stImgParam._nImgType==(int)SydaviaImageType.ExtraoralXray)
                                     {
-                                       stImgParam._nOrientataion = (int)DataProvider.DexisImageOrientation.FlippedLeftToRight;
+                                       stImgParam._nOrientataion = (int)SydaviaOrientation.Flip;
                                     }
                                 }
 
@@ -821,52 +822,52 @@ namespace DentrixConverter.Conversion
             }
         }
 
-        private DexisImageType GetImageCategory(DentrixImageType dentrixImageType, Bitmap bitmap, int dexTeeth)
+        private SydaviaImageType GetImageCategory(DentrixImageType dentrixImageType, Bitmap bitmap, int dexTeeth)
         {
             // IntraoralXray is the default for any Dentrix type not listed in the switch.
-            var dexImageType = DexisImageType.IntraoralXray;
+            var dexImageType = SydaviaImageType.IntraoralXray;
 
             switch (dentrixImageType)
             {
                 case DentrixImageType.IntraOral:
-                    dexImageType = DexisImageType.IntraoralPhoto;
+                    dexImageType = SydaviaImageType.IntraoralPhoto;
                     break;
                 case DentrixImageType.Cosmetic:
-                    dexImageType = DexisImageType.ExtraoralPhoto;
+                    dexImageType = SydaviaImageType.ExtraoralPhoto;
                     break;
                 case DentrixImageType.NonExamXray:
-                    dexImageType = DexisImageType.IntraoralXray;
+                    dexImageType = SydaviaImageType.IntraoralXray;
                     break;
                 case DentrixImageType.ExamTemplateXray:
-                    dexImageType = DexisImageType.IntraoralXray;
+                    dexImageType = SydaviaImageType.IntraoralXray;
                     break;
                 case DentrixImageType.PhotoId:
-                    dexImageType = DexisImageType.ExtraoralPhoto;
+                    dexImageType = SydaviaImageType.ExtraoralPhoto;
                     break;
                 case DentrixImageType.Other:
-                    dexImageType = DexisImageType.ExtraoralPhoto;
+                    dexImageType = SydaviaImageType.ExtraoralPhoto;
                     break;
                 case DentrixImageType.ExamXray:
-                    dexImageType = DexisImageType.IntraoralXray;
+                    dexImageType = SydaviaImageType.IntraoralXray;
                     break;
                 case DentrixImageType.Unassigned:
-                    dexImageType = DexisImageType.IntraoralXray;
+                    dexImageType = SydaviaImageType.IntraoralXray;
                     break;
                 case DentrixImageType.Movie:
-                    dexImageType = DexisImageType.IntraoralPhoto;
+                    dexImageType = SydaviaImageType.IntraoralPhoto;
                     break;
             }
 
             // An intraoral X-ray with no tooth (0 or -1) and either side over 2000 pixels is
             // reclassified as extraoral. For example, a 2400x1200 untoothed X-ray becomes
             // ExtraoralXray.
-            if (dexImageType == DexisImageType.IntraoralXray)
+            if (dexImageType == SydaviaImageType.IntraoralXray)
             {
                 if (dexTeeth == -1 || dexTeeth == 0)
                 {
                     if (bitmap.Width > 2000 || bitmap.Height > 2000)
                     {
-                        dexImageType = DexisImageType.ExtraoralXray;
+                        dexImageType = SydaviaImageType.ExtraoralXray;
                     }
                 }
             }
@@ -1040,16 +1041,16 @@ namespace DentrixConverter.Conversion
             }
             switch (imageinfo._nImgType)
             {
-                case (int)DexisImageType.IntraoralXray:
+                case (int)SydaviaImageType.IntraoralXray:
                     dexisType = "IntraoralXray";
                     break;
-                case (int)DexisImageType.ExtraoralXray:
+                case (int)SydaviaImageType.ExtraoralXray:
                     dexisType = "ExtraoralXray";
                     break;
-                case (int)DexisImageType.IntraoralPhoto:
+                case (int)SydaviaImageType.IntraoralPhoto:
                     dexisType = "IntraoralPhoto";
                     break;
-                case (int)DexisImageType.ExtraoralPhoto:
+                case (int)SydaviaImageType.ExtraoralPhoto:
                     dexisType = "ExtraoralPhoto";
                     break;
                 default:

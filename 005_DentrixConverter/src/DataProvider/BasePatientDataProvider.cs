@@ -286,7 +286,7 @@ namespace DentrixConverter.DataProvider
           }
 
           // if we get ""SQL_Latin..."" in the STR1 - this is US numbering sceeme
-          ToothNumberingScheme = toothScheme == "SQL_Latin1_General_CP1_CI_AS" ? ToothNumberingSchemeEnum.US : ToothNumberingSchemeEnum.Universal;
+          ToothNumberingScheme = toothScheme == "SQL_Latin1_General_CP1_CI_AS" ? ToothNumberingSchemeEnum.UnitedStates : ToothNumberingSchemeEnum.International;
         }
       }
     }

@@ -147,6 +147,15 @@ namespace DentrixConverter.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to .
+        /// </summary>
+        internal static string StringConversionCompleteWithErrors {
+            get {
+                return ResourceManager.GetString("StringConversionCompleteWithErrors", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to The connection to the target server could not be established.
         ///Please verify the server settings and try again.
         /// </summary>

@@ -24,7 +24,7 @@ namespace DentrixConverter.DataProvider.DataObject
         /// </summary>
         public String Birthday { get; set; }
 
-        public Conversion.DexisGenderType Gender { get; set; }
+        public Conversion.SydaviaGenderType Gender { get; set; }
 
         public String SocialSecurityNumber { get; set; }
 
