@@ -1,6 +1,7 @@
-// Build scaffold, not part of the project's code: the annotation colour table of DIOViewer
-// (copied unchanged from src/DIOViewer.11.cs and src/DIOViewer.8.cs) that the annotations use, so
-// that the imaging core builds before the viewer does. Delete this file when src/DIOViewer*.cs
+// Build scaffold, not part of the project's code: the annotation colour table, WhitenValues and
+// Rotate3DModes of DIOViewer (copied unchanged from src/DIOViewer.11.cs and src/DIOViewer.8.cs)
+// that the annotations and RasterOperations use, so that the imaging core builds before the
+// viewer does. Delete this file when src/DIOViewer*.cs
 // enter the build (the compiler then reports these members as defined twice).
 using System.Drawing;
 using System.Windows.Forms;
@@ -9,6 +10,41 @@ namespace RalraTra.Unified_Core
 {
     public partial class DIOViewer : UserControl
     {
+        public enum Rotate3DModes { None, Rotate3DN, Rotate3DS, Rotate3DE, Rotate3DW, Rotate3DCenter}
+        /// <summary>
+        /// A field added here must also be added to Copy and Reset, or undo snapshots and resets
+        /// will miss it.
+        /// </summary>
+        public class WhitenValues
+        {
+            public int WhiteValue = 0;
+            public int WhitePlusBlueValue = 0;
+            public int WhitePluseBlueMinusRedValue = 0;
+            public int YellowValue = 0;
+            public int RedValue = 0;
+            public int BlueValue = 0;
+
+            public WhitenValues Copy()
+            {
+                WhitenValues copy = new WhitenValues();
+                copy.WhiteValue = WhiteValue;
+                copy.WhitePlusBlueValue = WhitePlusBlueValue;
+                copy.WhitePluseBlueMinusRedValue = WhitePluseBlueMinusRedValue;
+                copy.YellowValue = YellowValue;
+                copy.RedValue = RedValue;
+                copy.BlueValue = BlueValue;
+                return copy;
+            }
+            public void Reset()
+            {
+                WhiteValue = 0;
+                WhitePlusBlueValue = 0;
+                WhitePluseBlueMinusRedValue = 0;
+                YellowValue = 0;
+                RedValue = 0;
+                BlueValue = 0;
+            }
+        }
         public static readonly Color[] SydaviaAnnotationColors = new Color[]
         {
             Color.FromArgb(0, 0, 0),

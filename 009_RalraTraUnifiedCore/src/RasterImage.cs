@@ -7,7 +7,6 @@ using Leadtools;
 using Leadtools.Codecs;
 using Leadtools.ImageProcessing;
 using Leadtools.ImageProcessing.Color;
-using Leadtools.ImageProcessing.Effects;
 using RalraTra.DexBusinessObjects;
 using RalraTra.Unified_Core.DEXISSpecific;
 using RalraTra.Unified_Core.Properties;

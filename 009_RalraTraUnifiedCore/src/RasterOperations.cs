@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 
-using DIOViewer;
+using static RalraTra.Unified_Core.DIOViewer;
 using RalraTra.Unified_Core.Properties;
 
 namespace RalraTra.Unified_Core

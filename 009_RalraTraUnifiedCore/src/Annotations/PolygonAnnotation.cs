@@ -184,7 +184,7 @@ namespace RalraTra.Unified_Core.Annotations
 
         public string Serialize()
         {
-            int colorIndex = DIOViewer.GetDexisAnnotationColorIndex(_foregroundColor);
+            int colorIndex = DIOViewer.GetSydaviaAnnotationColorIndex(_foregroundColor);
 
             // A colour that is not in the palette is saved as index 4, so it reads back as that
             // palette entry.
@@ -238,7 +238,7 @@ namespace RalraTra.Unified_Core.Annotations
                 // The first value is the color
                 // the second value is the pen size
                 // the rest are point values
-                ForegroundColor = DIOViewer.DexisAnnotationColors[int.Parse(values[0])];
+                ForegroundColor = DIOViewer.SydaviaAnnotationColors[int.Parse(values[0])];
                 PenSize = int.Parse(values[1]);
 
                 // Get only the points

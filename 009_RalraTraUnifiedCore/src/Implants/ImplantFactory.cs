@@ -95,7 +95,7 @@ namespace RalraTra.Unified_Core.Implants
         /// </summary>
         public ImplantFamily GetFamily(string dexisFamilyId)
         {
-            int index = _families.FindIndex(family => { return family.DexisFamilyId == dexisFamilyId; });
+            int index = _families.FindIndex(family => { return family.SydaviaFamilyId == dexisFamilyId; });
 
             return index < 0 ? null : _families[index];
         }

@@ -2,7 +2,6 @@ using System;
 using Color = System.Drawing.Color;
 using Size = System.Drawing.Size;
 using System.Drawing.Imaging;
-using RalraTra.Unified_Core.Imaging_Library;
 
 
 namespace RalraTra.Unified_Core.Implants

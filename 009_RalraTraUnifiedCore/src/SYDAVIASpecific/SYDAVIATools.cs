@@ -30,7 +30,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific
         public static void ApplyToolsToThumbnail(DexImage dexImage, DynamicImageObject dio, bool clearVu)
         {
             dio.RestoreImage();
-            dio.NormalizeImageForSYDAVIA();
+            dio.NormalizeImageForDEXIS();
 
             // Each case maps the stored orientation onto the pixels. Where mirror and rotate are
             // both used, they must stay in this order, because they do not commute.
@@ -85,14 +85,14 @@ namespace RalraTra.Unified_Core.DEXISSpecific
                     dio.ClearVuSimpleSmall();
             }
 
-            dio.LevelsTwoPoint(dexImage.SydaviaLx, dexImage.SydaviaLy,
-                dexImage.SydaviaUx, dexImage.SydaviaUy);
+            dio.LevelsTwoPoint(dexImage.DexisLx, dexImage.DexisLy,
+                dexImage.DexisUx, dexImage.DexisUy);
         }
 
         public static void ApplyToolsToImage(DexImage dexImage, DynamicImageObject dio, SYDAVIAFilter filter)
         {
             dio.RestoreImage();
-            dio.NormalizeImageForSYDAVIA();
+            dio.NormalizeImageForDEXIS();
 
             switch (dexImage.Orientation)
             {
@@ -162,8 +162,8 @@ namespace RalraTra.Unified_Core.DEXISSpecific
             // Must add now otherwise the filter applied will get undone.
             dio.AddUndo();
 
-            dio.LevelsTwoPoint(dexImage.SydaviaLx, dexImage.SydaviaLy,
-                dexImage.SydaviaUx, dexImage.SydaviaUy);
+            dio.LevelsTwoPoint(dexImage.DexisLx, dexImage.DexisLy,
+                dexImage.DexisUx, dexImage.DexisUy);
 
             // Colorize needs a grayscale image and runs after the levels, so it takes its input
             // from the levelled tones.
@@ -177,8 +177,8 @@ namespace RalraTra.Unified_Core.DEXISSpecific
         /// </summary>
         public static void PerformClearVu(DexImage dexImage, DynamicImageObject dio)
         {
-            byte black = dexImage.SydaviaCvBlack;
-            byte white = dexImage.SydaviaCvWhite;
+            byte black = dexImage.DexisCvBlack;
+            byte white = dexImage.DexisCvWhite;
 
             bool blackOrWhiteIsZero = (black == 0 || white == 0);
 
@@ -201,8 +201,8 @@ namespace RalraTra.Unified_Core.DEXISSpecific
             // The results are written back only when they were recomputed. Existing stored values
             // are passed in and left unchanged.
             if (!blackOrWhiteIsZero) return;
-            dexImage.SydaviaCvBlack = black;
-            dexImage.SydaviaCvWhite = white;
+            dexImage.DexisCvBlack = black;
+            dexImage.DexisCvWhite = white;
         }
 
         public static void PerformRotate90(DexImage dexImage, DynamicImageObject dio)
@@ -349,7 +349,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific
                 int black, white;
                 if (TryFindCrownPosition(dio.ProcessedImage, out findCrownPosition, out black, out white))
                 {
-                    dexImage.SydaviaCrownPosition = findCrownPosition;
+                    dexImage.DexisCrownPosition = findCrownPosition;
 
                     bool rotateFlip = false;
                     bool rotateFlipx = false;
@@ -388,7 +388,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific
                     // Positions not listed leave the image unrotated. Each step goes through
                     // PerformRotate90 or PerformRotate180, so the pixels and the stored
                     // orientation stay in step.
-                    switch (dexImage.SydaviaCrownPosition)
+                    switch (dexImage.DexisCrownPosition)
                     {
                         case "V0":
                             if (rotateFlip) PerformRotate180(dexImage, dio);
