@@ -35,7 +35,8 @@ namespace BusinessObjects.Tests
             string bin = Path.GetDirectoryName(typeof(Datastores).Assembly.Location);
             _server = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(bin, "SqlServer.exe") + "\" --port " + Port + " --data \"" + Path.Combine(Root, "sql") + "\"")
             { UseShellExecute = false, RedirectStandardOutput = true });
-            _server.StandardOutput.ReadLine();
+            var started = _server.StandardOutput.ReadLineAsync();
+            Assert.IsTrue(started.Wait(TimeSpan.FromSeconds(30)) && started.Result != null, "The SQL stand-in did not start.");
             Main = Create("Main");
             DexLayer.DefaultFactory = Main;
         }
@@ -52,7 +53,10 @@ namespace BusinessObjects.Tests
             return "Data Source=127.0.0.1," + Port + ";Initial Catalog=" + database + ";User ID=sa;Password=sa;Connect Timeout=5";
         }
 
-        /// <summary>A new, empty datastore made from the schema script that ships with 004.</summary>
+        /// <summary>
+        /// A new, empty datastore made from the schema script that ships with 004, reached the way
+        /// the program's DatastoreFactory reaches it: data.config in the data folder.
+        /// </summary>
         public static SQLDataAccessFactory Create(string name)
         {
             using (var connection = new SqlConnection(ConnectionString("master")))
@@ -66,12 +70,14 @@ namespace BusinessObjects.Tests
                 connection.Open();
                 new SqlCommand(script, connection).ExecuteNonQuery();
             }
-            string images = Path.Combine(Root, name);
-            Directory.CreateDirectory(images);
-            var factory = SQLDataAccessFactory.Connect(new SqlParams
-            {
-                ServerName = "127.0.0.1," + Port, InitialCatalog = name, UserId = "sa", PasswordClear = "sa", ImageRootDir = images
-            });
+            string dataDirectory = Path.Combine(Root, name);
+            Directory.CreateDirectory(dataDirectory);
+            string config = Path.Combine(dataDirectory, "data.config");
+            File.WriteAllText(config, new SqlParams { ServerName = "127.0.0.1," + Port, InitialCatalog = name, UserId = "sa", PasswordClear = "sa" }.ToXml());
+            var sqlParams = new SqlParams();
+            sqlParams.FromXml(File.ReadAllText(config));
+            sqlParams.ImageRootDir = dataDirectory;
+            var factory = SQLDataAccessFactory.Connect(sqlParams);
             factory.Verify();
             return factory;
         }

@@ -38,9 +38,10 @@ namespace BusinessObjects.Tests
             Assert.AreEqual(2, DexPatient.GetPatientCount(false));
             Assert.AreEqual(3, DexPatient.GetPatientCount(true));
 
-            var page = NarrowPatientBo.GetPatientsInRange(factory, true, 1, 2).Select(p => p.Name.LastName).ToArray();
+            var page = DexNarrowPatient.GetPatientsInRange(true, 1, 2).Select(p => p.LastName).ToArray();
             CollectionAssert.AreEqual(new[] { "Babbage", "Lovelace" }, page);
-            Assert.AreEqual(1, NarrowPatientBo.GetPatientIndexByExternalId(factory, true, "42"));
+            Assert.AreEqual(1, DexNarrowPatient.GetPatientIndexByExternalId(true, "42"));
+            Assert.AreEqual(0, DexNarrowPatient.GetPatientIndexByFullName(false, "babbageb"));
 
             using (var bob = DexPatient.GetPatientByExternalId("042", PersonAccessType.ReadWrite))
             {
