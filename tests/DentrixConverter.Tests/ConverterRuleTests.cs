@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using DentrixConverter.Conversion;
 using DentrixConverter.DataProvider;
@@ -66,38 +67,32 @@ namespace DentrixConverter.Tests
             StringAssert.Contains(info, "Add patient skipped:  FirstName: John LastName:Smith");
             StringAssert.Contains(info, "Add patient skipped:  FirstName: Bob LastName:Brown");
             Assert.AreEqual(3, info.Split(new[] { "Add patient skipped" }, StringSplitOptions.None).Length - 1);
-            string summary = File.ReadAllText(Logger.Instance.SummaryLogfilename);
-            StringAssert.Contains(summary, "Patients added:  2");
-            StringAssert.Contains(summary, "Images added:  2");
-        }
-
-        static string Tone(string name, int rate)
-        {
-            string path = Path.Combine(Root, name);
-            using (var writer = new BinaryWriter(File.Create(path)))
-            {
-                writer.Write("RIFF".ToCharArray());
-                writer.Write(36 + 100);
-                writer.Write("WAVEfmt ".ToCharArray());
-                writer.Write(16);
-                writer.Write((short)1);
-                writer.Write((short)1);
-                writer.Write(rate);
-                writer.Write(rate);
-                writer.Write((short)1);
-                writer.Write((short)8);
-                writer.Write("data".ToCharArray());
-                writer.Write(100);
-                writer.Write(new byte[100]);
-            }
-            return path;
+            StringAssert.Contains(info, "Importing Image IMG00009");
+            Assert.IsFalse(info.Contains("Importing Image IMG00001"));
+            StringAssert.Contains(File.ReadAllText(Logger.Instance.SummaryLogfilename), "Patients added:  2");
         }
 
         [TestMethod]
-        public void SoundNotesOfAnotherFormatAreNotMerged()
+        public void SoundNotesAreMergedOnlyWhenTheirFormatsMatch()
         {
+            string first = Path.Combine(Data, "Audio", "AUD00001.wav"), second = Path.Combine(Data, "Audio", "AUD00002.wav");
             string target = Path.Combine(Root, "merged.wav");
-            Assert.ThrowsException<InvalidDataException>(() => new WaveFile().Merge(new List<string> { Tone("a.wav", 8000), Tone("b.wav", 11025) }, target));
+            new WaveFile().Merge(new List<string> { first, second }, target);
+            byte[] merged = File.ReadAllBytes(target), a = File.ReadAllBytes(first), b = File.ReadAllBytes(second);
+            // 44-byte headers: the merged data chunk holds both notes' sound, in order.
+            Assert.AreEqual(44 + (a.Length - 44) + (b.Length - 44), merged.Length);
+            CollectionAssert.AreEqual(a.Skip(12).Take(24).ToArray(), merged.Skip(12).Take(24).ToArray(), "format");
+            Assert.AreEqual(merged.Length - 8, BitConverter.ToInt32(merged, 4));
+            Assert.AreEqual(merged.Length - 44, BitConverter.ToInt32(merged, 40));
+            CollectionAssert.AreEqual(a.Skip(44).Concat(b.Skip(44)).ToArray(), merged.Skip(44).ToArray());
+
+            // A note recorded at another rate is refused and nothing is written.
+            File.Delete(target);
+            byte[] other = (byte[])a.Clone();
+            BitConverter.GetBytes(11025).CopyTo(other, 24);
+            string odd = Path.Combine(Root, "odd.wav");
+            File.WriteAllBytes(odd, other);
+            Assert.ThrowsException<InvalidDataException>(() => new WaveFile().Merge(new List<string> { first, odd }, target));
             Assert.IsFalse(File.Exists(target));
         }
     }

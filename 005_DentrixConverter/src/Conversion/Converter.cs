@@ -14,7 +14,6 @@ using RalraTra.Unified_Core.Database;
 
 using DataRasterCodec = RalraTra.Unified_Core.RasterImage;
 using RalraTra.Unified_Core;
-using RalraTra.Unified_Core.Image_Processing;
 
 using Bitmap = RalraTra.DexBusinessObjects.DexBitmapBase;
 using System.Globalization;
