@@ -1,5 +1,7 @@
 using System;
+using System.Drawing;
 using System.Windows.Forms;
+using RalraTra.Unified_Core;
 using RalraTra.Unified_Core.DEXISSpecific.Preferences;
 using RalraTra.Unified_Core.DEXISSpecific.Preferences.PreferencePanels;
 
@@ -16,6 +18,9 @@ namespace Example
             Width = 640;
             Height = 400;
             var menu = new MenuStrip();
+            var file = new ToolStripMenuItem("&File");
+            file.DropDownItems.Add(new ToolStripMenuItem("&Open image...", null, (s, e) => OpenImage()) { Name = "OpenImage" });
+            menu.Items.Add(file);
             var tools = new ToolStripMenuItem("&Tools");
             tools.DropDownItems.Add(new ToolStripMenuItem("&Preferences...", null, (s, e) => ShowPreferences()) { Name = "Preferences" });
             menu.Items.Add(tools);
@@ -36,6 +41,43 @@ namespace Example
                 new DicomPacsPanel(),
                 new ComponentLicensingPanel(),
             };
+        }
+
+        /// <summary>
+        /// The image being shown, as the imaging core holds it.
+        /// </summary>
+        public DynamicImageObject Image { get; private set; }
+
+        /// <summary>
+        /// Opens a picture file (BMP, PNG, JPEG, GIF, TIFF) into a DynamicImageObject and shows it.
+        /// </summary>
+        public void OpenImage(string fileName)
+        {
+            using (var bitmap = new Bitmap(fileName))
+            {
+                var image = new DynamicImageObject(bitmap);
+                image.NormalizeImageForDEXIS();
+                if (_viewer == null)
+                {
+                    _viewer = new RasterImageViewer { Dock = DockStyle.Fill, BackColor = SystemColors.AppWorkspace };
+                    Controls.Add(_viewer);
+                    _viewer.BringToFront();
+                }
+                _viewer.Image = image.ProcessedImage;
+                if (Image != null) Image.Dispose();
+                Image = image;
+            }
+        }
+
+        private RasterImageViewer _viewer;
+
+        private void OpenImage()
+        {
+            using (var dialog = new OpenFileDialog { Filter = "Pictures|*.bmp;*.png;*.jpg;*.jpeg;*.gif;*.tif;*.tiff|All files|*.*" })
+            {
+                if (dialog.ShowDialog(this) == DialogResult.OK)
+                    OpenImage(dialog.FileName);
+            }
         }
 
         private void ShowPreferences()
