@@ -246,7 +246,7 @@ namespace RalraTra.DexBusinessObjects {
             }
         }
         public void SaveThumbnailImage(DexBitmapBase newImage) {
-            // Thumbnails are always written in the PngDentaurum format, whatever the format of the
+            // Thumbnails are always written in the Png format, whatever the format of the
             // main image.
             _image.SaveThumbnailImage(newImage.ToBitmapSource(), RalraTra.DataLayer.FileFormat.Png);
         }

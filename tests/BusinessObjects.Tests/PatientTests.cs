@@ -70,5 +70,15 @@ namespace BusinessObjects.Tests
             Assert.IsNull(DexPatient.GetPatientByID(adaId, PersonAccessType.None));
             Assert.AreEqual(2, DexPatient.GetAllPatients().Count());
         }
+
+        [TestMethod]
+        public void ExternalIdsAreNormalizedBeforeTheyAreStoredOrLookedUp()
+        {
+            Assert.AreEqual("42", DexPatient.GetNormalizedExternalId(" 00042 "));
+            Assert.AreEqual("0", DexPatient.GetNormalizedExternalId("000"));
+            Assert.AreEqual("000123", DexPatient.GetNormalizedExternalId("000123"));
+            Assert.AreEqual("AB_C_D", DexPatient.GetNormalizedExternalId("ab.c d"));
+            Assert.AreEqual(string.Empty, DexPatient.GetNormalizedExternalId(null));
+        }
     }
 }
