@@ -207,7 +207,7 @@ namespace RalraTra.Unified_Core
 
                 // Only suits graysacle images. 
                 if (dio.ProcessedImage.IsGray && clearVu)
-                    DEXISTools.PerformClearVu(dexImage, dio);
+                    SYDAVIATools.PerformClearVu(dexImage, dio);
 
                 // Handles the inverted bit differently from the legacy since we save out gray along with lx,ly,ux,uy for ODS.
                 dio.LevelsTwoPoint(dexImage.DexisLx, dexImage.DexisLy, dexImage.DexisUx, dexImage.DexisUy);
