@@ -88,13 +88,18 @@ namespace DentrixConverter.Tests
                 Find<TextBox>(form, "audioPathTextBox").Text = Path.Combine(Data, "Audio");
                 Find<TextBox>(form, "notesPathTextBox").Text = "";
                 Find<TextBox>(form, "dentrixDataPathTextBox").Text = Path.Combine(Data, "missing");
+                Find<RadioButton>(form, "RadioButtonDateRangeImages").Checked = true;
+                var from = Find<DateTimePicker>(form, "DatePickerFrom");
+                DateTime to = Find<DateTimePicker>(form, "DatePickerTo").Value;
+                from.Value = to;
                 var test = Find<Button>(form, "testButton");
                 List<string> shown = Answering(test.PerformClick);
                 Assert.AreEqual(1, shown.Count, string.Join("|", shown));
-                StringAssert.StartsWith(shown[0], "Error: " + Resources.StringInvalidDataPaths + Environment.NewLine + "Notes " + Environment.NewLine + "Data ");
+                Assert.AreEqual("Error: " + Resources.StringInvalidDataPaths + Environment.NewLine + "Notes " + Environment.NewLine + "Data " + Path.Combine(Data, "missing") + Environment.NewLine + "The \"from\" date must be earlier than the \"to\" date.", shown[0]);
 
                 Find<TextBox>(form, "notesPathTextBox").Text = Path.Combine(Data, "Notes");
                 Find<TextBox>(form, "dentrixDataPathTextBox").Text = Data;
+                from.Value = to.AddDays(-1);
                 CollectionAssert.AreEqual(new[] { "Message: " + Resources.StringSettingsVerifiedMessage }, Answering(test.PerformClick));
 
                 // Accepting asks the database SDK first; it refuses the access key.
