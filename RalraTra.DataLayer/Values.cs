@@ -76,6 +76,11 @@ namespace RalraTra.DataLayer
         public int Month { get { return _month; } }
         public int Day { get { return _day; } }
 
+        public string ToMmDdYyyyString()
+        {
+            return ToMmDdYyyyString(CultureInfo.CurrentCulture);
+        }
+
         public string ToMmDdYyyyString(CultureInfo culture)
         {
             return new DateTime(_year, _month, _day).ToString("MM/dd/yyyy", culture);

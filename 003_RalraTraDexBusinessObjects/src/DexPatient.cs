@@ -228,6 +228,11 @@ namespace RalraTra.DexBusinessObjects
             return patient == null ? null : new DexPatient(patient);
         }
 
+        public static DexPatient GetPatientByExternalId(string externalId)
+        {
+            return GetPatientByExternalId(externalId, PersonAccessType.None);
+        }
+
         public static void AddToDatastore(DexPatient newPatient)
         {
             // Must run before the record is added so a new patient never reaches the datastore

@@ -37,7 +37,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific {
             this.textBoxInitials = new System.Windows.Forms.TextBox();
             this.textBoxSuffix = new System.Windows.Forms.TextBox();
             this.textBoxPrefix = new System.Windows.Forms.TextBox();
-            this.rasterImageViewerLogo = new RalraTra.Unified_Core.DEXISSpecific.RasterImageViewer();
+            this.rasterImageViewerLogo = new RalraTra.Unified_Core.RasterImageViewer();
             this.buttonDeleteLogo = new System.Windows.Forms.Button();
             this.buttonAcquireLogo = new System.Windows.Forms.Button();
             this.textBoxLastName = new System.Windows.Forms.TextBox();

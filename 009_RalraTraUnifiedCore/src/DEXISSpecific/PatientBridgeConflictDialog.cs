@@ -1,13 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
+using RalraTra.DexBusinessObjects;
 using RalraTra.Unified_Core.Properties;
 using RalraTra.Unified_Core.PatientBridge;
 using RalraTra.Unified_Core.DEXISSpecific.Help;
 
 namespace RalraTra.Unified_Core.DEXISSpecific
 {
-    public partial class PatientBridgeConflictDialog : Form
+    public partial class PatientBridgeConflictDialog : Form, IPatientConflictResolver
     {
         private const string BridgeItemName = "bridge";
         private const string DatastoreItemName = "datastore";
@@ -27,6 +29,24 @@ namespace RalraTra.Unified_Core.DEXISSpecific
         {
             get { return ht; }
             set { ht = value; }
+        }
+
+        /// <summary>
+        /// Conflicts that all allow it are resolved to their proposed winners without asking;
+        /// otherwise the user picks the winners here. Cancel leaves the patient as it is.
+        /// </summary>
+        public void ResolveConflicts(IEnumerable<PatientBridgeConflictEntry> conflicts, DexPatient patient, PatientBridgeCommands patientBridge)
+        {
+            var entries = conflicts.ToArray();
+            if (entries.Length == 0) return;
+            if (!entries.All(entry => entry.AllowAutoResolve))
+            {
+                Conflicts = entries;
+                if (ShowDialog() != DialogResult.OK) return;
+            }
+            foreach (var entry in entries.Where(entry => entry.Resolved != null))
+                entry.Resolved();
+            patient.Update();
         }
 
         private void PatientBridgeConflictDialog_Load(object sender, EventArgs e)

@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Windows.Forms;
 
 using RalraTra.Logging_Core;
-using RalraTra.Unified_Core.DexisTransfer;
 using RalraTra.Unified_Core.InterProcessCommunication;
 using RalraTra.Unified_Core;
 

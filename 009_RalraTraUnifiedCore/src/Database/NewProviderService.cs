@@ -1,13 +1,14 @@
 using System;
 using RalraTra.DexBusinessObjects;
 using RalraTra.DataLayer;
+using RalraTra.Unified_Core.PatientBridge;
 using RalraTra.Unified_Core.Properties;
 
 namespace RalraTra.Unified_Core.Database {
     /// <summary>
     /// Editing service for a physician not yet stored; CommitChanges writes it as a new provider.
     /// </summary>
-    public class NewProviderService : BaseEditablePhysicianService, IEditablePhysicianService {
+    public class NewProviderService : BaseEditablePhysicianService, IEditablePhysicianService, INewDexProviderProvider {
         public NewProviderService() {
             PhysicianInternal = new Physician();
             Title = Resources.StringNewProvider;
@@ -37,6 +38,22 @@ namespace RalraTra.Unified_Core.Database {
             }
 
             return true;
+        }
+
+        /// <summary>
+        /// A provider that practice management names only by its id gets the id as its last name
+        /// too, so that it passes the last-name check and shows in the lists.
+        /// </summary>
+        public DexProvider CreateById(string id) {
+            PhysicianInternal.ExternalID = id;
+            PhysicianInternal.LastName = id;
+            return CommitChanges() ? DexProvider.GetProviderByID(PhysicianInternal.ID, PersonAccessType.None) : null;
+        }
+
+        public DexProvider CreateByName(string firstName, string lastName) {
+            PhysicianInternal.FirstName = firstName;
+            PhysicianInternal.LastName = lastName;
+            return CommitChanges() ? DexProvider.GetProviderByID(PhysicianInternal.ID, PersonAccessType.None) : null;
         }
 
         /// <summary>

@@ -1,12 +1,15 @@
 using System;
 using System.Windows.Forms;
+using RalraTra.DataLayer;
+using RalraTra.DexBusinessObjects;
+using RalraTra.Unified_Core.PatientBridge;
 
 namespace RalraTra.Unified_Core.Database 
 {
 	/// <summary>
 	/// Creates a blank Physician and writes it to the database as a new referrer record on commit.
 	/// </summary>
-	public class NewReferrerService : BaseEditablePhysicianService, IEditablePhysicianService, IDisposable 
+	public class NewReferrerService : BaseEditablePhysicianService, IEditablePhysicianService, IDisposable, INewDexReferrerProvider 
 	{
 		#region ctors
 		public NewReferrerService() 
@@ -53,6 +56,23 @@ namespace RalraTra.Unified_Core.Database
 			}
 
 			return true;
+		}
+
+		/// <summary>
+		/// A referrer named only by its id gets the id as its last name too, as providers do.
+		/// </summary>
+		public DexReferrer CreateById(string id)
+		{
+			PhysicianInternal.ExternalID = id;
+			PhysicianInternal.LastName = id;
+			return CommitChanges() ? DexReferrer.GetReferrerByID(PhysicianInternal.ID, PersonAccessType.None) : null;
+		}
+
+		public DexReferrer CreateByName(string firstName, string lastName)
+		{
+			PhysicianInternal.FirstName = firstName;
+			PhysicianInternal.LastName = lastName;
+			return CommitChanges() ? DexReferrer.GetReferrerByID(PhysicianInternal.ID, PersonAccessType.None) : null;
 		}
 
 		#region IDisposable Members

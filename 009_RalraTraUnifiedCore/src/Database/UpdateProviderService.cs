@@ -1,7 +1,6 @@
 using System;
 using RalraTra.DataLayer;
 using RalraTra.DexBusinessObjects;
-using RalraTra.Logging;
 
 namespace RalraTra.Unified_Core.Database
 {

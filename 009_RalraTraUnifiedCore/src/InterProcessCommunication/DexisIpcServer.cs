@@ -180,7 +180,7 @@ namespace RalraTra.Unified_Core.InterProcessCommunication
                 Server.ProcessMessage(message);
             }
 
-            public void ProcessSecondInstance(DexisSecondInstanceEventArgs commandLine)
+            public void ProcessSecondInstance(SydaviaSecondInstanceEventArgs commandLine)
             {
                 Server.ProcessSecondInstance(commandLine);
             }

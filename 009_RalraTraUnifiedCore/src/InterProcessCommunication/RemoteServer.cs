@@ -5,7 +5,7 @@ namespace RalraTra.Unified_Core.InterProcessCommunication
     public class RemoteServer
     {
         public event EventHandler<DexisMessageEventArgs> MessageReceived;
-        public event EventHandler<DexisSecondInstanceEventArgs> StartupSecondInstance;
+        public event EventHandler<SydaviaSecondInstanceEventArgs> StartupSecondInstance;
 
         /// <summary>
         /// The handler is read twice without a local copy, so it must not be unsubscribed from
@@ -21,7 +21,7 @@ namespace RalraTra.Unified_Core.InterProcessCommunication
             }
         }
 
-        public void ProcessSecondInstance(DexisSecondInstanceEventArgs commandLine)
+        public void ProcessSecondInstance(SydaviaSecondInstanceEventArgs commandLine)
         {
             if (null != StartupSecondInstance)
             {

@@ -15,13 +15,13 @@ namespace RalraTra.Unified_Core.InterProcessCommunication
         /// <param name="server">The target server</param>
         /// <param name="callbackInstanceId">The SYDAVIA instance Id if specifying a callback server.</param>
         /// <param name="message">The message to be sent</param>
-        public static void SendMessage(SydaviaIpcServer.ServerName server, string callbackInstanceId, SydaviaIpcServer.Message message)
+        public static void SendMessage(DexisIpcServer.ServerName server, string callbackInstanceId, DexisIpcServer.Message message)
         {
             // Failures such as no running server are swallowed and written to debug output only,
             // so callers get no signal that delivery failed.
             try
             {
-                GetRemoteService(server, callbackInstanceId).ProcessMessage(new SydaviaMessageEventArgs(message));
+                GetRemoteService(server, callbackInstanceId).ProcessMessage(new DexisMessageEventArgs(message));
             }
             catch (Exception ex)
             {
@@ -29,7 +29,7 @@ namespace RalraTra.Unified_Core.InterProcessCommunication
             }
         }
 
-        public static void SendSecondInstanceNotice(SydaviaIpcServer.ServerName server, string[] commandLine)
+        public static void SendSecondInstanceNotice(DexisIpcServer.ServerName server, string[] commandLine)
         {
             // Errors are swallowed here too; a second launch cannot tell whether the primary
             // instance received its command line.
@@ -49,15 +49,15 @@ namespace RalraTra.Unified_Core.InterProcessCommunication
         /// <param name="server">The target server</param>
         /// <param name="instanceId">The instance ID of the callback server</param>
         /// <returns>The service to use for callbacks</returns>
-        private static SydaviaIpcServer.RemoteMessageService GetRemoteService(SydaviaIpcServer.ServerName server, string instanceId)
+        private static DexisIpcServer.RemoteMessageService GetRemoteService(DexisIpcServer.ServerName server, string instanceId)
         {
             // A null instanceId concatenates as nothing, so second-instance notices go to the bare
             // server name while callbacks append the instance id.
-            string serverName = SydaviaIpcServer.LocalServerName(server) + instanceId;
-            string remoteUri = string.Format("ipc://{0}{1}/{2}{3}", "SYDAVIARemote-", serverName, "SYDAVIA-RemoteStringPasser-", serverName);
+            string serverName = DexisIpcServer.LocalServerName(server) + instanceId;
+            string remoteUri = string.Format("ipc://{0}{1}/{2}{3}", "DEXISRemote-", serverName, "DEXIS-RemoteStringPasser-", serverName);
             // Activator.GetObject only builds a proxy without contacting the server, so a missing
             // server surfaces on the first method call instead.
-            return (SydaviaIpcServer.RemoteMessageService)Activator.GetObject(typeof(SydaviaIpcServer.RemoteMessageService), remoteUri);
+            return (DexisIpcServer.RemoteMessageService)Activator.GetObject(typeof(DexisIpcServer.RemoteMessageService), remoteUri);
         }
 
     }

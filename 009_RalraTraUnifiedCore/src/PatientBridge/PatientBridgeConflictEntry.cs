@@ -2,6 +2,25 @@
 
    namespace RalraTra.Unified_Core.PatientBridge
    {
+      /// <summary>
+      /// One difference between the bridge and the datastore, or a problem that stops the launch
+      /// (UnRecoverable). Resolved applies the chosen value to the patient.
+      /// </summary>
+      public class PatientBridgeConflictEntry
+      {
+         public string Title { get; set; }
+         public string Description { get; set; }
+         public string ResolutionAction { get; set; }
+         public bool UnRecoverable { get; set; }
+         public bool AllowAutoResolve { get; set; }
+         public ConflictWinnerEnum Winner { get; set; }
+         public Action Resolved { get; set; }
+
+         public virtual string BridgeValueText => null;
+         public virtual string DatastoreValueText => null;
+         public virtual string ResolvedValueText => null;
+      }
+
       public class PatientBridgeConflictEntry<T> : PatientBridgeConflictEntry
       {
          public T BridgeValue { get; set; }

@@ -4,7 +4,7 @@ using RalraTra.DataLayer;
 using RalraTra.DexBusinessObjects;
 using RalraTra.Logging_Core;
 using RalraTra.Unified_Core.DEXISSpecific;
-using RalraTra.Unified_Core.InterProcessCommunication.DexisIpcServer;
+using static RalraTra.Unified_Core.InterProcessCommunication.DexisIpcServer;
 
 namespace RalraTra.Unified_Core.PatientBridge
 {

@@ -16,7 +16,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific
     {
         #region Member Variables
 
-        public global::Leadtools.RasterImage Image = null;
+        public RasterImage Image = null;
 
         private System.Windows.Forms.Label labelSex;
         private System.Windows.Forms.MaskedTextBox maskedTextBoxSocialSecurityNumber;
@@ -161,7 +161,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific
         /// </summary>
         private void PictureAcquisitionDialog_ImageSelected(object sender, PictureAcquisitionDialog.ImageSelectedEventArgs e)
         {
-            Image = new global::Leadtools.RasterImage(e.Image);
+            Image = new RasterImage(e.Image);
         }
 
         private void ButtonOkClick(object sender, EventArgs e)
@@ -260,7 +260,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific
                     break;
 
                 case EditablePatientServiceResult.PatientReadonly:
-                    MessageBox.Show(this, string.Format(Resources.StringSydaviaPatientReadOnlyMessage, PatientService.Patient.Owner), Resources.StringSydaviaPatientReadOnlyTitle);
+                    MessageBox.Show(this, string.Format(Resources.StringDexisPatientReadOnlyMessage, PatientService.Patient.Owner), Resources.StringDexisPatientReadOnlyTitle);
                     break;
 
                 case EditablePatientServiceResult.MergePatientFailed:
@@ -321,7 +321,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific
             // editable. CommitChanges reports PatientReadonly if the user tries to save.
             if (PatientService.Patient.ReadOnly)
             {
-                MessageBox.Show(new Form { TopMost = true }, string.Format(Resources.StringSydaviaPatientReadOnlyMessage, PatientService.Patient.Owner), Resources.StringSydaviaPatientReadOnlyTitle);
+                MessageBox.Show(new Form { TopMost = true }, string.Format(Resources.StringDexisPatientReadOnlyMessage, PatientService.Patient.Owner), Resources.StringDexisPatientReadOnlyTitle);
             }
 
             textBoxPatientID.Text = PatientService.Patient.ExternalID;
@@ -347,7 +347,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific
             // being chosen, this same image is saved again.
             if (PatientService.Patient.PatientImageExists)
             {
-                Image = new global::Leadtools.RasterImage(PatientService.Patient.LoadPatientImage());
+                Image = new RasterImage(PatientService.Patient.LoadPatientImage());
             }
 
             PopulateProviderReferrerCombos();

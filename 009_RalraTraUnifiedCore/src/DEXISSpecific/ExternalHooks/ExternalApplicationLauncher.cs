@@ -9,7 +9,6 @@ using RalraTra.DataLayer;
 using RalraTra.DexBusinessObjects;
 using RalraTra.DexBusinessObjects.ImageEditing;
 using RalraTra.Unified_Core.Database;
-using RalraTra.Unified_Core.DEXISSpecific.AuditTrail;
 using RalraTra.Unified_Core.DEXISSpecific.Preferences;
 using RalraTra.Unified_Core.DEXISSpecific.Preferences.ComponentLicensing;
 using RalraTra.Unified_Core.DEXISSpecific.Preferences.IniSections;
