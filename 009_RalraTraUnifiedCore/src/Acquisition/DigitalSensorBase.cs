@@ -1,6 +1,5 @@
 using System;
 
-using RalraTra.Dex_Exceptions;
 using RalraTra.Unified_Core.Properties;
 using RalraTra.Unified_Device_Interface;
 using RalraTra.Unified_Device_Interface.v1;
@@ -78,6 +77,68 @@ namespace RalraTra.Unified_Core.Acquisition
                     }
                 }
                 return configuration;
+            }
+        }
+
+        /// <summary>
+        /// Like DeviceSupportsConfiguration: false plus an Error event when no plug-in is loaded or
+        /// the plug-in throws; false when the plug-in does not implement IMultipleModes.
+        /// </summary>
+        public bool DeviceSupportsMultipleModes
+        {
+            get
+            {
+                var multipleModes = false;
+                if (State == DeviceState.NoDevice)
+                    OnError(new Exception(Resources.StringCheckForMultipleModeSupport));
+                else
+                {
+                    try
+                    {
+                        lock (ObjectLock)
+                        {
+                            var modes = DigitalSensor as IMultipleModes;
+                            multipleModes = modes != null && modes.SupportsMultipleModes;
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        multipleModes = false;
+                        OnError(ex);
+                    }
+                }
+                return multipleModes;
+            }
+        }
+
+        /// <summary>
+        /// Only valid on an opened device; otherwise, or when the plug-in throws, an empty list
+        /// plus an Error event.
+        /// </summary>
+        public string[] AvailableDeviceModes
+        {
+            get
+            {
+                var modes = new string[0];
+                if (State != DeviceState.DeviceOpened)
+                    OnError(new Exception(Resources.StringCanOnlyGetModeOnAnOpenDvice));
+                else
+                {
+                    try
+                    {
+                        lock (ObjectLock)
+                        {
+                            var multipleModes = DigitalSensor as IMultipleModes;
+                            if (multipleModes != null)
+                                modes = multipleModes.AvailableModes;
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        OnError(ex);
+                    }
+                }
+                return modes;
             }
         }
 
