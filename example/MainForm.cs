@@ -24,6 +24,7 @@ namespace Example
             var tools = new ToolStripMenuItem("&Tools");
             tools.DropDownItems.Add(new ToolStripMenuItem("&Preferences...", null, (s, e) => ShowPreferences()) { Name = "Preferences" });
             menu.Items.Add(tools);
+            Host.AddMenus(menu, this);
             MainMenuStrip = menu;
             Controls.Add(menu);
         }

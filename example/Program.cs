@@ -28,8 +28,14 @@ namespace Example
             }
             DEXISPreferences.SetCulture();
 
+            // A later start hands its command line (the bridge's, after the settings folder) to the first.
+            if (Host.HandOverToFirstInstance(args))
+                return;
+
             Application.EnableVisualStyles();
-            Application.Run(new MainForm());
+            var mainForm = new MainForm();
+            Host.Start(mainForm, args);
+            Application.Run(mainForm);
         }
     }
 }

@@ -1,0 +1,194 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using RalraTra.DataLayer;
+using RalraTra.DexBusinessObjects;
+using RalraTra.Unified_Core;
+using RalraTra.Unified_Core.Database;
+using RalraTra.Unified_Core.DEXISSpecific;
+using RalraTra.Unified_Core.DEXISSpecific.Preferences;
+using RalraTra.Unified_Core.InterProcessCommunication;
+using RalraTra.Unified_Core.PatientBridge;
+using RalraTra.Unified_Core.Printing;
+
+namespace Example
+{
+    /// <summary>
+    /// The host program's part for the services and dialogs: the datastore that data.config in
+    /// the data folder names, one instance that takes the command lines of later starts over IPC,
+    /// and the patient bridge. After the settings folder the command line is the bridge's, as
+    /// practice management passes it: "@bridgefile [mode]", "patientId mode" or "-P id -F first
+    /// -L last ...".
+    /// </summary>
+    public static class Host
+    {
+        /// <summary>
+        /// Registers this start as the first instance; a later start hands its command line to
+        /// the first and returns true, and then ends.
+        /// </summary>
+        public static bool HandOverToFirstInstance(string[] args)
+        {
+            bool secondInstance = false;
+            DexisIpcServer.RegisterServer(DexisIpcServer.ServerName.DexisStandalone, DexisIpcServer.RemoteServerType.Primary, () => secondInstance = true);
+            if (secondInstance)
+                SydaviaIpcClient.SendSecondInstanceNotice(DexisIpcServer.ServerName.DexisStandalone, args);
+            return secondInstance;
+        }
+
+        /// <summary>
+        /// Runs the bridge of this start's command line and of each later start's.
+        /// </summary>
+        public static void Start(Form mainForm, string[] args)
+        {
+            DexisIpcServer.Server.StartupSecondInstance += (s, e) => mainForm.BeginInvoke((Action)(() =>
+            {
+                mainForm.Activate();
+                RunBridge(mainForm, e.CommandLine);
+            }));
+            if (args.Length > 1)
+                mainForm.Shown += (s, e) => RunBridge(mainForm, args);
+        }
+
+        /// <summary>
+        /// Connects to the datastore once; false (after saying why) when it cannot.
+        /// </summary>
+        public static bool Connect(IWin32Window owner)
+        {
+            if (!DexLayer.IsntConfigured) return true;
+            try
+            {
+                DexLayer.DefaultFactory = new DatastoreFactory().Create();
+                return true;
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(owner, ex.Message, "Datastore");
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// The last bridge session, for the window's title.
+        /// </summary>
+        public static PatientBridgeSession Session { get; private set; }
+
+        private static void RunBridge(Form mainForm, string[] commandLine)
+        {
+            if (commandLine == null || commandLine.Length < 2 || !Connect(mainForm)) return;
+            try
+            {
+                using (var resolver = new PatientBridgeConflictDialog())
+                    Session = StartBridge(commandLine, resolver);
+                mainForm.Text = "Example - " + Session.Patient.FullName + " (" + Session.Patient.ExternalID + ")";
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(mainForm, ex.Message, "Patient bridge");
+            }
+        }
+
+        /// <summary>
+        /// Parses the bridge command line (element 0 is not a parameter), finds or creates the
+        /// dentist, the referrer and the patient, has the conflicts between the bridge and the
+        /// datastore resolved, and starts the session.
+        /// </summary>
+        public static PatientBridgeSession StartBridge(string[] commandLine, IPatientConflictResolver resolver)
+        {
+            var parameters = PatientBridgeCommands.Parse(commandLine, new SimpleFileLoader());
+            if (!parameters.IsValid)
+                throw new ArgumentException(string.Join(Environment.NewLine, parameters.Errors));
+
+            DexProvider provider = string.IsNullOrEmpty(parameters.Dentist) ? null
+                : DexProvider.GetProviderByExternalID(parameters.Dentist) ?? new NewProviderService().CreateById(parameters.Dentist);
+            DexReferrer referrer = string.IsNullOrEmpty(parameters.ReferringDentist) ? null
+                : DexReferrer.GetReferrerByExternalID(parameters.ReferringDentist) ?? new NewReferrerService().CreateById(parameters.ReferringDentist);
+
+            var patient = DexPatient.GetPatientByExternalId(parameters.PatientId, PersonAccessType.ReadWrite);
+            if (patient == null)
+            {
+                patient = new NewPatientService(false).CreateNewPatient(parameters.FirstName, parameters.LastName, parameters.MiddleName,
+                    PatientBridgeValueConverter.GetGenderFrom(parameters.Gender), PatientBridgeValueConverter.GetDateTimeFrom(parameters.DateOfBirth),
+                    PatientBridgeValueConverter.GetPatientIdFrom(parameters.PatientId), provider == null ? (int?)null : provider.ID,
+                    referrer == null ? (int?)null : referrer.ID, PatientBridgeValueConverter.GetSocialFrom(parameters.SocialSecurity));
+                if (patient == null)
+                    throw new InvalidOperationException(RalraTra.Unified_Core.Properties.Resources.StringNewPatientFailed);
+            }
+            else
+            {
+                using (var patientProvider = patient.ProviderID.HasValue ? DexProvider.GetProviderByID(patient.ProviderID.Value, PersonAccessType.None) : null)
+                using (var patientReferrer = patient.ReferrerID.HasValue ? DexReferrer.GetReferrerByID(patient.ReferrerID.Value, PersonAccessType.None) : null)
+                {
+                    var finder = new PatientBridgeConflictFinder(parameters, patient, provider, referrer, patientProvider, patientReferrer);
+                    resolver.ResolveConflicts(finder.PatientBridgeConflicts, patient, parameters);
+                }
+            }
+
+            var session = new PatientBridgeSession(patient, parameters, provider, referrer,
+                parameters.DexisLaunchMode ?? SYDAVIALaunchMode.IntraoralGray, DexisIpcServer.RemoteServerType.Primary);
+            session.Start();
+            return session;
+        }
+
+        /// <summary>
+        /// The menus of the services and dialogs.
+        /// </summary>
+        public static void AddMenus(MenuStrip menu, Form owner)
+        {
+            var people = new ToolStripMenuItem("P&eople");
+            people.DropDownItems.Add(new ToolStripMenuItem("New &referrer...", null, (s, e) => EditReferrer(owner, false)) { Name = "NewReferrer" });
+            people.DropDownItems.Add(new ToolStripMenuItem("&Edit first referrer...", null, (s, e) => EditReferrer(owner, true)) { Name = "EditReferrer" });
+            people.DropDownItems.Add(new ToolStripMenuItem("Bridge &conflicts...", null, (s, e) => ShowConflicts(owner)) { Name = "BridgeConflicts" });
+            menu.Items.Add(people);
+
+            var services = new ToolStripMenuItem("&Services");
+            services.DropDownItems.Add(new ToolStripMenuItem("&Address text...", null, (s, e) => Show(owner, new AddressTextDialog())) { Name = "AddressText" });
+            services.DropDownItems.Add(new ToolStripMenuItem("&DICOM server...", null, (s, e) => Show(owner, new DicomServerDialog(name => false))) { Name = "DicomServer" });
+            services.DropDownItems.Add(new ToolStripMenuItem("&Print text file...", null, (s, e) => PrintTextFile(owner)) { Name = "PrintTextFile" });
+            services.DropDownItems.Add(new ToolStripMenuItem("System &info exported...", null, (s, e) => Show(owner, new SysInfoExportDialog())) { Name = "SysInfoExport" });
+            services.DropDownItems.Add(new ToolStripMenuItem("&Launch claims program", null, (s, e) => new ProcessLauncher().LaunchDexClaim()) { Name = "LaunchDexClaim" });
+            menu.Items.Add(services);
+        }
+
+        private static void Show(IWin32Window owner, Form dialog)
+        {
+            using (dialog)
+                dialog.ShowDialog(owner);
+        }
+
+        private static void EditReferrer(IWin32Window owner, bool existing)
+        {
+            if (!Connect(owner)) return;
+            int? id = existing ? DexReferrer.GetAllReferrersSorted().Where(r => !r.Removed).Select(r => (int?)r.ID).FirstOrDefault() : null;
+            if (existing && id == null)
+            {
+                MessageBox.Show(owner, "There is no referrer yet.", "Referrers");
+                return;
+            }
+            using (var service = id.HasValue ? (IEditablePhysicianService)new UpdateReferrerService(id.Value) : new NewReferrerService())
+            using (var dialog = new EditReferrerDialog { ReferrerService = service })
+                dialog.ShowDialog(owner);
+        }
+
+        /// <summary>
+        /// The conflicts of the last bridge session (none started: the finder's own entries).
+        /// </summary>
+        private static void ShowConflicts(IWin32Window owner)
+        {
+            var session = Session;
+            var finder = session == null ? new PatientBridgeConflictFinder(null, null, null, null, null, null)
+                : new PatientBridgeConflictFinder(session.Parameters, session.Patient, session.Provider, session.Referrer, null, null);
+            using (var dialog = new PatientBridgeConflictDialog { Conflicts = finder.PatientBridgeConflicts })
+                dialog.ShowDialog(owner);
+        }
+
+        private static void PrintTextFile(IWin32Window owner)
+        {
+            using (var dialog = new OpenFileDialog { Filter = "Text files|*.txt|All files|*.*", InitialDirectory = DEXISPreferences.Data.DataDirectory })
+            {
+                if (dialog.ShowDialog(owner) == DialogResult.OK)
+                    new TextFilePrinter(dialog.FileName, owner).Print();
+            }
+        }
+    }
+}
