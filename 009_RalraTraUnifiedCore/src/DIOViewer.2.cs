@@ -4,11 +4,8 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using Taldarel.BaseCode.Logging;
 using Leadtools;
 
-using bangLib.Executioner;
-using DicomDcmtkLibrary;
 
 namespace RalraTra.Unified_Core
 {
@@ -304,10 +301,10 @@ namespace RalraTra.Unified_Core
 				if (MoveKeyboardCursor(key)) Invalidate();
 				return true;
 			}
-			else if (df != null)
+			else if (ArrowKeyPressed != null)
 			{
-				// df is the subscriber delegate for arrow keys that nothing above consumed.
-				df(this, new ArrowKeyEventArgs() { Key = key });
+				// ArrowKeyPressed subscribers get the arrow keys that nothing above consumed.
+				ArrowKeyPressed(this, new ArrowKeyEventArgs() { Key = key });
 				return true;
 			}
 			else return false;

@@ -5,11 +5,8 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
-using RalraTra.Common.ModuleDIObject;
 using RalraTra.Unified_Core;
 using RalraTra.Unified_Core.CustomCursors;
-using RalraTra.Utilities.Logging;
-using RalraTra.Utilities.TiffSupport;
 namespace RalraTra.Unified_Core
 {
     /// <summary>
@@ -60,7 +57,7 @@ namespace RalraTra.Unified_Core
                     if (e.Button == MouseButtons.None)
                     {    // mouse move w/o button - check for hit on handle or line
 
-                        htr = this.HitTestPoint(
+                        htr = HitTestPoint(
                             new PointF(e.X, e.Y),
                             Utility.PointsToRectangle(new PointF(_selectionRectangle.Left, _selectionRectangle.Top), new PointF(_selectionRectangle.Right, _selectionRectangle.Bottom), this.Transform),
                             false);
@@ -130,7 +127,7 @@ namespace RalraTra.Unified_Core
                     if (e.Button == MouseButtons.None)
                     {    // mouse move w/o button - check for hit on handle or line
 
-                        htr = this.HitTestPoint(
+                        htr = HitTestPoint(
                             new PointF(e.X, e.Y),
                             Utility.PointsToRectangle(new PointF(_selectionRectangle.Left, _selectionRectangle.Top), new PointF(_selectionRectangle.Right, _selectionRectangle.Bottom), this.Transform),
                             false);

@@ -8,12 +8,7 @@ using RalraTra.BusinessObjects;
 using RalraTra.DataLayer;
 using RalraTra.DexBusinessObjects;
 
-using Unified_Common;
-using Unified_Common.Annotation;
-using Unified_Common.ImageProcessing;
-using Unified_Common.Settings;
 
-using DTI.Pr.Core.Logging;
 
 namespace RalraTra.Unified_Core
 {

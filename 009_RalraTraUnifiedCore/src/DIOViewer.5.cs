@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using Leadtools.ImageProcessing;
 using Leadtools.ImageProcessing.Color;
 using Leadtools.ImageProcessing.Core;
-using Leadtools.ImageProcessing.Effects;
 
 namespace RalraTra.Unified_Core
 {

@@ -58,7 +58,7 @@ namespace RalraTra.Unified_Core
                         // of the setter is skipped by the return below.
                         CopyReshapeModes saveReshapeMode = _copyReshapeMode;
                         _copyReshapeMode = value;
-                        if (dl != null) dl(this, EventArgs.Empty);
+                        if (CopyReshapeModeChanged != null) CopyReshapeModeChanged(this, EventArgs.Empty);
                         this.Refresh();
 
                         // Create an undo marker
@@ -88,7 +88,7 @@ namespace RalraTra.Unified_Core
                 // Reached by every case except AdjustColorSharpness. The field is stored before
                 // notifying and invalidating, so both see the new mode.
                 _copyReshapeMode = value;
-                if (dl != null) dl(this, EventArgs.Empty);
+                if (CopyReshapeModeChanged != null) CopyReshapeModeChanged(this, EventArgs.Empty);
                 InvalidateObjectRectangle();
                 this.Update();
             }

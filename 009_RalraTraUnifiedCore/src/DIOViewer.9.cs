@@ -4,7 +4,6 @@ using System.Drawing.Imaging;
 
 using System.Resources;
 
-using RalraTra.SharedResources;
 using RalraTra.Unified_Core.Annotations;
 using RalraTra.Unified_Core.CosmeticObjects;
 using Leadtools;
@@ -12,7 +11,6 @@ using Leadtools.Codecs;
 using Leadtools.ImageProcessing;
 using Leadtools.ImageProcessing.Color;
 using Leadtools.ImageProcessing.Core;
-using Leadtools.ImageProcessing.Effects;
 using DIALOGRESULT = System.Windows.Forms.DialogResult;
 using IWin32Window = System.Windows.Forms.IWin32Window;
 using MBUTTONS = System.Windows.Forms.MessageBoxButtons;

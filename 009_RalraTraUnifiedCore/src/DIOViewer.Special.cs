@@ -6,7 +6,6 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
 
-using RalraTra.Utils;
 using RalraTra.BusinessObjects;
 using RalraTra.DexBusinessObjects;
 using RalraTra.DataLayer;
@@ -15,7 +14,6 @@ using Leadtools;
 using RalraTra.Unified_Core;
 using RalraTra.Unified_Core.Annotations;
 using RalraTra.Unified_Core.Implants;
-using RalraTra.Unified_Core.Resource;
 using RalraTra.Unified_Core.DEXISSpecific;
 using RalraTra.Unified_Core.DEXISSpecific.Preferences;
 
@@ -97,7 +95,7 @@ namespace RalraTra.Unified_Core
                         GraphicsUnit.Pixel);
             }
             //--- Now create a mask to make the spotlight round...
-            if (_spotlightRegionMode != SpotlightRegionModes.DEXISSquareSpot) // IDS 44172: leave the region magnifier rectangular
+            if (_spotlightRegionMode != SpotlightRegionModes.SYDAVIASquareSpot) // IDS 44172: leave the region magnifier rectangular
             using (Bitmap mask = 
                 new Bitmap(
                     lastSpot.SpotImage.Width, 
@@ -119,7 +117,7 @@ namespace RalraTra.Unified_Core
                 RasterOperations.MaskToAlpha(mask, lastSpot.SpotImage);
             }
             else // IDS 44172: equalize the square spot
-            using (RasterImage raster = new RasterImage(lastSpot.SpotImage))
+            using (Leadtools.RasterImage raster = new Leadtools.RasterImage(lastSpot.SpotImage))
             {
                 // The gray equalization works only on the pixels inside the square spot, so the
                 // contrast stretch depends on the local content.
@@ -259,7 +257,7 @@ namespace RalraTra.Unified_Core
                         _specialToolBitmap);
                     break;
                 case SpotlightRegionModes.Optimize:
-                    using (RasterImage raster = DIO.ProcessedImage.CreateLeadtoolsImage())
+                    using (Leadtools.RasterImage raster = DIO.ProcessedImage.CreateLeadtoolsImage())
                     {
                         Leadtools.ImageProcessing.Core.MultiscaleEnhancementCommand command
                             = new Leadtools.ImageProcessing.Core.MultiscaleEnhancementCommand();
@@ -282,7 +280,7 @@ namespace RalraTra.Unified_Core
                 // These two modes take an unaltered copy here; the 2x stretch or equalization
                 // happens when the spot or region is drawn.
                 case SpotlightRegionModes.Magnifyx2:
-                case SpotlightRegionModes.DEXISSquareSpot:
+                case SpotlightRegionModes.SYDAVIASquareSpot:
                     using (Bitmap sourceBitmap
                         = DIO.ProcessedImage.CreateGdiPlusBitmap())
                     using (Graphics graphics = Graphics.FromImage(_specialToolBitmap))

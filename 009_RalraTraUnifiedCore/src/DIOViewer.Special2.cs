@@ -5,7 +5,6 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
 
-using RalraTra.Utils;
 
 using RalraTra.Unified_Core;
 using RalraTra.Unified_Core.Annotations;

@@ -13,7 +13,6 @@ using RalraTra.Unified_Core.CustomCursors;
 using RalraTra.Unified_Core.DEXISSpecific.Preferences;
 using RalraTra.Unified_Core.Implants;
 
-using Leadtools.Drawing;
 
 namespace RalraTra.Unified_Core
 {
@@ -259,8 +258,6 @@ namespace RalraTra.Unified_Core
 		private List<CosmeticSnapshot> _cosmeticUndo = new List<CosmeticSnapshot>();
 
 		private List<CosmeticSnapshot> _cosmeticRedo = new List<CosmeticSnapshot>();
-
-		private RectangleF _objectRect = RectangleF.Empty;
 		#endregion
 
 		[DesignerSerializationVisibilityAttribute(DesignerSerializationVisibility.Hidden)]

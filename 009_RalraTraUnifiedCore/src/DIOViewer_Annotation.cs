@@ -4,7 +4,6 @@ using DB = System.ComponentModel.DesignerSerializationVisibility;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using RalraTra.SharedResources;
 using RalraTra.Unified_Core.Annotations;
 
 using System.Drawing.Drawing2D;

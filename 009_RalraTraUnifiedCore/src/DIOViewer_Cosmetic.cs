@@ -6,7 +6,6 @@ using System.Drawing.Imaging;
 
 using System.Resources;
 using Leadtools;
-using RalraTra.SharedResources;
 using RalraTra.Unified_Core.Annotations;
 using RalraTra.Unified_Core.CosmeticObjects;
 using GOC = System.Windows.Forms.Cursor;
