@@ -2,8 +2,11 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using RalraTra.Unified_Core;
+using RalraTra.Unified_Core.Acquisition;
 using RalraTra.Unified_Core.DEXISSpecific.Preferences;
 using RalraTra.Unified_Core.DEXISSpecific.Preferences.PreferencePanels;
+using RalraTra.Unified_Core.Properties;
+using RalraTra.Unified_Device_Interface;
 
 namespace Example
 {
@@ -21,6 +24,9 @@ namespace Example
             var file = new ToolStripMenuItem("&File");
             file.DropDownItems.Add(new ToolStripMenuItem("&Open image...", null, (s, e) => OpenImage()) { Name = "OpenImage" });
             menu.Items.Add(file);
+            var acquire = new ToolStripMenuItem("&Acquire");
+            acquire.DropDownItems.Add(new ToolStripMenuItem("&X-ray from sensor", null, (s, e) => AcquireXray()) { Name = "AcquireXray" });
+            menu.Items.Add(acquire);
             var tools = new ToolStripMenuItem("&Tools");
             tools.DropDownItems.Add(new ToolStripMenuItem("&Preferences...", null, (s, e) => ShowPreferences()) { Name = "Preferences" });
             menu.Items.Add(tools);
@@ -37,6 +43,8 @@ namespace Example
             return new PreferencePanelBase[]
             {
                 new SYDAVIAPanel(),
+                new XrayAcquisitionPanel(),
+                new VideoAcquisitionPanel(),
                 new DigitalCameraAcquisitionPanel(),
                 new MeasurementImplantPanel(),
                 new DicomPacsPanel(),
@@ -58,16 +66,46 @@ namespace Example
             {
                 var image = new DynamicImageObject(bitmap);
                 image.NormalizeImageForDEXIS();
-                if (_viewer == null)
-                {
-                    _viewer = new RasterImageViewer { Dock = DockStyle.Fill, BackColor = SystemColors.AppWorkspace };
-                    Controls.Add(_viewer);
-                    _viewer.BringToFront();
-                }
-                _viewer.Image = image.ProcessedImage;
-                if (Image != null) Image.Dispose();
-                Image = image;
+                ShowImage(image);
             }
+        }
+
+        /// <summary>
+        /// Acquires an X-ray from the intraoral sensor plug-in chosen in the preferences (X-ray
+        /// acquisition panel) and shows it when the plug-in delivers it.
+        /// </summary>
+        public void AcquireXray()
+        {
+            var plugin = DEXISPreferences.XrayAcquisition.IntraoralXrayPlugin;
+            if (plugin.PluginType != PluginType.SingleStep)
+            {
+                MessageBox.Show(this, Resources.StringDeviceNotSet, Resources.StringError);
+                return;
+            }
+            var sensor = new DigitalSensorAsync();
+            sensor.Error += (s, e) => BeginInvoke((Action)(() => MessageBox.Show(this, e.Error.Message, Resources.StringError)));
+            sensor.ImageGot += (s, e) => BeginInvoke((Action)(() =>
+            {
+                using (var raster = new RasterImage(e.ImageData))
+                    ShowImage(new DynamicImageObject(raster));
+            }));
+            sensor.OpenPlugin(plugin);
+            sensor.OpenDevice(DevicePluginPreferences.ReadPluginDeviceConfiguration(plugin));
+            if (sensor.State == DigitalSensorAsync.DeviceState.DeviceOpened)
+                sensor.StartAcquisition();
+        }
+
+        private void ShowImage(DynamicImageObject image)
+        {
+            if (_viewer == null)
+            {
+                _viewer = new RasterImageViewer { Dock = DockStyle.Fill, BackColor = SystemColors.AppWorkspace };
+                Controls.Add(_viewer);
+                _viewer.BringToFront();
+            }
+            _viewer.Image = image.ProcessedImage;
+            if (Image != null) Image.Dispose();
+            Image = image;
         }
 
         private RasterImageViewer _viewer;
