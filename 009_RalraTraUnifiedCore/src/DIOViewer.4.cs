@@ -118,9 +118,8 @@ namespace RalraTra.Unified_Core
             // zero-sized image rect makes this constructor throw.
             Bitmap bitmap = new Bitmap((int)imageRect.Width, (int)imageRect.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
             Graphics g = Graphics.FromImage(bitmap);
-            // SourceCopy writes the yellow pixel as is, with no blending against the transparent
-            // bitmap.
-            g.CompositingMode = CompositingMode.SourceCopy;
+            // The yellow pixel is opaque, so it is drawn as is over the transparent bitmap
+            // (SourceCopy would clear all but the last dot under libgdiplus).
 
             // Create the pixel we'll use for the grid
             Bitmap pixel = new Bitmap(1, 1);

@@ -333,6 +333,19 @@ namespace RalraTra.Unified_Core
             }
         }
 
+        /// <summary>
+        /// Writes the processed image to the .dex file for DexBone. Kept apart so that the density
+        /// tool runs where the WPF bitmaps are missing (Mono).
+        /// </summary>
+        void SaveDexBoneFile(string path)
+        {
+            DexImageEncoder encoder = new DexImageEncoder(path);
+            using (DexBitmapBase dexbmp = this.DIO.ProcessedImage.CreateDexBitmap())
+            {
+                encoder.SaveFile(dexbmp.ToBitmapSource(), TwoDImageValues.CreateAll());
+            }
+        }
+
         #endregion
 
         #region MeasurementMouseHandling
@@ -378,11 +391,7 @@ namespace RalraTra.Unified_Core
                     string path = System.IO.Path.Combine(
                         System.IO.Path.GetTempPath(), "DEXbone.dex");
 
-                    DexImageEncoder encoder = new DexImageEncoder(path);
-                    using (DexBitmapBase dexbmp = this.DIO.ProcessedImage.CreateDexBitmap())
-                    {
-                        encoder.SaveFile(dexbmp.ToBitmapSource(), TwoDImageValues.CreateAll());
-                    }
+                    SaveDexBoneFile(path);
                     FireDexBoneFunction(path, selectionRect);
 
                     // Switching to None and back runs the setter's side effects again, which

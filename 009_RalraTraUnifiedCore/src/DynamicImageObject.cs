@@ -37,7 +37,8 @@ namespace RalraTra.Unified_Core
         #region Events
 
         /// <summary>
-        /// Raised whenever ProcessedImage refers to another image.
+        /// Raised whenever ProcessedImage is set to another image; undo and redo raise Undo and
+        /// Redo instead, so that a viewer keeps the state of its tools.
         /// </summary>
         public event EventHandler ImageReferenceChanged;
         public event EventHandler Undo;
@@ -124,7 +125,6 @@ namespace RalraTra.Unified_Core
             _redo.Add(_processedImage);
             _processedImage = _undo[_undo.Count - 1];
             _undo.RemoveAt(_undo.Count - 1);
-            Raise(ImageReferenceChanged);
             Raise(Undo);
         }
 
@@ -134,7 +134,6 @@ namespace RalraTra.Unified_Core
             _undo.Add(_processedImage);
             _processedImage = _redo[_redo.Count - 1];
             _redo.RemoveAt(_redo.Count - 1);
-            Raise(ImageReferenceChanged);
             Raise(Redo);
         }
 
