@@ -32,7 +32,7 @@ namespace DentrixConverter.Tests
 
         static string Xdotool(string arguments)
         {
-            using (var xdotool = Process.Start(new ProcessStartInfo("xdotool", arguments) { UseShellExecute = false, RedirectStandardOutput = true }))
+            using (var xdotool = Process.Start(new ProcessStartInfo("timeout", "30 xdotool " + arguments) { UseShellExecute = false, RedirectStandardOutput = true }))
             {
                 string output = xdotool.StandardOutput.ReadToEnd().Trim();
                 xdotool.WaitForExit();
@@ -60,7 +60,7 @@ namespace DentrixConverter.Tests
 
             using (var form = new MainForm())
             {
-                form.Show();
+                Assert.AreEqual(0, Answering(form.Show).Count);
                 var choice = Find<ComboBox>(form, "practiceComboBox");
                 CollectionAssert.AreEqual(Enum.GetValues(typeof(PracticeManagementSystemEnum)), choice.Items);
                 // Convert waits for the imaging database that accepted settings open; the SDK
@@ -76,8 +76,8 @@ namespace DentrixConverter.Tests
             string images = Path.Combine(Data, "Images");
             using (var form = new ConfigurationForm(PracticeManagementSystemEnum.Dentrix))
             {
-                form.Show();
-                Application.DoEvents();
+                // Loading finds the SDK library in the start folder and gives it the access key.
+                Assert.AreEqual(0, Answering(form.Show).Count);
                 Find<ComboBox>(form, "serverComboBox").Text = ConnectionString.Split(';')[0].Substring("Data Source=".Length);
                 var databases = Find<ComboBox>(form, "databaseComboBox");
                 Assert.AreEqual(0, Answering(() => databases.Focus()).Count);
