@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using RalraTra.DexBusinessObjects;
 using RalraTra.Unified_Core;
 using RalraTra.Unified_Core.Acquisition;
 using RalraTra.Unified_Core.DEXISSpecific.Preferences;
@@ -31,6 +32,7 @@ namespace Example
             tools.DropDownItems.Add(new ToolStripMenuItem("&Preferences...", null, (s, e) => ShowPreferences()) { Name = "Preferences" });
             menu.Items.Add(tools);
             Host.AddMenus(menu, this);
+            ViewerMenus.AddMenus(menu, () => _viewer);
             MainMenuStrip = menu;
             Controls.Add(menu);
         }
@@ -66,7 +68,8 @@ namespace Example
             {
                 var image = new DynamicImageObject(bitmap);
                 image.NormalizeImageForDEXIS();
-                ShowImage(image);
+                // Micrometres a pixel from the file's resolution (dots per inch).
+                ShowImage(image, 25400 / bitmap.HorizontalResolution);
             }
         }
 
@@ -87,7 +90,7 @@ namespace Example
             sensor.ImageGot += (s, e) => BeginInvoke((Action)(() =>
             {
                 using (var raster = new RasterImage(e.ImageData))
-                    ShowImage(new DynamicImageObject(raster));
+                    ShowImage(new DynamicImageObject(raster), e.ImageData.PixelSizeX);
             }));
             sensor.OpenPlugin(plugin);
             sensor.OpenDevice(DevicePluginPreferences.ReadPluginDeviceConfiguration(plugin));
@@ -95,20 +98,27 @@ namespace Example
                 sensor.StartAcquisition();
         }
 
-        private void ShowImage(DynamicImageObject image)
+        /// <summary>
+        /// Shows the image in the viewer, with a new image record of the given pixel size that
+        /// holds its annotations; the one shown before keeps its own.
+        /// </summary>
+        private void ShowImage(DynamicImageObject image, double pixelSize)
         {
             if (_viewer == null)
             {
-                _viewer = new RasterImageViewer { Dock = DockStyle.Fill, BackColor = SystemColors.AppWorkspace };
+                _viewer = new DIOViewer { Dock = DockStyle.Fill, BackColor = SystemColors.AppWorkspace };
+                ViewerMenus.ShowResults(_viewer, this);
                 Controls.Add(_viewer);
                 _viewer.BringToFront();
             }
-            _viewer.Image = image.ProcessedImage;
+            _viewer.DIO = null;
+            _viewer.DexImage = new DexImage { PixelSizeX = pixelSize, PixelSizeY = pixelSize };
+            _viewer.DIO = image;
             if (Image != null) Image.Dispose();
             Image = image;
         }
 
-        private RasterImageViewer _viewer;
+        private DIOViewer _viewer;
 
         private void OpenImage()
         {

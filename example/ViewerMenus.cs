@@ -1,0 +1,136 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using RalraTra.Unified_Core;
+using RalraTra.Unified_Core.Annotations;
+using RalraTra.Unified_Core.Implants;
+using RalraTra.Unified_Core.Interfaces;
+
+namespace Example
+{
+    /// <summary>
+    /// The host's menus for the image viewer's tools (special tools, annotations, calibration,
+    /// implants) and for cosmetic editing. Each acts on the viewer that shows the open image.
+    /// </summary>
+    public static class ViewerMenus
+    {
+        public static void AddMenus(MenuStrip menu, Func<DIOViewer> viewer)
+        {
+            Action<ToolStripMenuItem, string, Action<DIOViewer>> add = (parent, text, action) =>
+                parent.DropDownItems.Add(new ToolStripMenuItem(text, null, (s, e) => { if (viewer() != null) action(viewer()); }) { Name = text.Replace("&", "").Replace(" ", "").Replace(".", "") });
+
+            var view = new ToolStripMenuItem("&View");
+            add(view, "&Rotate 90", v => { v.DIO.Rotate90(true); v.RotateAnnotations90(); v.Invalidate(); });
+            add(view, "&Mirror", v => { v.DIO.Mirror(true); v.MirrorAnnotations(); v.Invalidate(); });
+            add(view, "&Undo", v => { v.DIO.UndoTool(); v.Invalidate(); });
+            add(view, "Re&do", v => { v.DIO.RedoTool(); v.Invalidate(); });
+            add(view, "Re&store", v => { v.DIO.RestoreImage(); v.Invalidate(); });
+            add(view, "&Grid", v => v.GridMode = !v.GridMode);
+            add(view, "Pseudo colour red-green", v => PseudoColor(v, DIOViewer.PseudoColorModes.RedGreen));
+            add(view, "Pseudo colour colour wheel", v => PseudoColor(v, DIOViewer.PseudoColorModes.ColorWheel));
+            add(view, "Spotlight invert", v => Spotlight(v, DIOViewer.SpecialToolModes.Spotlight, DIOViewer.SpotlightRegionModes.Invert));
+            add(view, "Spotlight magnify x2", v => Spotlight(v, DIOViewer.SpecialToolModes.Spotlight, DIOViewer.SpotlightRegionModes.Magnifyx2));
+            add(view, "Spotlight optimize", v => Spotlight(v, DIOViewer.SpecialToolModes.Spotlight, DIOViewer.SpotlightRegionModes.Optimize));
+            add(view, "Region pseudo colour", v => Spotlight(v, DIOViewer.SpecialToolModes.Region, DIOViewer.SpotlightRegionModes.PseudoColor));
+            add(view, "Density profile", v => v.SpecialToolMode = DIOViewer.SpecialToolModes.LineDensityGraph);
+            add(view, "Average density", v => v.SpecialToolMode = DIOViewer.SpecialToolModes.RectangleDensityGraph);
+            add(view, "Tool &off", v => { v.SpecialToolMode = DIOViewer.SpecialToolModes.None; v.CosmeticMode = DIOViewer.CosmeticModes.None; });
+            menu.Items.Add(view);
+
+            var annotate = new ToolStripMenuItem("A&nnotate");
+            add(annotate, "Measure &distance", v => v.SpecialToolMode = DIOViewer.SpecialToolModes.DistanceMeasurement);
+            add(annotate, "Measure &angle", v => v.SpecialToolMode = DIOViewer.SpecialToolModes.AngleMeasurement);
+            add(annotate, "Measure root &canal", v => v.SpecialToolMode = DIOViewer.SpecialToolModes.RootCanalMeasurement);
+            add(annotate, "&Polygon", v => Annotate(v, AnnotationType.Polygon));
+            add(annotate, "A&lert", v => Annotate(v, AnnotationType.Alert));
+            add(annotate, "&Free draw", v => Annotate(v, AnnotationType.Draw));
+            add(annotate, "Calibrate &line", v => v.SpecialToolMode = DIOViewer.SpecialToolModes.LineCalibration);
+            add(annotate, "Calibrate &ball", v => v.SpecialToolMode = DIOViewer.SpecialToolModes.BallCalibration);
+            add(annotate, "&Implant", v =>
+            {
+                // The first implant of the library in the data folder.
+                ImplantFactory.Instance.Init(new NotifyPanel());
+                v.SelectedImplant = ImplantFactory.Instance.ActiveFamilies.SelectMany(f => f.ActiveImplants).FirstOrDefault();
+                v.SpecialToolMode = DIOViewer.SpecialToolModes.Implant;
+            });
+            add(annotate, "&Save annotations", v => v.DexImage.Annotations = v.SerializeAnnotations(v.DexImage.Orientation, false));
+            add(annotate, "L&oad annotations", v => { v.LoadAnnotations(v.DexImage.Annotations, v.DexImage.Orientation); v.Invalidate(); });
+            menu.Items.Add(annotate);
+
+            var cosmetic = new ToolStripMenuItem("&Cosmetic");
+            add(cosmetic, "Select &rectangle", v => { v.CosmeticMode = DIOViewer.CosmeticModes.Selection; v.SelectionMode = DIOViewer.SelectionModes.RectangleSelection; });
+            add(cosmetic, "Select &polygon", v => { v.CosmeticMode = DIOViewer.CosmeticModes.Selection; v.SelectionMode = DIOViewer.SelectionModes.PolygonSelection; });
+            add(cosmetic, "&Whiten", v =>
+            {
+                v.SelectionMode = DIOViewer.SelectionModes.WhitenAutoDetect;
+                v.WhitenMode = DIOViewer.WhitenModes.White;
+                v.AddCosmeticUndo();
+                v.WhitenAmount = DIOViewer.WhitenInitialAmount;
+                v.Invalidate();
+            });
+            add(cosmetic, "&Blend", v => v.BlendMode = DIOViewer.BlendModes.Blend);
+            add(cosmetic, "&Clone", v => v.CloneMode = DIOViewer.CloneModes.CloneFromOriginal);
+            add(cosmetic, "Cut object", v => v.CopyReshapeMode = DIOViewer.CopyReshapeModes.CutObject);
+            add(cosmetic, "Flip / mirror object", v => v.CopyReshapeMode = DIOViewer.CopyReshapeModes.FlipMirror);
+            add(cosmetic, "Move, size, rotate object", v => v.CopyReshapeMode = DIOViewer.CopyReshapeModes.MoveSizeRotate);
+            add(cosmetic, "Rotate object in 3-D", v => v.CopyReshapeMode = DIOViewer.CopyReshapeModes.Rotate3D);
+            add(cosmetic, "Adjust colour...", v => v.CopyReshapeMode = DIOViewer.CopyReshapeModes.AdjustColorSharpness);
+            add(cosmetic, "&Draw", v => v.DrawMode = DIOViewer.DrawModes.Draw);
+            add(cosmetic, "&Pull", v => v.PullMode = DIOViewer.PullModes.Pull);
+            add(cosmetic, "Load smile &object...", v =>
+            {
+                using (var dialog = new OpenFileDialog { Filter = "Smile objects|*.png" })
+                    if (dialog.ShowDialog(v) == DialogResult.OK)
+                        v.LoadCosmeticObject(dialog.FileName);
+            });
+            add(cosmetic, "Co&mmit", v => v.CommitCosmetic());
+            add(cosmetic, "Clear commit", v => v.ClearCosmeticCommit());
+            menu.Items.Add(cosmetic);
+        }
+
+        /// <summary>
+        /// Shows the viewer's measurements as they complete.
+        /// </summary>
+        public static void ShowResults(DIOViewer viewer, Form owner)
+        {
+            viewer.DensityMeasurementComplete += (s, e) =>
+            {
+                if (e.Type == MeasurementEventArgs.EventType.DensityMeasurementComplete)
+                    owner.Text = string.Format("Example - average density {0:F1} %", viewer.AverageDensity);
+            };
+            viewer.MeasurementEvent += (s, e) => owner.Text = string.Format("Example - {0}: {1} points", e.Type, e.Points.Count);
+        }
+
+        private static void PseudoColor(DIOViewer viewer, DIOViewer.PseudoColorModes mode)
+        {
+            viewer.SpecialToolMode = DIOViewer.SpecialToolModes.PseudoColor;
+            viewer.PseudoColorMode = mode;
+        }
+
+        private static void Spotlight(DIOViewer viewer, DIOViewer.SpecialToolModes tool, DIOViewer.SpotlightRegionModes mode)
+        {
+            viewer.SpotlightRegionMode = mode;
+            viewer.SpecialToolMode = tool;
+        }
+
+        private static void Annotate(DIOViewer viewer, AnnotationType type)
+        {
+            viewer.SpecialToolMode = DIOViewer.SpecialToolModes.Annotation;
+            viewer.AnnotationForegroundColor = Color.Yellow;
+            viewer.AnnotationPenSize = 2;
+            viewer.AnnotationTypeForEdit = type;
+        }
+
+        /// <summary>
+        /// The host's notice while the implant library is brought up to date.
+        /// </summary>
+        private class NotifyPanel : INotifyPanel
+        {
+            private Form _form;
+            public void Show(string msg) { _form = new Form { Text = msg, Width = 300, Height = 80 }; _form.Show(); }
+            public bool IsShown() { return _form != null && _form.Visible; }
+            public void Close() { if (_form != null) _form.Close(); _form = null; }
+        }
+    }
+}
