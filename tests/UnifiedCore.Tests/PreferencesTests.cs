@@ -1,0 +1,125 @@
+using System;
+using System.ComponentModel;
+using System.Configuration;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+using Example;
+using RalraTra.Unified_Core.DEXISSpecific.Preferences;
+using RalraTra.Unified_Core.DEXISSpecific.Preferences.IniSections;
+
+namespace UnifiedCore.Tests
+{
+    /// <summary>
+    /// J23: Tools and Preferences with the example's panels; INI read/write; culture.
+    /// </summary>
+    [TestClass]
+    public class PreferencesTests
+    {
+        [TestInitialize]
+        public void Init()
+        {
+            Settings.Fresh();
+        }
+
+        [TestMethod]
+        public void EveryPanelOpensAndApplyWritesItsValuesToTheIniFiles()
+        {
+            var panels = MainForm.CreatePreferencePanels();
+            using (var dialog = new ToolsAndPreferencesDialog(panels))
+            {
+                dialog.Show();
+                var list = Settings.Find<ListBox>(dialog, "listBoxSettingPanel");
+                for (int i = 0; i < panels.Length; i++)
+                    list.SelectedIndex = i;
+                list.SelectedIndex = 0;
+
+                Assert.IsTrue(DEXISPreferences.DEXIS.UseNavigator);
+                Settings.Find<CheckBox>(panels[0], "checkBoxNavigator").Checked = false;
+                Settings.Find<TextBox>(panels.OfType<RalraTra.Unified_Core.DEXISSpecific.Preferences.PreferencePanels.DicomPacsPanel>().Single(), "AETitle_textBox").Text = "STATION2";
+                var apply = Settings.Find<Button>(dialog, "buttonApply");
+                Assert.IsTrue(apply.Enabled, "a change enables Apply");
+                // the DICOM panel warns that a change needs a restart
+                Assert.AreEqual(1, Settings.CloseWhenShown("MessageBoxForm", apply.PerformClick));
+
+                Assert.IsFalse(apply.Enabled);
+                Assert.IsTrue(dialog.SettingsChanged);
+            }
+            // user-scoped values go to the user file, the others to the application file
+            StringAssert.Contains(File.ReadAllText(DEXISPreferences.UserIniFile), "UseNavigator=False");
+            StringAssert.Contains(File.ReadAllText(DEXISPreferences.ApplicationIniFile), "AETitle=STATION2");
+            Assert.IsFalse(DEXISPreferences.DEXIS.UseNavigator);
+            Assert.AreEqual("STATION2", DEXISPreferences.DicomPacs.AETitle);
+        }
+
+        [TestMethod]
+        public void DefaultsRestoreThePanelAndOkWritesThem()
+        {
+            DEXISPreferences.DEXIS.IntraoralGraySize = 77;
+            var panels = MainForm.CreatePreferencePanels();
+            using (var dialog = new ToolsAndPreferencesDialog(panels))
+            {
+                dialog.Show();
+                var size = Settings.Find<NumericUpDown>(panels[0], "numericUpDownIntraoralGraySize");
+                Assert.AreEqual(77m, size.Value, "the panel shows the INI value");
+                panels[0].LoadDefaults();
+                Assert.AreEqual(50m, size.Value);
+                Settings.Find<Button>(dialog, "buttonOK").PerformClick();
+                Assert.AreEqual(DialogResult.OK, dialog.DialogResult);
+            }
+            Assert.AreEqual(50, DEXISPreferences.DEXIS.IntraoralGraySize);
+        }
+
+        [TestMethod]
+        public void UserFileOverridesApplicationFileWhichOverridesTheDefault()
+        {
+            Assert.AreEqual(50, DEXISPreferences.DEXIS.IntraoralGraySize);
+            File.WriteAllText(DEXISPreferences.ApplicationIniFile, "[DEXIS]\nIntraoralGraySize=60\n");
+            Assert.AreEqual(60, DEXISPreferences.DEXIS.IntraoralGraySize);
+            DEXISPreferences.DEXIS.IntraoralGraySize = 70;
+            Assert.AreEqual(70, DEXISPreferences.DEXIS.IntraoralGraySize);
+            StringAssert.Contains(File.ReadAllText(DEXISPreferences.ApplicationIniFile), "IntraoralGraySize=60");
+        }
+
+        [TestMethod]
+        public void EverySettingReadsItsDefaultFromEmptyFiles()
+        {
+            foreach (var field in typeof(DEXISPreferences).GetFields(BindingFlags.Public | BindingFlags.Static))
+            {
+                var section = field.GetValue(null);
+                foreach (var property in section.GetType().GetProperties().Where(p => p.GetCustomAttributes(typeof(DefaultSettingValueAttribute), false).Any()))
+                {
+                    var expected = DEXISPreferences.GetSettingsDefault(section.GetType(), property.Name);
+                    var value = property.GetValue(section, null);
+                    // only the read replaces the data folder token
+                    if (!(expected is string text && text.Contains(IniSectionBase.DataFolderPathKey)))
+                        Assert.AreEqual(expected, value, section.GetType().Name + "." + property.Name);
+                }
+            }
+        }
+
+        [TestMethod]
+        public void SetCultureAppliesTheStoredCulture()
+        {
+            var ui = Thread.CurrentThread.CurrentUICulture;
+            var format = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                DEXISPreferences.DEXIS.Culture = "en-US";
+                Thread.CurrentThread.CurrentUICulture = System.Globalization.CultureInfo.InvariantCulture;
+                Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+                DEXISPreferences.SetCulture();
+                Assert.AreEqual("en-US", Thread.CurrentThread.CurrentUICulture.Name);
+                Assert.AreEqual("en-US", Thread.CurrentThread.CurrentCulture.Name);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentUICulture = ui;
+                Thread.CurrentThread.CurrentCulture = format;
+            }
+        }
+    }
+}
