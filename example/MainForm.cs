@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using RalraTra.DexBusinessObjects;
 using RalraTra.Unified_Core;
 using RalraTra.Unified_Core.Acquisition;
+using RalraTra.Unified_Core.DEXISSpecific;
 using RalraTra.Unified_Core.DEXISSpecific.Preferences;
 using RalraTra.Unified_Core.DEXISSpecific.Preferences.PreferencePanels;
 using RalraTra.Unified_Core.Properties;
@@ -27,6 +28,7 @@ namespace Example
             menu.Items.Add(file);
             var acquire = new ToolStripMenuItem("&Acquire");
             acquire.DropDownItems.Add(new ToolStripMenuItem("&X-ray from sensor", null, (s, e) => AcquireXray()) { Name = "AcquireXray" });
+            acquire.DropDownItems.Add(new ToolStripMenuItem("&Picture (TWAIN)...", null, (s, e) => AcquirePicture()) { Name = "AcquirePicture" });
             menu.Items.Add(acquire);
             var tools = new ToolStripMenuItem("&Tools");
             tools.DropDownItems.Add(new ToolStripMenuItem("&Preferences...", null, (s, e) => ShowPreferences()) { Name = "Preferences" });
@@ -96,6 +98,24 @@ namespace Example
             sensor.OpenDevice(DevicePluginPreferences.ReadPluginDeviceConfiguration(plugin));
             if (sensor.State == DigitalSensorAsync.DeviceState.DeviceOpened)
                 sensor.StartAcquisition();
+        }
+
+        /// <summary>
+        /// Opens the picture acquisition dialog: New scans a picture from the TWAIN device chosen
+        /// in the preferences (digital camera panel), Select shows the chosen picture.
+        /// </summary>
+        private void AcquirePicture()
+        {
+            using (var dialog = new PictureAcquisitionDialog { NewButtonEnabled = true, SelectButtonEnabled = true, CloseOnSelect = true })
+            {
+                dialog.ImageSelected += (s, e) =>
+                {
+                    var image = new DynamicImageObject(e.Image);
+                    image.NormalizeImageForDEXIS();
+                    ShowImage(image, 25400 / e.Image.HorizontalResolution);
+                };
+                dialog.ShowDialog(this);
+            }
         }
 
         /// <summary>

@@ -69,7 +69,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific
 			this._buttonRotate = new System.Windows.Forms.Button();
 			this._buttonSelect = new System.Windows.Forms.Button();
 			this._buttonNew = new System.Windows.Forms.Button();
-			this._thumbnailListView = new RalraTra.Unified_Core.DEXISSpecific.ThumbnailListView();
+			this._thumbnailListView = new RalraTra.Unified_Core.ThumbnailListView();
 			this._toolTip = new System.Windows.Forms.ToolTip(this.components);
 			this._pictureAcquisitionHelp = new RalraTra.Unified_Core.DEXISSpecific.Help.PDFHelpProvider();
 			this._panelToolbar.SuspendLayout();
@@ -471,7 +471,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific
 				if (_thumbnailListView.SelectedThumbnail == null)
 					return;
 				_dioViewer.DIO = new DynamicImageObject(_thumbnailListView.SelectedThumbnail.Image);
-				_dioViewer.SetCosmeticProperties(show_annotations: false, show_findings: false, show_overlays: false, show_text: false, show_userinterface: false);
+				_dioViewer.SetCosmeticProperties(false, false, false, false, false);
 				_dioViewer.CosmeticMode = DIOViewer.CosmeticModes.Selection;
 				_dioViewer.SelectionMode = DIOViewer.SelectionModes.RectangleSelection;
 				_panelImages.Controls.Add(_dioViewer);
