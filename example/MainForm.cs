@@ -46,7 +46,9 @@ namespace Example
         {
             return new PreferencePanelBase[]
             {
+                new GeneralPanel(),
                 new SYDAVIAPanel(),
+                new DataPanel(),
                 new XrayAcquisitionPanel(),
                 new VideoAcquisitionPanel(),
                 new DigitalCameraAcquisitionPanel(),

@@ -10,6 +10,7 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 using Example;
 using RalraTra.Unified_Core.DEXISSpecific.Preferences;
 using RalraTra.Unified_Core.DEXISSpecific.Preferences.IniSections;
+using RalraTra.Unified_Core.DEXISSpecific.Preferences.PreferencePanels;
 
 namespace UnifiedCore.Tests
 {
@@ -38,8 +39,8 @@ namespace UnifiedCore.Tests
                 list.SelectedIndex = 0;
 
                 Assert.IsTrue(DEXISPreferences.DEXIS.UseNavigator);
-                Settings.Find<CheckBox>(panels[0], "checkBoxNavigator").Checked = false;
-                Settings.Find<TextBox>(panels.OfType<RalraTra.Unified_Core.DEXISSpecific.Preferences.PreferencePanels.DicomPacsPanel>().Single(), "AETitle_textBox").Text = "STATION2";
+                Settings.Find<CheckBox>(panels.OfType<SYDAVIAPanel>().Single(), "checkBoxNavigator").Checked = false;
+                Settings.Find<TextBox>(panels.OfType<DicomPacsPanel>().Single(), "AETitle_textBox").Text = "STATION2";
                 var apply = Settings.Find<Button>(dialog, "buttonApply");
                 Assert.IsTrue(apply.Enabled, "a change enables Apply");
                 // the DICOM panel warns that a change needs a restart
@@ -63,9 +64,11 @@ namespace UnifiedCore.Tests
             using (var dialog = new ToolsAndPreferencesDialog(panels))
             {
                 dialog.Show();
-                var size = Settings.Find<NumericUpDown>(panels[0], "numericUpDownIntraoralGraySize");
+                var imaging = panels.OfType<SYDAVIAPanel>().Single();
+                Settings.Find<ListBox>(dialog, "listBoxSettingPanel").SelectedIndex = Array.IndexOf(panels, imaging);
+                var size = Settings.Find<NumericUpDown>(imaging, "numericUpDownIntraoralGraySize");
                 Assert.AreEqual(77m, size.Value, "the panel shows the INI value");
-                panels[0].LoadDefaults();
+                imaging.LoadDefaults();
                 Assert.AreEqual(50m, size.Value);
                 Settings.Find<Button>(dialog, "buttonOK").PerformClick();
                 Assert.AreEqual(DialogResult.OK, dialog.DialogResult);

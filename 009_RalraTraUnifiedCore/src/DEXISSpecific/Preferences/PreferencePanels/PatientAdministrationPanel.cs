@@ -4,7 +4,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using ThumbnailListView;
+using static RalraTra.Unified_Core.ThumbnailListView;
 using RalraTra.BusinessObjects;
 using RalraTra.DexBusinessObjects;
 using RalraTra.SQLDataAccess;
@@ -269,7 +269,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.PreferencePanels
                     try
                     {
                         imgObject.NormalizeImageForDEXIS();
-                        encoder.SaveFile(imgObject.ProcessedImage.CreateDexBitmap().ToBitmapSource());
+                        encoder.SaveFile(imgObject.ProcessedImage.CreateDexBitmap().ToBitmapSource(), RalraTra.DataLayer.TwoDImageValues.CreateAll());
                     }
                     finally
                     {
@@ -288,7 +288,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.PreferencePanels
                     try
                     {
                         imgObject.NormalizeImageForDEXIS();
-                        encoder.SaveFile(imgObject.ProcessedImage.CreateDexBitmap().ToBitmapSource());
+                        encoder.SaveFile(imgObject.ProcessedImage.CreateDexBitmap().ToBitmapSource(), RalraTra.DataLayer.TwoDImageValues.CreateAll());
                     }
                     finally
                     {
@@ -324,7 +324,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.PreferencePanels
                     try
                     {
                         imgObject.NormalizeImageForDEXIS();
-                        encoder.SaveFile(imgObject.ProcessedImage.CreateDexBitmap().ToBitmapSource());
+                        encoder.SaveFile(imgObject.ProcessedImage.CreateDexBitmap().ToBitmapSource(), RalraTra.DataLayer.TwoDImageValues.CreateAll());
                     }
                     finally
                     {
@@ -343,7 +343,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.PreferencePanels
                     try
                     {
                         imgObject.NormalizeImageForDEXIS();
-                        encoder.SaveFile(imgObject.ProcessedImage.CreateDexBitmap().ToBitmapSource());
+                        encoder.SaveFile(imgObject.ProcessedImage.CreateDexBitmap().ToBitmapSource(), RalraTra.DataLayer.TwoDImageValues.CreateAll());
                     }
                     finally
                     {
