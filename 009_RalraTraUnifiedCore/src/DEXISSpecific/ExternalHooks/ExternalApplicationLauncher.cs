@@ -350,13 +350,22 @@ namespace RalraTra.Unified_Core.DEXISSpecific.ExternalHooks
                 var format = FileExtensions.GetFormat(command.File);
                 if (format == FileFormat.Unknown) return;
                 var values = e.ActiveImage.UpdateImageValues();
-                ImageBo.WriteImage(writer, img.ToBitmapSource(), format, values);
+                WriteImage(writer, img, format, values);
                 FileExport(this, new FileExportedEventArgs(command.File, true));
             }
             catch(Exception)
             {
                 FileExport(this, new FileExportedEventArgs(command.File, false));
             }
+        }
+
+        /// <summary>
+        /// Apart from PrepareExportFile so that the imaging (WPF) types are loaded only when a file
+        /// is exported, not on every launch.
+        /// </summary>
+        private static void WriteImage(ExportImageWriter writer, DexBitmapBase img, FileFormat format, TwoDImageValues values)
+        {
+            ImageBo.WriteImage(writer, img.ToBitmapSource(), format, values);
         }
 
         private void PrepareImportFile(Process p, ExternalCommand command)
