@@ -1,0 +1,107 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+using RalraTra.DexBusinessObjects;
+using RalraTra.Dicom.Pacs;
+using RalraTra.Unified_Core.DEXISSpecific;
+using RalraTra.Unified_Core.DEXISSpecific.ExternalHooks;
+using RalraTra.Unified_Core.DEXISSpecific.Preferences;
+using RalraTra.Unified_Core.DEXISSpecific.Preferences.IniSections;
+using RalraTra.Unified_Core.Properties;
+
+namespace Services.Tests
+{
+    /// <summary>
+    /// J28: sibling programs, external application hooks, the claims monitor, DICOM server
+    /// settings with their verification, and the PDF help.
+    /// </summary>
+    [TestClass]
+    public class HooksTests
+    {
+        /// <summary>
+        /// A stand-in program: a script that writes its arguments to its output file.
+        /// </summary>
+        static string StandIn(string folder, string name)
+        {
+            Directory.CreateDirectory(folder);
+            string path = Path.Combine(folder, name);
+            File.WriteAllText(path, "#!/bin/sh\necho \"$@\" > \"" + path + ".out\"\n");
+            Process.Start("chmod", "+x \"" + path + "\"").WaitForExit();
+            return path;
+        }
+
+        [TestMethod]
+        public void LaunchDexWrite_StartsTheSiblingWithPatientAndFile()
+        {
+            string folder = Path.Combine(Host.Root, "programs");
+            string program = StandIn(folder, "dexwrt.exe");
+            var process = new ProcessLauncher { WorkingDirectory = folder }.LaunchDexWrite("42", "/tmp/x ray.png");
+            Assert.IsTrue(process.WaitForExit(20000));
+            Assert.AreEqual("-P 42 -O /tmp/x ray.png", File.ReadAllText(program + ".out").Trim());
+        }
+
+        [TestMethod]
+        public void PreludeHook_FillsIdAndDirTemplate()
+        {
+            string program = StandIn(Path.Combine(Host.Root, "hooks"), "prelude.sh");
+            DEXISPreferences.DEXIS.Preludeprog = "Prelude";
+            DEXISPreferences.ExternalProgram["Prelude"] = new ExternalApplicationSection.ExternalCommand("Prelude") { Command = program + " <id> <dir>", Wait = true };
+            int id = PeopleTests.AddPatient("Olga", "Quist", "HK-3");
+            using (var patient = DexPatient.GetPatientByID(id, RalraTra.DataLayer.PersonAccessType.None))
+            {
+                var launcher = new ExternalApplicationLauncher();
+                launcher.Details += (s, e) => { e.Patient = patient; e.PatientImagesPath = "/data/HK-3"; };
+                launcher.Prelude();
+            }
+            Assert.AreEqual("HK-3 /data/HK-3", File.ReadAllText(program + ".out").Trim());
+        }
+
+        [TestMethod]
+        public void ClaimsFile_MarkedReady_IsPickedUp()
+        {
+            string claims = Path.Combine(Host.DataDirectory, "claims");
+            Directory.CreateDirectory(claims);
+            var monitor = new DEXClaimMonitor(Host.DataDirectory);
+            var ready = new ManualResetEvent(false);
+            monitor.ClaimModified += (s, e) => { if (e.HasClaims) ready.Set(); };
+            File.WriteAllText(Path.Combine(claims, "claim1.ini"), "[DEXIS]\nclaim=pending\n");
+            monitor.CheckNow();
+            Assert.IsFalse(ready.WaitOne(0), "a pending claim is not ready");
+            File.WriteAllText(Path.Combine(claims, "claim1.ini"), "[DEXIS]\nclaim=Ready\n");
+            Assert.IsTrue(ready.WaitOne(15000));
+        }
+
+        [TestMethod]
+        public void DicomServer_VerifiedBySimulator_AndSaved()
+        {
+            DEXISPreferences.DicomPacs.VerificationScuClass = typeof(VerificationSimulator).FullName;
+            string answer = null;
+            using (var dialog = new DicomServerDialog(name => false) { FriendlyName = "Archive", Peer = "localhost", Port = "104", AETitle = "ARCHIVE", Timeout = "10" })
+            using (var timer = new System.Windows.Forms.Timer { Interval = 200 })
+            {
+                var verify = Ui.Find<Button>(dialog, "VerifyServer_button");
+                bool verifying = false;
+                timer.Tick += (s, e) =>
+                {
+                    // The user reads the verification's answer and closes it, then presses OK.
+                    var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f != dialog);
+                    if (box != null) { answer = Ui.MessageText(box); box.Close(); }
+                    else if (!dialog.Visible) return;
+                    else if (!verifying) { verifying = true; verify.PerformClick(); }
+                    else if (answer != null && verify.Enabled) { timer.Stop(); Ui.Find<Button>(dialog, "OK_button").PerformClick(); }
+                };
+                timer.Start();
+                Assert.AreEqual(DialogResult.OK, dialog.ShowDialog());
+                DexisDicomServer.WriteListToIniFile(new[] { new DexisDicomServer { FriendlyName = dialog.FriendlyName, Peer = dialog.Peer, Port = int.Parse(dialog.Port), AETitle = dialog.AETitle, Timeout = int.Parse(dialog.Timeout) } }.ToList());
+            }
+            StringAssert.Contains(answer, string.Format(Resources.StringDicomServerDialog_VerificationWorkerCompleted_Server_Answered, "Archive", "localhost", "104", "ARCHIVE"));
+            var saved = DexisDicomServer.GetServerByName("Archive");
+            Assert.AreEqual("localhost", saved.Peer);
+            Assert.AreEqual(104, saved.Port);
+        }
+    }
+}
