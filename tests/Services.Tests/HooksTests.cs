@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -8,7 +9,9 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 using RalraTra.DexBusinessObjects;
 using RalraTra.Dicom.Pacs;
 using RalraTra.Unified_Core.DEXISSpecific;
+using RalraTra.Unified_Core.Database;
 using RalraTra.Unified_Core.DEXISSpecific.ExternalHooks;
+using RalraTra.Unified_Core.DEXISSpecific.Help;
 using RalraTra.Unified_Core.DEXISSpecific.Preferences;
 using RalraTra.Unified_Core.DEXISSpecific.Preferences.IniSections;
 using RalraTra.Unified_Core.Properties;
@@ -17,7 +20,8 @@ namespace Services.Tests
 {
     /// <summary>
     /// J28: sibling programs, external application hooks, the claims monitor, DICOM server
-    /// settings with their verification, and the PDF help.
+    /// settings with their verification, and the PDF help. (Printing needs a printer of the
+    /// print system and the system-info export needs WMI, which Mono lacks: not run here.)
     /// </summary>
     [TestClass]
     public class HooksTests
@@ -102,6 +106,39 @@ namespace Services.Tests
             var saved = DexisDicomServer.GetServerByName("Archive");
             Assert.AreEqual("localhost", saved.Peer);
             Assert.AreEqual(104, saved.Port);
+        }
+
+        /// <summary>
+        /// F1 on a control looks its bookmark up in Bookmarks.xml beside the program and opens the
+        /// manual at that page. Under Mono no desktop opener takes the manual's address, so the
+        /// launch ends in the viewer-not-found message; without Bookmarks.xml it ends before that.
+        /// </summary>
+        [TestMethod]
+        public void F1_ReadsTheBookmarksAndOpensTheManual()
+        {
+            string bookmarkFile = Path.Combine(Application.StartupPath, PDFHelpProvider.BookmarkFileName);
+            try
+            {
+                using (var file = File.Create(bookmarkFile))
+                    new BookmarkDictionary { { "EditReferrerDialog", 7 } }.Serialize(file);
+                Assert.AreEqual(Resources.StringAcrobatReaderNotFound, PressF1());
+                File.Delete(bookmarkFile);
+                Assert.AreEqual(Resources.StringCantOpenBookmarkFile, PressF1());
+            }
+            finally
+            {
+                File.Delete(bookmarkFile);
+            }
+        }
+
+        static string PressF1()
+        {
+            string message = null;
+            using (var service = new NewReferrerService())
+            using (var dialog = new EditReferrerDialog { ReferrerService = service })
+                Ui.WhenShown(f => true, box => { message = Ui.MessageText(box).Split('\n')[1]; box.Close(); },
+                    () => Ui.Raise(Ui.Find<TextBox>(dialog, "textBoxCity"), "OnHelpRequested", new HelpEventArgs(Point.Empty)));
+            return message;
         }
     }
 }
