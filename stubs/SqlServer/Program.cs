@@ -1,7 +1,9 @@
 // A stand-in for Microsoft SQL Server: a small TDS server on 127.0.0.1 that keeps one SQLite
 // file per database name and runs each batch and each parameterised RPC on it, with the few
 // T-SQL rewrites the project's SQL needs (see TSql.cs).
-// Start: mono SqlServer.exe --port N --data DIR
+// Start: mono SqlServer.exe --port N --data DIR [--create NAME=SCRIPT.sql ...]
+// (--create makes database NAME from a T-SQL script when the server has none of that name, as an
+// administrator would run the script with sqlcmd.)
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,13 +20,23 @@ namespace SqlServerStandIn
         {
             int port = 1433;
             string data = ".";
+            var creates = new List<string>();
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
                 if (args[i] == "--port") port = int.Parse(args[i + 1]);
                 else if (args[i] == "--data") data = args[i + 1];
+                else if (args[i] == "--create") creates.Add(args[i + 1]);
             }
             Functions.Register();
             var catalog = new Catalog(Path.GetFullPath(data));
+            foreach (string create in creates)
+            {
+                string[] nameAndScript = create.Split(new[] { '=' }, 2);
+                if (catalog.PathOf(nameAndScript[0]) != null) continue;
+                catalog.Create(nameAndScript[0]);
+                using (var engine = new Engine(catalog, nameAndScript[0]))
+                    engine.RunBatch(File.ReadAllText(nameAndScript[1]), null, new Tokens(), false);
+            }
             var listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             Console.WriteLine("SQL stand-in listening on 127.0.0.1:" + port + ", data in " + catalog.Dir);
