@@ -136,6 +136,10 @@ namespace Example
         public static void AddMenus(MenuStrip menu, Form owner)
         {
             var people = new ToolStripMenuItem("P&eople");
+            people.DropDownItems.Add(new ToolStripMenuItem("&Providers...", null, (s, e) => { if (Connect(owner)) Show(owner, new ProvidersDialog(FirstPatientId() ?? 0)); }) { Name = "Providers" });
+            people.DropDownItems.Add(new ToolStripMenuItem("New pro&vider...", null, (s, e) => EditProvider(owner)) { Name = "NewProvider" });
+            people.DropDownItems.Add(new ToolStripMenuItem("&New patient...", null, (s, e) => EditPatient(owner, false)) { Name = "NewPatient" });
+            people.DropDownItems.Add(new ToolStripMenuItem("Edit first pa&tient...", null, (s, e) => EditPatient(owner, true)) { Name = "EditPatient" });
             people.DropDownItems.Add(new ToolStripMenuItem("New &referrer...", null, (s, e) => EditReferrer(owner, false)) { Name = "NewReferrer" });
             people.DropDownItems.Add(new ToolStripMenuItem("&Edit first referrer...", null, (s, e) => EditReferrer(owner, true)) { Name = "EditReferrer" });
             people.DropDownItems.Add(new ToolStripMenuItem("Bridge &conflicts...", null, (s, e) => ShowConflicts(owner)) { Name = "BridgeConflicts" });
@@ -153,6 +157,37 @@ namespace Example
         private static void Show(IWin32Window owner, Form dialog)
         {
             using (dialog)
+                dialog.ShowDialog(owner);
+        }
+
+        private static int? FirstPatientId()
+        {
+            return DexPatient.GetNonRemovedPatients().Select(p => (int?)p.ID).FirstOrDefault();
+        }
+
+        private static void EditProvider(IWin32Window owner)
+        {
+            if (!Connect(owner)) return;
+            using (var service = new NewProviderService())
+            using (var dialog = new EditProviderDialog { ProviderService = service })
+                dialog.ShowDialog(owner);
+        }
+
+        /// <summary>
+        /// A new patient takes the next chart number when the preferences say so.
+        /// </summary>
+        private static void EditPatient(IWin32Window owner, bool existing)
+        {
+            if (!Connect(owner)) return;
+            int? id = existing ? FirstPatientId() : null;
+            if (existing && id == null)
+            {
+                MessageBox.Show(owner, "There is no patient yet.", "Patients");
+                return;
+            }
+            bool automatic = DEXISPreferences.PatientAdministration.PatientIdAutomatic;
+            using (var service = id.HasValue ? (IEditablePatientService)new UpdatePatientService(id.Value, automatic) : new NewPatientService(automatic))
+            using (var dialog = new EditPatientDialog { PatientService = service })
                 dialog.ShowDialog(owner);
         }
 

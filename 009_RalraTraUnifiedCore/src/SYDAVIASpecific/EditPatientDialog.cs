@@ -331,7 +331,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific
             // An empty string leaves the date mask incomplete, and on OK that incomplete mask maps
             // back to a null birth date.
             maskedTextBoxDateOfBirth.Text = PatientService.Patient.DateOfBirth.HasValue ? PatientService.Patient.DateOfBirth.Value.ToMmDdYyyyString(System.Globalization.CultureInfo.CurrentCulture) : string.Empty;
-            maskedTextBoxSocialSecurityNumber.Text = PatientService.Patient.SSN;
+            maskedTextBoxSocialSecurityNumber.Text = PatientService.Patient.SSN ?? string.Empty; // Mono's MaskedTextBox does not take null
 
             switch (PatientService.Patient.Sex)
             {
