@@ -49,6 +49,7 @@ namespace Example
                 new GeneralPanel(),
                 new SYDAVIAPanel(),
                 new DataPanel(),
+                new PatientAdministrationPanel(),
                 new XrayAcquisitionPanel(),
                 new VideoAcquisitionPanel(),
                 new DigitalCameraAcquisitionPanel(),

@@ -15,9 +15,9 @@ namespace RalraTra.Unified_Core.DEXISSpecific
         {
             switch (filterTyp)
             {
-                case FilterType.Dexis:
+                case FilterType.Sydavia:
                     return NotHiddenDexFilter;
-                case FilterType.DexisHidden:
+                case FilterType.SydaviaHidden:
                     return HiddenDexFilter;
                 case FilterType.DefaultHidden:
                     return HiddenLastNameFilter;
