@@ -20,8 +20,8 @@ namespace Services.Tests
 {
     /// <summary>
     /// J28: sibling programs, external application hooks, the claims monitor, DICOM server
-    /// settings with their verification, and the PDF help. (Printing needs a printer of the
-    /// print system and the system-info export needs WMI, which Mono lacks: not run here.)
+    /// settings with their verification, and the PDF help. (Printing: PrintingTests. The
+    /// system-info export needs WMI, which Mono lacks: not run here.)
     /// </summary>
     [TestClass]
     public class HooksTests
