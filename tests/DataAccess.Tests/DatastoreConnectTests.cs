@@ -1,13 +1,9 @@
 using System;
-using System.Data.SqlClient;
-using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading.Tasks;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using RalraTra.DataLayer;
 using RalraTra.SQLDataAccess;
+using Tests.Shared;
 
 namespace DataAccess.Tests
 {
@@ -19,40 +15,27 @@ namespace DataAccess.Tests
     [TestClass]
     public class DatastoreConnectTests
     {
-        private static Process _server;
         private static string _root;
-        private static int _port;
 
         [ClassInitialize]
         public static void StartServer(TestContext context)
         {
             _root = Path.Combine(Path.GetTempPath(), "DataAccess.Tests." + Guid.NewGuid().ToString("N"));
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            _port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            string exe = Path.Combine(Path.GetDirectoryName(typeof(DatastoreConnectTests).Assembly.Location), "SqlServer.exe");
-            _server = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" --port {1} --data \"{2}\"", exe, _port, Path.Combine(_root, "sql")))
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true
-            });
-            Task<string> started = _server.StandardOutput.ReadLineAsync();
-            Assert.IsTrue(started.Wait(TimeSpan.FromSeconds(30)) && started.Result != null, "The SQL stand-in did not start.");
+            SqlStandIn.Start(Path.Combine(_root, "sql"));
         }
 
         [ClassCleanup]
         public static void StopServer()
         {
-            if (_server != null && !_server.HasExited) _server.Kill();
+            SqlStandIn.Stop();
             if (_root != null && Directory.Exists(_root)) Directory.Delete(_root, true);
         }
 
         [TestMethod]
         public void DataConfigConnectsToNewDatastoreAndPeopleRoundTrip()
         {
-            CreateDatabase("Datastore", File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(SQLDataAccessFactory).Assembly.Location), "Schema", "CreateDatastore.sql")));
-            var factory = SQLDataAccessFactory.Connect(LoadDataConfig(WriteDataConfig("Datastore")));
+            SqlStandIn.CreateDatastore("Datastore", Path.Combine(_root, "Datastore"));
+            var factory = SQLDataAccessFactory.Connect(LoadDataConfig(Path.Combine(_root, "Datastore")));
             factory.Verify();
 
             var provider = ProviderData.CreateAll(factory);
@@ -100,32 +83,10 @@ namespace DataAccess.Tests
         [TestMethod]
         public void VerifyRefusesDatabaseWithoutDatastore()
         {
-            CreateDatabase("Empty", null);
-            var factory = SQLDataAccessFactory.Connect(LoadDataConfig(WriteDataConfig("Empty")));
+            SqlStandIn.CreateDatabase("Empty", null);
+            SqlStandIn.WriteDataConfig("Empty", Path.Combine(_root, "Empty"));
+            var factory = SQLDataAccessFactory.Connect(LoadDataConfig(Path.Combine(_root, "Empty")));
             Assert.ThrowsException<DatastoreQueryException>(() => factory.Verify());
-        }
-
-        /// <summary>A new database on the server, with the script run in it.</summary>
-        private static void CreateDatabase(string name, string script)
-        {
-            var builder = new SqlConnectionStringBuilder { DataSource = "127.0.0.1," + _port, UserID = "sa", Password = "stand-in", ConnectTimeout = 5 };
-            using (var connection = new SqlConnection(builder.ConnectionString))
-            {
-                connection.Open();
-                new SqlCommand("create database " + name, connection).ExecuteNonQuery();
-                connection.ChangeDatabase(name);
-                if (script != null) new SqlCommand(script, connection).ExecuteNonQuery();
-            }
-        }
-
-        /// <summary>A data folder whose data.config names the stand-in, written as SqlParamsArchiver.Save does.</summary>
-        private static string WriteDataConfig(string database)
-        {
-            string dataDirectory = Path.Combine(_root, database);
-            Directory.CreateDirectory(dataDirectory);
-            var sqlParams = new SqlParams { ServerName = "127.0.0.1," + _port, InitialCatalog = database, UserId = "sa", PasswordClear = "stand-in" };
-            File.WriteAllText(Path.Combine(dataDirectory, "data.config"), sqlParams.ToXml());
-            return dataDirectory;
         }
 
         /// <summary>Reads data.config as SqlParamsArchiver.Load does.</summary>

@@ -1,16 +1,11 @@
-using System;
-using System.Data.SqlClient;
-using System.Diagnostics;
 using System.Drawing;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using RalraTra.BusinessObjects;
 using RalraTra.DataLayer;
 using RalraTra.DexBusinessObjects;
-using RalraTra.SQLDataAccess;
 using RalraTra.Unified_Core;
+using Tests.Shared;
 
 namespace Viewer.Tests
 {
@@ -22,7 +17,6 @@ namespace Viewer.Tests
     [TestClass]
     public class ExportImportTests
     {
-        static Process _server;
         static string _root;
 
         /// <summary>
@@ -33,35 +27,15 @@ namespace Viewer.Tests
         public static void Start(TestContext context)
         {
             _root = TestViewer.FreshSettings();
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            string bin = Path.GetDirectoryName(typeof(ExportImportTests).Assembly.Location);
-            _server = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(bin, "SqlServer.exe") + "\" --port " + port + " --data \"" + Path.Combine(_root, "sql") + "\"")
-            { UseShellExecute = false, RedirectStandardOutput = true });
-            var started = _server.StandardOutput.ReadLineAsync();
-            Assert.IsTrue(started.Wait(TimeSpan.FromSeconds(30)) && started.Result != null, "The SQL stand-in did not start.");
-            string server = "127.0.0.1," + port;
-            Run(server, "master", "create database Viewer");
-            Run(server, "Viewer", File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(SQLDataAccessFactory).Assembly.Location), "Schema", "CreateDatastore.sql")));
-            File.WriteAllText(Path.Combine(_root, "Data", "data.config"), new SqlParams { ServerName = server, InitialCatalog = "Viewer", UserId = "sa", PasswordClear = "sa" }.ToXml());
+            SqlStandIn.Start(Path.Combine(_root, "sql"));
+            SqlStandIn.CreateDatastore("Viewer", Path.Combine(_root, "Data"));
             DexLayer.DefaultFactory = new DatastoreFactory().Create();
-        }
-
-        static void Run(string server, string database, string sql)
-        {
-            using (var connection = new SqlConnection("Data Source=" + server + ";Initial Catalog=" + database + ";User ID=sa;Password=sa;Connect Timeout=5"))
-            {
-                connection.Open();
-                new SqlCommand(sql, connection).ExecuteNonQuery();
-            }
         }
 
         [ClassCleanup]
         public static void Stop()
         {
-            if (_server != null && !_server.HasExited) _server.Kill();
+            SqlStandIn.Stop();
         }
 
         /// <summary>
