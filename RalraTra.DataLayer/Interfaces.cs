@@ -44,7 +44,7 @@ namespace RalraTra.DataLayer
         /// <summary>Takes a lock of the given kind, or describes the lock another owner holds.</summary>
         PersonLock AcquireLock(int personId, PersonAccessType accessType);
 
-        /// <summary>Pushes the expiry of an owned lock forward; default(DateTime) when the lock is not held.</summary>
+        /// <summary>Pushes the expiry of an owned lock forward; default(DateTime) when a given lock is not held (no lock, null, is no failure).</summary>
         DateTime ExtendLock(PersonLock personLock);
 
         void ReleaseLock(PersonLock personLock);

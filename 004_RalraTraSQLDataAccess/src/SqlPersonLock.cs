@@ -8,7 +8,8 @@ namespace RalraTra.SQLDataAccess
     /// <summary>
     /// Person record locks kept in the PersonLock table, so that two users do not edit one person
     /// at once. A lock runs out after LockLifetime unless it is extended; one owner (user on a
-    /// computer) may hold several locks on a person, another owner then gets none.
+    /// computer) may hold several locks on a person, another owner then gets none. A person read
+    /// while no other owner held a lock has no lock (null) and may be written.
     /// </summary>
     internal class SqlPersonLock : SQLEntity, IPersonLockProvider
     {
@@ -30,7 +31,9 @@ namespace RalraTra.SQLDataAccess
 
         public DateTime ExtendLock(PersonLock personLock)
         {
-            if (personLock == null || !personLock.OwnsLock)
+            if (personLock == null)
+                return DateTime.MaxValue;
+            if (!personLock.OwnsLock)
                 return default(DateTime);
             return _commandRunner.RunWithRetries(() => ExtendLockInternal(personLock));
         }

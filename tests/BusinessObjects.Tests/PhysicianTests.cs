@@ -1,3 +1,5 @@
+using System;
+using System.Data.SqlClient;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -60,6 +62,36 @@ namespace BusinessObjects.Tests
             DexReferrer.Delete(referrerId);
             Assert.IsFalse(DexProvider.GetAllProviders().Any());
             Assert.IsFalse(DexReferrer.GetAllReferrersSorted().Any());
+        }
+
+        [TestMethod]
+        public void ProviderAndReferrerNamedByAPatientAreUnlinkedAndDeleted()
+        {
+            var factory = Datastores.Create("Unlinked");
+            DexLayer.DefaultFactory = factory;
+            int providerId, referrerId, patientId;
+            using (var provider = new DexProvider { LastName = "Hopper" }) { DexProvider.AddToDatastore(provider); providerId = provider.ID; }
+            using (var referrer = new DexReferrer { LastName = "Turing" }) { DexReferrer.AddToDatastore(referrer); referrerId = referrer.ID; }
+            using (var patient = new DexPatient { LastName = "Meitner", ProviderID = providerId, ReferrerID = referrerId }) { DexPatient.AddToDatastoreReadOnly(patient); patientId = patient.ID; }
+
+            // While another user holds the patient, the provider stays.
+            using (var connection = new SqlConnection(factory.ConnectStr))
+            {
+                connection.Open();
+                var otherUser = new SqlCommand("insert into PersonLock (PersonID, OwnerId, AccessType, Expires) values (@PersonID, 'nurse@desk2', 1, @Expires)", connection);
+                otherUser.Parameters.AddWithValue("@PersonID", patientId);
+                otherUser.Parameters.AddWithValue("@Expires", DateTime.UtcNow.AddHours(1));
+                otherUser.ExecuteNonQuery();
+                StringAssert.Contains(Assert.ThrowsException<DatastoreClrException>(() => DexProvider.Delete(providerId)).InnerException.Message, "Lock violation");
+                new SqlCommand("delete from PersonLock", connection).ExecuteNonQuery();
+            }
+            Assert.AreEqual(providerId, DexProvider.GetAllProviders().Single().ID);
+
+            DexProvider.Delete(providerId);
+            DexReferrer.Delete(referrerId);
+            Assert.IsFalse(DexProvider.GetAllProviders().Any() || DexReferrer.GetAllReferrers().Any());
+            using (var patient = DexPatient.GetPatientByID(patientId, PersonAccessType.None))
+                Assert.IsFalse(patient.ProviderID.HasValue || patient.ReferrerID.HasValue);
         }
     }
 }
