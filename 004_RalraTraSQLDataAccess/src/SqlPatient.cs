@@ -95,13 +95,15 @@ namespace RalraTra.SQLDataAccess
         }
 
         /// <summary>
-        /// Refused while the patient is locked; removes the patient row, the person and the
-        /// patient picture.
+        /// Refused while the patient is locked; removes the patient's reports with their files, the
+        /// patient row, the person and the patient picture.
         /// </summary>
         public void DeletePatient(int key)
         {
             if (SqlAccessFactory.PersonLockProvder.IsLocked(key))
                 throw new Exception("Delete failed!  Lock violation.");
+            foreach (var report in SqlAccessFactory.ReportAccess.GetAllReportsForPatient(key))
+                SqlAccessFactory.ReportAccess.DeleteReport(report.ID);
             _commandRunner.RunWithRetries(() => DeletePatientRowInternal(key));
             DeletePerson(key);
             AssociatedImgFileManager.Delete(SqlAccessFactory.ImageRootDir, PatientsDir, key);

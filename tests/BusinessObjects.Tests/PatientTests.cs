@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using RalraTra.BusinessObjects;
@@ -66,8 +67,15 @@ namespace BusinessObjects.Tests
             }
             Assert.AreEqual(2, DexPatient.GetPatientCount(false));
 
+            var report = new DexReport(adaId, "pdf");
+            DexReport.AddToDatastore(report);
+            string letter = Path.Combine(Datastores.Root, "ada.pdf");
+            File.WriteAllText(letter, "dear colleague");
+            Assert.IsTrue(report.CopyFromFile(letter));
+
             DexPatient.Delete(adaId);
             Assert.IsNull(DexPatient.GetPatientByID(adaId, PersonAccessType.None));
+            Assert.IsFalse(DexReport.GetAllReports().Any() || File.Exists(report.FileName), "the patient's reports go with the patient");
             Assert.AreEqual(2, DexPatient.GetAllPatients().Count());
         }
 
