@@ -1,4 +1,5 @@
 using System;
+using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
@@ -32,7 +33,8 @@ namespace BusinessObjects.Tests
         [TestMethod]
         public void ImagesMoviesAndReportsKeepTheirFilesUntilTheRecycleBinIsEmptied()
         {
-            DexLayer.DefaultFactory = Datastores.Create("Visuals");
+            var factory = Datastores.Create("Visuals");
+            DexLayer.DefaultFactory = factory;
             int patientId = AddPatient();
             var taken = new DateTime(2024, 3, 5, 10, 30, 0);
 
@@ -91,6 +93,12 @@ namespace BusinessObjects.Tests
             DexVisual.EmptyRecycleBin();
             Assert.IsFalse(DexImage.GetAllImages().Any());
             Assert.IsFalse(DexMovie.GetAllMovies().Any());
+            using (var connection = new SqlConnection(factory.ConnectStr))
+            {
+                connection.Open();
+                Assert.AreEqual(0, Convert.ToInt32(new SqlCommand("select (select count(*) from Capture) + (select count(*) from Image) + (select count(*) from Movie)", connection).ExecuteScalar()),
+                    "no capture, image or movie row outlives its visual");
+            }
             Assert.IsFalse(System.IO.File.Exists(imageFile) || System.IO.File.Exists(movieFile));
             Assert.IsFalse(DexSeries.GetAllSeries().Any());
             Assert.IsFalse(DexStudy.GetAllStudies().Any());

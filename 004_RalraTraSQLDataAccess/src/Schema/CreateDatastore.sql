@@ -142,7 +142,7 @@ create table Visual (
 );
 
 create table Capture (
-    VisualID int not null primary key,
+    VisualID int not null primary key references Visual (VisualID) on delete cascade,
     Annotations nvarchar(max) null,
     UnitSize nvarchar(max) null,
     Exposure nvarchar(max) null,
@@ -152,7 +152,7 @@ create table Capture (
 );
 
 create table Image (
-    VisualID int not null primary key,
+    VisualID int not null primary key references Visual (VisualID) on delete cascade,
     UID nvarchar(64) null,
     ImageNum int not null,
     SecurityHash nvarchar(64) null,
@@ -160,7 +160,7 @@ create table Image (
 );
 
 create table Movie (
-    VisualID int not null primary key,
+    VisualID int not null primary key references Visual (VisualID) on delete cascade,
     UID nvarchar(64) null
 );
 
