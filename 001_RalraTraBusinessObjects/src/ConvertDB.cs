@@ -101,6 +101,16 @@ namespace RalraTra.BusinessObjects
 
         private void ConvertAllReports()
         {
+            var reports = ReportBo.GetAllReports(DBFrom);
+
+            foreach (var report in reports)
+            {
+                var newReport = new ReportBo(_patientConvertMap[report.PatientID], report.Extension);
+
+                ReportBo.AddToDatastore(newReport, DBTo);
+
+                newReport.CopyFromUri(report.Uri);
+            }
         }
 
         private void ConvertAllStudies()

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using RalraTra.BusinessObjects;
@@ -31,6 +32,11 @@ namespace BusinessObjects.Tests
             var taken = new DateTime(2023, 1, 2, 9, 0, 0);
             DexImage.AddToDatastore(new DexImage { PatientID = patientId, AcquisitionDate = taken, ImageCategory = ImageCategory.Photo, Description = "smile" });
             DexMovie.AddToDatastore(new DexMovie { PatientID = patientId, AcquisitionDate = taken, Description = "clip" });
+            var report = new DexReport(patientId, "pdf");
+            DexReport.AddToDatastore(report);
+            string letter = Path.Combine(Datastores.Root, "referral.pdf");
+            File.WriteAllText(letter, "referral");
+            Assert.IsTrue(report.CopyFromFile(letter));
             DexPatient.Delete(DexPatient.GetPatientByExternalId("1", PersonAccessType.None).ID);
 
             new ConvertDB(from, to).ConvertAll();
@@ -46,6 +52,7 @@ namespace BusinessObjects.Tests
             Assert.AreEqual("smile", image.Description);
             Assert.IsTrue(series.Any(s => s.Id == image.SeriesId));
             Assert.AreEqual("clip", MovieBo.GetAllMoviesForPatient(to, copied.Id).Single().Description);
+            Assert.AreEqual("referral", File.ReadAllText(ReportBo.GetAllReportsForPatient(copied.Id, to).Single().Uri.LocalPath));
             Assert.AreEqual(1, PatientBo.GetAllPatients(from).Count(), "the source stays as it was");
         }
     }
