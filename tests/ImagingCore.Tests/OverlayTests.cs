@@ -110,20 +110,20 @@ namespace ImagingCore.Tests
                 "<Implant Id=\"{1}\" Name=\"Long\" ProductCode=\"L1\" Width=\"4.0\" Height=\"13\"/>" +
                 "<Implant Id=\"{2}\" Name=\"Short\" ProductCode=\"S1\" Width=\"3.5\" Height=\"8\"/>" +
                 "</ImplantLibrary>", familyId, large, small);
-            // The shared library in the data folder and the same file in the local cache folder,
-            // which is "Implants" beside the working directory here (the common application data
-            // path has no backslash).
-            string shared = Path.Combine(folder, "Data", "Implants");
+            // The shared library in the data folder, one brand folder deep; Init copies it into
+            // the local cache beside the common application data folder.
+            string shared = Path.Combine(folder, "Data", "Implants", "Brand");
             Directory.CreateDirectory(shared);
-            Directory.CreateDirectory("Implants");
             string name = "family-" + familyId.ToString("N") + ".xml";
             File.WriteAllText(Path.Combine(shared, name), xml);
-            File.WriteAllText(Path.Combine("Implants", name), xml);
 
             var panel = new Panel();
             ImplantFactory.Instance.Init(panel);
             Assert.IsTrue(panel.Closed);
             ImplantFamily family = ImplantFactory.Instance.GetFamily(familyId);
+            Assert.IsTrue(Path.IsPathRooted(family.Filename) && File.Exists(family.Filename), family.Filename);
+            StringAssert.EndsWith(family.Filename, Path.Combine("Implants", "Brand", name));
+            Assert.IsFalse(family.Filename.StartsWith(folder), "the local copy");
             CollectionAssert.AreEqual(new[] { "Short", "Long" }, family.Implants.Select(i => i.Name).ToArray(), "sorted by size");
 
             using (var source = Images.Gray(300, 300))
@@ -157,7 +157,7 @@ namespace ImagingCore.Tests
         {
             public bool Closed;
             public void Show(string msg) { }
-            public bool IsShown() { return false; }
+            public bool IsShown() { return true; }
             public void Close() { Closed = true; }
         }
     }

@@ -28,13 +28,10 @@ namespace Viewer.Tests
             string folder = TestViewer.FreshSettings();
             Guid familyId = Guid.NewGuid(), implantId = Guid.NewGuid();
             string xml = string.Format("<ImplantLibrary Name=\"Family\" Id=\"{0}\" Version=\"1\"><Implant Id=\"{1}\" Name=\"Short\" ProductCode=\"S1\" Width=\"3.5\" Height=\"8\"/></ImplantLibrary>", familyId, implantId);
-            // The shared library in the data folder and its local cache ("Implants" beside the
-            // working directory here).
-            foreach (string dir in new[] { Path.Combine(folder, "Data", "Implants"), "Implants" })
-            {
-                Directory.CreateDirectory(dir);
-                File.WriteAllText(Path.Combine(dir, "family-" + familyId.ToString("N") + ".xml"), xml);
-            }
+            // The shared library in the data folder, which Init copies into its local cache.
+            string dir = Path.Combine(folder, "Data", "Implants");
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "family-" + familyId.ToString("N") + ".xml"), xml);
             ImplantFactory.Instance.Init(new NoPanel());
 
             var dexImage = new DexImage { Orientation = SydaviaOrientation.OK_Left };
@@ -110,7 +107,7 @@ namespace Viewer.Tests
         private class NoPanel : INotifyPanel
         {
             public void Show(string msg) { }
-            public bool IsShown() { return false; }
+            public bool IsShown() { return true; }
             public void Close() { }
         }
     }

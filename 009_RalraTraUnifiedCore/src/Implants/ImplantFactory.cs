@@ -20,7 +20,7 @@ namespace RalraTra.Unified_Core.Implants
         /// The path is the parent of the common application data folder plus "Implants". For
         /// example, ...\Company\Product\1.0 becomes ...\Company\Product\Implants.
         /// </summary>
-        static readonly string ImplantPath = Application.CommonAppDataPath.Substring(0, Application.CommonAppDataPath.LastIndexOf('\\') + 1) + ImplantFolder;
+        static readonly string ImplantPath = Application.CommonAppDataPath.Substring(0, Application.CommonAppDataPath.LastIndexOf(Path.DirectorySeparatorChar) + 1) + ImplantFolder;
         static readonly ImplantFactory _instance = new ImplantFactory();
 
         readonly List<ImplantFamily> _families = new List<ImplantFamily>();
@@ -238,11 +238,11 @@ namespace RalraTra.Unified_Core.Implants
                         // recreated under ImplantPath. For example, "Implants\Brand\a.xml" goes to
                         // ImplantPath\Brand.
                         string localFile = sharedFamily.Filename.Substring(sharedFamily.Filename.LastIndexOf(ImplantFolder) + ImplantFolder.Length + 1);
-                        int indexOf = localFile.IndexOf('\\');
+                        int indexOf = localFile.IndexOf(Path.DirectorySeparatorChar);
                         if (indexOf >= 0)
                         {
                             var strb = new StringBuilder(localPath);
-                            strb.Append('\\');
+                            strb.Append(Path.DirectorySeparatorChar);
                             strb.Append(localFile.Substring(0, indexOf));
                             localPath = strb.ToString();
                         }
@@ -252,7 +252,7 @@ namespace RalraTra.Unified_Core.Implants
                             Directory.CreateDirectory(localPath);
                         }
                         panelGui.Show(String.Format(Resources.StringCopyingFile, sharedFamily.Filename));
-                        File.Copy(sharedFamily.Filename, localPath + sharedFamily.Filename.Substring(sharedFamily.Filename.LastIndexOf('\\')), true);
+                        File.Copy(sharedFamily.Filename, localPath + sharedFamily.Filename.Substring(sharedFamily.Filename.LastIndexOf(Path.DirectorySeparatorChar)), true);
                     }
                 }
             }
