@@ -35,8 +35,9 @@ namespace RalraTra.Unified_Core
                 if (value == _copyReshapeMode) return;
 
                 // Choosing any real sub-mode also forces the overall cosmetic mode to CopyReshape,
-                // so callers can set this property alone.
+                // so callers can set this property alone; when that is refused the mode stays.
                 if (value != CopyReshapeModes.None && CosmeticMode != CosmeticModes.CopyReshape) CosmeticMode = CosmeticModes.CopyReshape;
+                if (value != CopyReshapeModes.None && CosmeticMode != CosmeticModes.CopyReshape) return;
 
                 switch (value)
                 {
