@@ -65,6 +65,7 @@ namespace Example
             {
                 v.SelectionMode = DIOViewer.SelectionModes.WhitenAutoDetect;
                 v.WhitenMode = DIOViewer.WhitenModes.White;
+                if (v.CosmeticMode != DIOViewer.CosmeticModes.Whiten) return; // refused: nothing selected
                 v.AddCosmeticUndo();
                 v.WhitenAmount = DIOViewer.WhitenInitialAmount;
                 v.Invalidate();

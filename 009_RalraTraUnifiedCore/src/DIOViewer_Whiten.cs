@@ -52,6 +52,10 @@ namespace RalraTra.Unified_Core {
                 // The whiten mask starts as a copy of the selection mask. The tolerance setter
                 // below clears and refills it.
                 _whitenMask = (Bitmap)_selectionMask.Clone();
+                // With nothing selected there is nothing to detect; CosmeticMode then refuses
+                // Whiten with its message.
+                if (Rectangle.Round(_selectionPath.GetBounds()) == Rectangle.Empty)
+                    return;
 
                 double tolerance = 0;
                 using (Bitmap gdiBitmap = _dio.ProcessedImage.CreateGdiPlusBitmap()) {
@@ -73,11 +77,13 @@ namespace RalraTra.Unified_Core {
             get { return _whitenMode; }
             set {
                 if (value != _whitenMode) {
-                    // Any real whiten mode forces cosmetic mode to Whiten. Setting None leaves
-                    // cosmetic mode alone.
+                    // Any real whiten mode forces cosmetic mode to Whiten; when that is refused
+                    // (no selection) the mode stays. Setting None leaves cosmetic mode alone.
                     if (value != WhitenModes.None) {
                         if (CosmeticMode != CosmeticModes.Whiten)
                             CosmeticMode = CosmeticModes.Whiten;
+                        if (CosmeticMode != CosmeticModes.Whiten)
+                            return;
 
                         Cursor = Cursors.Default;
                     }

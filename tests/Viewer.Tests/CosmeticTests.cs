@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using RalraTra.Unified_Core;
@@ -69,6 +70,44 @@ namespace Viewer.Tests
             }
         }
     
+        [TestMethod]
+        public void WhitenAndAdjustColour_WithNothingSelected_EndAtTheViewersMessage()
+        {
+            int messages = 0;
+            EventHandler close = (s, e) =>
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToArray())
+                {
+                    messages++;
+                    box.Close();
+                }
+            };
+            Application.Idle += close;
+            using (var viewer = new TestViewer(Teeth(), null))
+            {
+                // Whiten as the example does it: right after opening, then after a rectangle
+                // pressed, dragged and released (the rectangle is made by a second press).
+                for (int i = 1; i <= 2; i++)
+                {
+                    viewer.SelectionMode = DIOViewer.SelectionModes.WhitenAutoDetect;
+                    viewer.WhitenMode = DIOViewer.WhitenModes.White;
+                    Assert.AreEqual(i, messages);
+                    Assert.AreEqual(DIOViewer.WhitenModes.None, viewer.WhitenMode);
+                    Assert.AreNotEqual(DIOViewer.CosmeticModes.Whiten, viewer.CosmeticMode);
+                    viewer.CosmeticMode = DIOViewer.CosmeticModes.Selection;
+                    viewer.SelectionMode = DIOViewer.SelectionModes.RectangleSelection;
+                    viewer.Down(20, 20);
+                    viewer.Move(50, 40, MouseButtons.Left);
+                    viewer.Up(50, 40);
+                }
+                // Adjust colour with no object.
+                viewer.CopyReshapeMode = DIOViewer.CopyReshapeModes.AdjustColorSharpness;
+                Assert.AreEqual(3, messages);
+                Assert.AreEqual(DIOViewer.CopyReshapeModes.None, viewer.CopyReshapeMode);
+            }
+            Application.Idle -= close;
+        }
+
         [TestMethod]
         public void SmileObject_MoveUndoCutRotate3DCommit()
         {
