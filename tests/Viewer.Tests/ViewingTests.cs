@@ -77,11 +77,13 @@ namespace Viewer.Tests
                 // The density profile along a line, in its dialog.
                 viewer.SpecialToolMode = DIOViewer.SpecialToolModes.LineDensityGraph;
                 Point current = Point.Empty;
-                TestViewer.Answer<LineDensityGraphDialog>(d => { current = d.CurrentPoint; d.Close(); });
+                string done = null;
+                TestViewer.Answer<LineDensityGraphDialog>(d => { current = d.CurrentPoint; done = d.Controls.Find("buttonDone", true)[0].Text; d.Close(); });
                 viewer.Click(10, 20);
                 viewer.Move(30, 20);
                 viewer.Click(30, 20);
                 Assert.AreEqual(new Point(10, 20), current);
+                Assert.AreEqual("Done", done);
 
                 // The mean of the rectangle from (20, 20) to (40, 30), in percent of white.
                 viewer.SpecialToolMode = DIOViewer.SpecialToolModes.RectangleDensityGraph;
