@@ -129,7 +129,7 @@ namespace Example
         private class NotifyPanel : INotifyPanel
         {
             private Form _form;
-            public void Show(string msg) { _form = new Form { Text = msg, Width = 300, Height = 80 }; _form.Show(); }
+            public void Show(string msg) { Close(); _form = new Form { Text = msg, Width = 300, Height = 80 }; _form.Show(); }
             public bool IsShown() { return _form != null && _form.Visible; }
             public void Close() { if (_form != null) _form.Close(); _form = null; }
         }
