@@ -130,7 +130,7 @@ namespace AutoUpdate.Tests
 		}
 
 		[TestMethod]
-		public void J8_UnreachableServerIsShownLoggedAndExits()
+		public void J8_UnreachableServerOrFaultIsShownLoggedAndExits()
 		{
 			WriteConfig("missing.exe", 3);
 
@@ -138,6 +138,15 @@ namespace AutoUpdate.Tests
 			StringAssert.Contains(File.ReadAllText(_app + "ErrorLog.txt"), "ConnectFailure");
 			Assert.AreEqual("old", File.ReadAllText(_app + "readme.txt"));
 			StringAssert.Contains(Config, "key=\"ReleaseID\" value=\"3\"");
+
+			// No release folder: the service's fault is shown and logged; it answers the next request.
+			Directory.Delete(_releases);
+			StartServer();
+			Assert.IsTrue(RunAutoUpdate("UpdateOnly"), "no message was shown for the fault");
+			StringAssert.Contains(File.ReadAllText(_app + "ErrorLog.txt"), "SoapException");
+			AddRelease(5, "readme.txt", "new");
+			Assert.IsFalse(RunAutoUpdate("UpdateOnly"));
+			Assert.AreEqual("new", File.ReadAllText(_app + "readme.txt"));
 		}
 
 		[TestMethod]
