@@ -24,6 +24,7 @@ namespace Leadtools
     /// </summary>
     public enum RasterExceptionCode
     {
+        Success = 1,
         FileNotFound = -2,
         InvalidFormat = -3,
         FormatNotSupported = -4

@@ -5,6 +5,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using Leadtools;
 using Leadtools.Codecs;
+using Leadtools.Internal;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
 namespace Codecs.Tests
@@ -13,11 +14,13 @@ namespace Codecs.Tests
     public class RasterCodecsTests
     {
         [TestMethod]
-        public void LoadHandsAnMpegFileToTheMpgCodecAndRaisesItsError()
+        public unsafe void LoadHandsAnMpegFileToTheMpgCodec_InfoReportsTheSize_LoadIsRefused()
         {
             RasterCodecs.Startup();
+            // A pack header, then the sequence header of a 352 x 240 picture.
+            byte[] stream = { 0, 0, 1, 0xBA, 0x44, 0, 4, 0, 4, 1, 0, 0x03, 0, 0, 1, 0xB3, 0x16, 0x00, 0xF0, 0x14 };
             string mpeg = Path.GetTempFileName();
-            File.WriteAllBytes(mpeg, new byte[] { 0, 0, 1, 0xBA, 0x44, 0, 4, 0, 4, 1, 0, 0x03 });
+            File.WriteAllBytes(mpeg, stream);
             try
             {
                 using (RasterCodecs codecs = new RasterCodecs())
@@ -29,6 +32,22 @@ namespace Codecs.Tests
                 }
             }
             finally { File.Delete(mpeg); }
+
+            // What Load asked 008's codec: the info call reports the size, the load call refuses.
+            DefaultCodec codec = (DefaultCodec)Activator.CreateInstance(Type.GetType("Leadtools.Codecs.Mpg.MpgCodec, Leadtools.Codecs.Mpg"), true);
+            fixed (byte* data = stream)
+            {
+                _INFODISPATCH info = new _INFODISPATCH { Buffer = new IntPtr(data), BufferSize = stream.Length };
+                Assert.IsTrue(codec.fltInfo(new IntPtr(&info)) > 0);
+                Assert.AreEqual(352, info.Width);
+                Assert.AreEqual(240, info.Height);
+                Assert.AreEqual(24, info.BitsPerPixel);
+                _LOADDISPATCH load = new _LOADDISPATCH { Buffer = new IntPtr(data), BufferSize = stream.Length };
+                Assert.AreEqual((int)RasterExceptionCode.FormatNotSupported, codec.fltLoad(new IntPtr(&load)));
+                // Without a sequence header the stream is refused at info.
+                info = new _INFODISPATCH { Buffer = new IntPtr(data), BufferSize = 12 };
+                Assert.AreEqual((int)RasterExceptionCode.FormatNotSupported, codec.fltInfo(new IntPtr(&info)));
+            }
         }
 
         [TestMethod]
