@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using Leadtools.Codecs;
 using RalraTra.DexBusinessObjects;
 using RalraTra.Unified_Core;
 using RalraTra.Unified_Core.Acquisition;
@@ -66,12 +67,16 @@ namespace Example
 
         /// <summary>
         /// Opens a picture file (BMP, PNG, JPEG, GIF, TIFF) into a DynamicImageObject and shows it.
+        /// The toolkit decodes it, so a palette picture comes in with its colours.
         /// </summary>
         public void OpenImage(string fileName)
         {
             using (var bitmap = new Bitmap(fileName))
+            using (var codecs = new RasterCodecs())
+            using (var raster = codecs.Load(fileName))
+            using (var decoded = (Bitmap)raster.ConvertToGdiPlusImage())
             {
-                var image = new DynamicImageObject(bitmap);
+                var image = new DynamicImageObject(decoded);
                 image.NormalizeImageForDEXIS();
                 // Micrometres a pixel from the file's resolution (dots per inch).
                 ShowImage(image, 25400 / bitmap.HorizontalResolution);
