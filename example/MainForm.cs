@@ -73,8 +73,7 @@ namespace Example
             {
                 var image = new DynamicImageObject(bitmap);
                 image.NormalizeImageForDEXIS();
-                // Micrometres a pixel from the file's resolution (dots per inch).
-                ShowImage(image, 25400 / bitmap.HorizontalResolution);
+                ShowImage(image, PixelSize(bitmap));
             }
         }
 
@@ -115,7 +114,7 @@ namespace Example
                 {
                     var image = new DynamicImageObject(e.Image);
                     image.NormalizeImageForDEXIS();
-                    ShowImage(image, 25400 / e.Image.HorizontalResolution);
+                    ShowImage(image, PixelSize(e.Image));
                 };
                 dialog.ShowDialog(this);
             }
@@ -142,6 +141,15 @@ namespace Example
         }
 
         private DIOViewer _viewer;
+
+        /// <summary>
+        /// Micrometres a pixel from the picture's resolution (dots per inch); one without a
+        /// resolution (libgdiplus reports 0) counts as 96 dpi, as Windows reports it.
+        /// </summary>
+        private static double PixelSize(Bitmap picture)
+        {
+            return 25400 / (picture.HorizontalResolution > 0 ? picture.HorizontalResolution : 96);
+        }
 
         private void OpenImage()
         {

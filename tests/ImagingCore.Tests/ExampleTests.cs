@@ -1,12 +1,15 @@
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
+using RalraTra.Unified_Core;
 
 namespace ImagingCore.Tests
 {
     /// <summary>
-    /// The host opens a picture file into a DynamicImageObject.
+    /// The host opens a picture file into a DynamicImageObject and drives the viewer from its menus.
     /// </summary>
     [TestClass]
     public class ExampleTests
@@ -28,6 +31,51 @@ namespace ImagingCore.Tests
                 Assert.IsFalse(form.Image.ProcessedImage.IsGray, "a colour picture stays colour");
                 Assert.AreEqual(24, form.Image.ProcessedImage.BitsPerPixel);
             }
+        }
+
+        /// <summary>
+        /// A BMP has no resolution under libgdiplus: 96 dpi, and the grid draws its dots.
+        /// </summary>
+        [TestMethod]
+        public void Grid_BmpWithoutResolution_HasAFinitePixelSize()
+        {
+            using (var form = Open(100, 100, ImageFormat.Bmp))
+            {
+                DIOViewer viewer = Viewer(form);
+                Assert.AreEqual(25400 / 96.0, viewer.DexImage.PixelSizeX, 0.001);
+                Click(form, "Grid");
+                using (var view = (Bitmap)viewer.PaintToImage())
+                    Assert.IsTrue(Enumerable.Range(0, view.Width * view.Height).Any(i => view.GetPixel(i % view.Width, i / view.Width).ToArgb() == Color.Yellow.ToArgb()));
+            }
+        }
+
+        /// <summary>
+        /// The example's window with a shown gray picture (value (2x + y) / 3) of the given size.
+        /// </summary>
+        private static Example.MainForm Open(int width, int height, ImageFormat format)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "imagingcore-picture." + format);
+            using (var bitmap = new Bitmap(width, height, PixelFormat.Format24bppRgb))
+            {
+                for (int y = 0; y < height; y++)
+                    for (int x = 0; x < width; x++)
+                        bitmap.SetPixel(x, y, Color.FromArgb((2 * x + y) / 3, (2 * x + y) / 3, (2 * x + y) / 3));
+                bitmap.Save(file, format);
+            }
+            var form = new Example.MainForm();
+            form.Show();
+            form.OpenImage(file);
+            return form;
+        }
+
+        private static DIOViewer Viewer(Form form)
+        {
+            return form.Controls.OfType<DIOViewer>().Single();
+        }
+
+        private static void Click(Form form, string item)
+        {
+            form.MainMenuStrip.Items.Cast<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.Cast<ToolStripItem>()).Single(i => i.Name == item).PerformClick();
         }
     }
 }
