@@ -99,7 +99,21 @@ namespace Example
                 if (e.Type == MeasurementEventArgs.EventType.DensityMeasurementComplete)
                     owner.Text = string.Format("Example - average density {0:F1} %", viewer.AverageDensity);
             };
-            viewer.MeasurementEvent += (s, e) => owner.Text = string.Format("Example - {0}: {1} points", e.Type, e.Points.Count);
+            viewer.MeasurementEvent += (s, e) => owner.Text = string.Format("Example - {0}: {1}", e.Type, Measured(viewer, e));
+        }
+
+        /// <summary>
+        /// An angle in degrees at its middle point; a distance or root canal in mm through the
+        /// image's calibration, or without one through its pixel size (micrometres).
+        /// </summary>
+        private static string Measured(DIOViewer viewer, MeasurementEventArgs e)
+        {
+            PointF[] points = e.Points.ToArray();
+            if (e.Type == MeasurementEventArgs.EventType.AngleMeasurementComplete)
+                return points.Length < 3 ? points.Length + " points" : string.Format("{0:F1} degrees", Utility.FindAngle(points[0], points[1], points[2]));
+            if (!new Scaler(viewer.DIO, points).Scale(points))
+                points = points.Select(p => new PointF(p.X * (float)viewer.DexImage.PixelSizeX / 1000, p.Y * (float)viewer.DexImage.PixelSizeY / 1000)).ToArray();
+            return string.Format("{0:F1} mm", Utility.Distance(points));
         }
 
         private static void PseudoColor(DIOViewer viewer, DIOViewer.PseudoColorModes mode)

@@ -956,8 +956,8 @@ namespace RalraTra.Unified_Core
         }
 
         /// <summary>
-        /// Returns the angle at vertex a, in degrees, between rays a-b and a-c. Returns NaN when a
-        /// coincides with b or c.
+        /// Returns the angle at vertex b, in degrees, between rays b-a and b-c. Returns NaN when b
+        /// coincides with a or c.
         /// </summary>
         public static double FindAngle(Point a, Point b, Point c)
         {

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using RalraTra.Unified_Core;
+using RalraTra.Unified_Core.Calibration;
 
 namespace ImagingCore.Tests
 {
@@ -50,6 +51,29 @@ namespace ImagingCore.Tests
         }
 
         /// <summary>
+        /// The title shows a measured length through the calibration (0.2 mm a pixel) and an angle
+        /// at its middle point.
+        /// </summary>
+        [TestMethod]
+        public void Measurements_ShowLengthInMmAndAngle()
+        {
+            using (var form = Open(200, 150, ImageFormat.Png))
+            {
+                DIOViewer viewer = Viewer(form);
+                viewer.DIO.AddOverlay(new CalibrationLine(new LineF(new PointF(0, 140), new PointF(50, 140)), 0.2f));
+                Click(form, "Measuredistance");
+                Measure(viewer, Keys.Right, Keys.Right);
+                StringAssert.EndsWith(form.Text, string.Format("{0:F1} mm", 20.0));
+                Click(form, "Measurerootcanal");
+                Measure(viewer, Keys.Down, Keys.Right);
+                StringAssert.EndsWith(form.Text, string.Format("{0:F1} mm", 20.0), "two segments of 50 pixels");
+                Click(form, "Measureangle");
+                Measure(viewer, Keys.Left, Keys.Up);
+                StringAssert.EndsWith(form.Text, string.Format("{0:F1} degrees", 90.0));
+            }
+        }
+
+        /// <summary>
         /// The example's window with a shown gray picture (value (2x + y) / 3) of the given size.
         /// </summary>
         private static Example.MainForm Open(int width, int height, ImageFormat format)
@@ -76,6 +100,18 @@ namespace ImagingCore.Tests
         private static void Click(Form form, string item)
         {
             form.MainMenuStrip.Items.Cast<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.Cast<ToolStripItem>()).Single(i => i.Name == item).PerformClick();
+        }
+
+        /// <summary>
+        /// Three points: at the keyboard cursor, five 10-pixel steps on, and five more.
+        /// </summary>
+        private static void Measure(DIOViewer viewer, Keys first, Keys second)
+        {
+            foreach (Keys key in new[] { Keys.None, first, second })
+            {
+                for (int i = 0; key != Keys.None && i < 5; i++) viewer.MoveKeyboardCursor(key | Keys.Shift);
+                viewer.AddMeasurementPoint();
+            }
         }
     }
 }
