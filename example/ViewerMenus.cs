@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -21,11 +22,11 @@ namespace Example
                 parent.DropDownItems.Add(new ToolStripMenuItem(text, null, (s, e) => { if (viewer() != null) action(viewer()); }) { Name = text.Replace("&", "").Replace(" ", "").Replace(".", "") });
 
             var view = new ToolStripMenuItem("&View");
-            add(view, "&Rotate 90", v => { v.DIO.Rotate90(true); v.RotateAnnotations90(); v.Invalidate(); });
-            add(view, "&Mirror", v => { v.DIO.Mirror(true); v.MirrorAnnotations(); v.Invalidate(); });
-            add(view, "&Undo", v => { v.DIO.UndoTool(); v.Invalidate(); });
-            add(view, "Re&do", v => { v.DIO.RedoTool(); v.Invalidate(); });
-            add(view, "Re&store", v => { v.DIO.RestoreImage(); v.Invalidate(); });
+            add(view, "&Rotate 90", v => Step(v, true));
+            add(view, "&Mirror", v => Step(v, false));
+            add(view, "&Undo", v => Undo(v, false));
+            add(view, "Re&do", v => Undo(v, true));
+            add(view, "Re&store", Restore);
             add(view, "&Grid", v => v.GridMode = !v.GridMode);
             add(view, "Pseudo colour red-green", v => PseudoColor(v, DIOViewer.PseudoColorModes.RedGreen));
             add(view, "Pseudo colour colour wheel", v => PseudoColor(v, DIOViewer.PseudoColorModes.ColorWheel));
@@ -114,6 +115,68 @@ namespace Example
             if (!new Scaler(viewer.DIO, points).Scale(points))
                 points = points.Select(p => new PointF(p.X * (float)viewer.DexImage.PixelSizeX / 1000, p.Y * (float)viewer.DexImage.PixelSizeY / 1000)).ToArray();
             return string.Format("{0:F1} mm", Utility.Distance(points));
+        }
+
+        /// <summary>
+        /// The quarter turns (true) and mirrors (false) of the picture's undo history, and those
+        /// undone, so that undo, redo and restore take the drawings along with the picture.
+        /// </summary>
+        private static readonly Stack<bool> Done = new Stack<bool>(), Undone = new Stack<bool>();
+        private static DynamicImageObject _stepsOf;
+
+        private static Stack<bool> Steps(DIOViewer viewer)
+        {
+            if (_stepsOf != viewer.DIO) { Done.Clear(); Undone.Clear(); _stepsOf = viewer.DIO; }
+            return Done;
+        }
+
+        /// <summary>
+        /// Turns or mirrors the picture as an undo step, the drawings first: RotateAnnotations90
+        /// takes its centre from the unturned picture.
+        /// </summary>
+        private static void Step(DIOViewer viewer, bool turn)
+        {
+            Steps(viewer).Push(turn);
+            Undone.Clear();
+            Turn(viewer, turn, 1);
+            if (turn) viewer.DIO.Rotate90(true); else viewer.DIO.Mirror(true);
+            viewer.Invalidate();
+        }
+
+        /// <summary>
+        /// Undoes (redoes) the picture's last step; a turn or mirror takes the drawings along while
+        /// the unturned picture is shown (three quarter turns about its centre undo one). True when
+        /// the picture changed.
+        /// </summary>
+        private static bool Undo(DIOViewer viewer, bool redo)
+        {
+            Stack<bool> from = redo ? Undone : Steps(viewer), to = redo ? Steps(viewer) : Undone;
+            RasterImage shown = viewer.DIO.ProcessedImage;
+            if (redo && from.Count > 0) Turn(viewer, from.Peek(), 1);
+            if (redo) viewer.DIO.RedoTool(); else viewer.DIO.UndoTool();
+            bool changed = viewer.DIO.ProcessedImage != shown;
+            if (from.Count > 0 && redo != changed) Turn(viewer, from.Peek(), 3);
+            if (from.Count > 0 && changed) to.Push(from.Pop());
+            viewer.Invalidate();
+            return changed;
+        }
+
+        /// <summary>
+        /// The picture as opened: the turns and mirrors are undone first, the drawings with them.
+        /// </summary>
+        private static void Restore(DIOViewer viewer)
+        {
+            while (Steps(viewer).Count > 0 && Undo(viewer, false)) { }
+            viewer.DIO.RestoreImage();
+            Done.Clear();
+            Undone.Clear();
+            viewer.Invalidate();
+        }
+
+        private static void Turn(DIOViewer viewer, bool turn, int times)
+        {
+            for (int i = 0; i < times; i++)
+                if (turn) viewer.RotateAnnotations90(); else viewer.MirrorAnnotations();
         }
 
         private static void PseudoColor(DIOViewer viewer, DIOViewer.PseudoColorModes mode)

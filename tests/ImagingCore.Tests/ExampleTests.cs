@@ -1,9 +1,11 @@
+using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
+using RalraTra.DataLayer;
 using RalraTra.Unified_Core;
 using RalraTra.Unified_Core.Calibration;
 
@@ -70,6 +72,26 @@ namespace ImagingCore.Tests
                 Click(form, "Measureangle");
                 Measure(viewer, Keys.Left, Keys.Up);
                 StringAssert.EndsWith(form.Text, string.Format("{0:F1} degrees", 90.0));
+            }
+        }
+
+        /// <summary>
+        /// Drawings turn with the picture, and go back and forth with it on undo, redo and restore.
+        /// </summary>
+        [TestMethod]
+        public void Rotate_UndoRedoRestore_KeepDrawingsOnThePicture()
+        {
+            using (var form = Open(200, 150, ImageFormat.Png))
+            {
+                DIOViewer viewer = Viewer(form);
+                viewer.LoadAnnotations("M4 4 1 M10 20 L100 20\r\n", SydaviaOrientation.OK_Left);
+                PointF[] line = { new PointF(10, 20), new PointF(100, 20) }, turned = { new PointF(130, 10), new PointF(130, 100) };
+                foreach (var step in new[] { Tuple.Create("Rotate90", turned), Tuple.Create("Undo", line), Tuple.Create("Redo", turned), Tuple.Create("Restore", line) })
+                {
+                    Click(form, step.Item1);
+                    CollectionAssert.AreEqual(step.Item2, viewer.Annotations[0].Points.Select(p => (PointF)Point.Round(p)).ToArray(), step.Item1);
+                }
+                Assert.AreEqual(200, viewer.DIO.ProcessedImage.Width);
             }
         }
 
