@@ -1,6 +1,9 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
+using RalraTra.BusinessObjects;
+using RalraTra.DataLayer;
 using RalraTra.DexBusinessObjects;
 using RalraTra.Unified_Core;
 using RalraTra.Unified_Core.Acquisition;
@@ -25,6 +28,9 @@ namespace Example
             var menu = new MenuStrip();
             var file = new ToolStripMenuItem("&File");
             file.DropDownItems.Add(new ToolStripMenuItem("&Open image...", null, (s, e) => OpenImage()) { Name = "OpenImage" });
+            file.DropDownItems.Add(new ToolStripMenuItem("&Export image...", null, (s, e) => ExportFile()) { Name = "ExportImage" });
+            file.DropDownItems.Add(new ToolStripMenuItem("&Import image...", null, (s, e) => ImportFile(false)) { Name = "ImportImage" });
+            file.DropDownItems.Add(new ToolStripMenuItem("&Search folder for patient...", null, (s, e) => ImportFile(true)) { Name = "SearchFolder" });
             menu.Items.Add(file);
             var acquire = new ToolStripMenuItem("&Acquire");
             acquire.DropDownItems.Add(new ToolStripMenuItem("&X-ray from sensor", null, (s, e) => AcquireXray()) { Name = "AcquireXray" });
@@ -157,6 +163,62 @@ namespace Example
             {
                 if (dialog.ShowDialog(this) == DialogResult.OK)
                     OpenImage(dialog.FileName);
+            }
+        }
+
+        /// <summary>
+        /// Exports the open image's record through the library's exporter, in the chosen format.
+        /// </summary>
+        public void ExportFile(string fileName, FileFormat format)
+        {
+            Try("Export", () => new ImageExporter { OutputFileFormat = format }.ExportFile(_viewer.DexImage, fileName));
+        }
+
+        private void ExportFile()
+        {
+            using (var dialog = new SaveFileDialog { Filter = "PNG|*.png|JPEG|*.jpg|Bitmap|*.bmp|DICOM|*.dcm" })
+            {
+                if (_viewer != null && dialog.ShowDialog(this) == DialogResult.OK)
+                    ExportFile(dialog.FileName, new[] { FileFormat.Png, FileFormat.Jpg, FileFormat.Bmp, FileFormat.Dicom }[dialog.FilterIndex - 1]);
+            }
+        }
+
+        /// <summary>
+        /// Imports a picture file into the datastore for the first patient, or (search) looks
+        /// through a folder for files of that patient with the library's progress dialog.
+        /// </summary>
+        private void ImportFile(bool search)
+        {
+            if (!Host.Connect(this)) return;
+            DexPatient patient = DexPatient.GetNonRemovedPatients().FirstOrDefault();
+            if (patient == null)
+                MessageBox.Show(this, "There is no patient yet.", "Import");
+            else if (search)
+                using (var dialog = new FolderBrowserDialog())
+                {
+                    if (dialog.ShowDialog(this) == DialogResult.OK)
+                        Try("Import", () => MessageBox.Show(this, new ImportImage(patient, string.Empty).TestFolderForPatient_WithDialog(true, dialog.SelectedPath) ? "Found." : "Not found.", patient.FullName));
+                }
+            else
+                using (var dialog = new OpenFileDialog())
+                {
+                    if (dialog.ShowDialog(this) == DialogResult.OK)
+                        Try("Import", () => MessageBox.Show(this, new ImportImage(patient, ImageCategory.Photo, AcquisitionType.FileImport, null, dialog.FileName).Import() ? "Imported." : "Not imported.", patient.FullName));
+                }
+        }
+
+        /// <summary>
+        /// Shows why a library job failed (under Mono, export and import stop at WPF).
+        /// </summary>
+        private void Try(string job, Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(this, ex.Message, job);
             }
         }
 

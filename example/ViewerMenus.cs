@@ -5,14 +5,16 @@ using System.Linq;
 using System.Windows.Forms;
 using RalraTra.Unified_Core;
 using RalraTra.Unified_Core.Annotations;
+using RalraTra.Unified_Core.DEXISSpecific;
 using RalraTra.Unified_Core.Implants;
 using RalraTra.Unified_Core.Interfaces;
 
 namespace Example
 {
     /// <summary>
-    /// The host's menus for the image viewer's tools (special tools, annotations, calibration,
-    /// implants) and for cosmetic editing. Each acts on the viewer that shows the open image.
+    /// The host's menus for the image viewer's tools (special tools, image tools, annotations,
+    /// calibration, implants) and for cosmetic editing. Each acts on the viewer that shows the
+    /// open image.
     /// </summary>
     public static class ViewerMenus
     {
@@ -37,6 +39,10 @@ namespace Example
             add(view, "Density profile", v => v.SpecialToolMode = DIOViewer.SpecialToolModes.LineDensityGraph);
             add(view, "Average density", v => v.SpecialToolMode = DIOViewer.SpecialToolModes.RectangleDensityGraph);
             add(view, "Tool &off", v => { v.SpecialToolMode = DIOViewer.SpecialToolModes.None; v.CosmeticMode = DIOViewer.CosmeticModes.None; });
+            add(view, "ClearVu", v => { SYDAVIATools.PerformClearVu(v.DexImage, v.DIO); v.Invalidate(); });
+            add(view, "Auto-rotate", v => { SYDAVIATools.PerformAutoRotate(v.DexImage, v.DIO); v.Invalidate(); });
+            foreach (SYDAVIATools.SYDAVIAFilter filter in Enum.GetValues(typeof(SYDAVIATools.SYDAVIAFilter)))
+                add(view, "Stored tools, " + filter, v => { Restore(v); SYDAVIATools.ApplyToolsToImage(v.DexImage, v.DIO, filter); v.Invalidate(); });
             menu.Items.Add(view);
 
             var annotate = new ToolStripMenuItem("A&nnotate");

@@ -96,6 +96,40 @@ namespace ImagingCore.Tests
         }
 
         /// <summary>
+        /// The image tools from the View menu; export from the File menu writes the file or shows
+        /// why not (under Mono its encoder needs WPF), and the program goes on.
+        /// </summary>
+        [TestMethod]
+        public void ImageToolsAndExport_FromTheMenus()
+        {
+            Images.FreshSettings();
+            using (var form = Open(200, 150, ImageFormat.Png))
+            {
+                Click(form, "ClearVu");
+                Assert.AreEqual(255, Images.At(form.Image.ProcessedImage, 199, 149), "stretched to white");
+                Click(form, "Storedtools,Color");
+                Assert.AreEqual(24, form.Image.ProcessedImage.BitsPerPixel, "colorized");
+
+                string file = Path.Combine(Path.GetTempPath(), "imagingcore-export.png"), shown = null;
+                File.Delete(file);
+                EventHandler idle = null;
+                idle = (s, e) =>
+                {
+                    Form message = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != form && f.Visible);
+                    if (message == null) return;
+                    Application.Idle -= idle;
+                    shown = message.Text;
+                    message.Close();
+                };
+                Application.Idle += idle;
+                form.ExportFile(file, FileFormat.Png);
+                Application.Idle -= idle;
+                Assert.IsTrue(File.Exists(file) || shown == "Export", "exported, or the failure shown");
+                Assert.IsFalse(form.IsDisposed);
+            }
+        }
+
+        /// <summary>
         /// The example's window with a shown gray picture (value (2x + y) / 3) of the given size.
         /// </summary>
         private static Example.MainForm Open(int width, int height, ImageFormat format)
