@@ -1,7 +1,10 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using Leadtools.Codecs;
+using RalraTra.BusinessObjects;
+using RalraTra.DataLayer;
 using RalraTra.DexBusinessObjects;
 using RalraTra.Unified_Core;
 using RalraTra.Unified_Core.Acquisition;
@@ -26,6 +29,9 @@ namespace Example
             var menu = new MenuStrip();
             var file = new ToolStripMenuItem("&File");
             file.DropDownItems.Add(new ToolStripMenuItem("&Open image...", null, (s, e) => OpenImage()) { Name = "OpenImage" });
+            file.DropDownItems.Add(new ToolStripMenuItem("&Export image...", null, (s, e) => ExportFile()) { Name = "ExportImage" });
+            file.DropDownItems.Add(new ToolStripMenuItem("&Import image...", null, (s, e) => ImportFile(false)) { Name = "ImportImage" });
+            file.DropDownItems.Add(new ToolStripMenuItem("&Search folder for patient...", null, (s, e) => ImportFile(true)) { Name = "SearchFolder" });
             menu.Items.Add(file);
             var acquire = new ToolStripMenuItem("&Acquire");
             acquire.DropDownItems.Add(new ToolStripMenuItem("&X-ray from sensor", null, (s, e) => AcquireXray()) { Name = "AcquireXray" });
@@ -78,8 +84,7 @@ namespace Example
             {
                 var image = new DynamicImageObject(decoded);
                 image.NormalizeImageForDEXIS();
-                // Micrometres a pixel from the file's resolution (dots per inch).
-                ShowImage(image, 25400 / bitmap.HorizontalResolution);
+                ShowImage(image, PixelSize(bitmap));
             }
         }
 
@@ -120,7 +125,7 @@ namespace Example
                 {
                     var image = new DynamicImageObject(e.Image);
                     image.NormalizeImageForDEXIS();
-                    ShowImage(image, 25400 / e.Image.HorizontalResolution);
+                    ShowImage(image, PixelSize(e.Image));
                 };
                 dialog.ShowDialog(this);
             }
@@ -148,12 +153,77 @@ namespace Example
 
         private DIOViewer _viewer;
 
+        /// <summary>
+        /// Micrometres a pixel from the picture's resolution (dots per inch); one without a
+        /// resolution (libgdiplus reports 0) counts as 96 dpi, as Windows reports it.
+        /// </summary>
+        private static double PixelSize(Bitmap picture)
+        {
+            return 25400 / (picture.HorizontalResolution > 0 ? picture.HorizontalResolution : 96);
+        }
+
         private void OpenImage()
         {
             using (var dialog = new OpenFileDialog { Filter = "Pictures|*.bmp;*.png;*.jpg;*.jpeg;*.gif;*.tif;*.tiff|All files|*.*" })
             {
                 if (dialog.ShowDialog(this) == DialogResult.OK)
                     OpenImage(dialog.FileName);
+            }
+        }
+
+        /// <summary>
+        /// Exports the open image's record through the library's exporter, in the chosen format.
+        /// </summary>
+        public void ExportFile(string fileName, FileFormat format)
+        {
+            Try("Export", () => new ImageExporter { OutputFileFormat = format }.ExportFile(_viewer.DexImage, fileName));
+        }
+
+        private void ExportFile()
+        {
+            using (var dialog = new SaveFileDialog { Filter = "PNG|*.png|JPEG|*.jpg|Bitmap|*.bmp|DICOM|*.dcm" })
+            {
+                if (_viewer != null && dialog.ShowDialog(this) == DialogResult.OK)
+                    ExportFile(dialog.FileName, new[] { FileFormat.Png, FileFormat.Jpg, FileFormat.Bmp, FileFormat.Dicom }[dialog.FilterIndex - 1]);
+            }
+        }
+
+        /// <summary>
+        /// Imports a picture file into the datastore for the first patient, or (search) looks
+        /// through a folder for files of that patient with the library's progress dialog.
+        /// </summary>
+        private void ImportFile(bool search)
+        {
+            if (!Host.Connect(this)) return;
+            DexPatient patient = DexPatient.GetNonRemovedPatients().FirstOrDefault();
+            if (patient == null)
+                MessageBox.Show(this, "There is no patient yet.", "Import");
+            else if (search)
+                using (var dialog = new FolderBrowserDialog())
+                {
+                    if (dialog.ShowDialog(this) == DialogResult.OK)
+                        Try("Import", () => MessageBox.Show(this, new ImportImage(patient, string.Empty).TestFolderForPatient_WithDialog(true, dialog.SelectedPath) ? "Found." : "Not found.", patient.FullName));
+                }
+            else
+                using (var dialog = new OpenFileDialog())
+                {
+                    if (dialog.ShowDialog(this) == DialogResult.OK)
+                        Try("Import", () => MessageBox.Show(this, new ImportImage(patient, ImageCategory.Photo, AcquisitionType.FileImport, null, dialog.FileName).Import() ? "Imported." : "Not imported.", patient.FullName));
+                }
+        }
+
+        /// <summary>
+        /// Shows why a library job failed (under Mono, export and import stop at WPF).
+        /// </summary>
+        private void Try(string job, Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(this, ex.Message, job);
             }
         }
 
