@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
@@ -14,6 +15,7 @@ using RalraTra.Unified_Core.DEXISSpecific.ExternalHooks;
 using RalraTra.Unified_Core.DEXISSpecific.Help;
 using RalraTra.Unified_Core.DEXISSpecific.Preferences;
 using RalraTra.Unified_Core.DEXISSpecific.Preferences.IniSections;
+using RalraTra.Unified_Core.DEXISSpecific.Preferences.PreferencePanels;
 using RalraTra.Unified_Core.Properties;
 
 namespace Services.Tests
@@ -79,30 +81,42 @@ namespace Services.Tests
             Assert.IsTrue(ready.WaitOne(15000));
         }
 
+        /// <summary>
+        /// The DICOM/PACS page adds a server through its dialog: verified by the simulator with a
+        /// long timeout (it fails, and the message tells the error) and a short one (it answers),
+        /// then saved with the page.
+        /// </summary>
         [TestMethod]
-        public void DicomServer_VerifiedBySimulator_AndSaved()
+        public void DicomServer_AddedOnThePage_VerifiedBySimulator_AndSaved()
         {
             DEXISPreferences.DicomPacs.VerificationScuClass = typeof(VerificationSimulator).FullName;
-            string answer = null;
-            using (var dialog = new DicomServerDialog(name => false) { FriendlyName = "Archive", Peer = "localhost", Port = "104", AETitle = "ARCHIVE", Timeout = "10" })
+            var answers = new List<string>();
+            using (var form = new Form())
+            using (var panel = new DicomPacsPanel())
             using (var timer = new System.Windows.Forms.Timer { Interval = 200 })
             {
-                var verify = Ui.Find<Button>(dialog, "VerifyServer_button");
-                bool verifying = false;
+                form.Controls.Add(panel);
+                form.Show();
+                panel.LoadSettings();
                 timer.Tick += (s, e) =>
                 {
-                    // The user reads the verification's answer and closes it, then presses OK.
-                    var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f != dialog);
-                    if (box != null) { answer = Ui.MessageText(box); box.Close(); }
-                    else if (!dialog.Visible) return;
-                    else if (!verifying) { verifying = true; verify.PerformClick(); }
-                    else if (answer != null && verify.Enabled) { timer.Stop(); Ui.Find<Button>(dialog, "OK_button").PerformClick(); }
+                    // The user fills in the server and verifies it, reads and closes each
+                    // answer, then presses OK.
+                    var dialog = Application.OpenForms.OfType<DicomServerDialog>().FirstOrDefault(f => f.Visible);
+                    var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f != form && f != dialog);
+                    if (box != null) { answers.Add(Ui.MessageText(box)); box.Close(); return; }
+                    if (dialog == null || !Ui.Find<Button>(dialog, "VerifyServer_button").Enabled) return;
+                    if (answers.Count == 2) { timer.Stop(); Ui.Find<Button>(dialog, "OK_button").PerformClick(); return; }
+                    dialog.FriendlyName = "Archive"; dialog.Peer = "localhost"; dialog.Port = "104"; dialog.AETitle = "ARCHIVE";
+                    dialog.Timeout = answers.Count == 0 ? "11" : "10";
+                    Ui.Find<Button>(dialog, "VerifyServer_button").PerformClick();
                 };
                 timer.Start();
-                Assert.AreEqual(DialogResult.OK, dialog.ShowDialog());
-                DexisDicomServer.WriteListToIniFile(new[] { new DexisDicomServer { FriendlyName = dialog.FriendlyName, Peer = dialog.Peer, Port = int.Parse(dialog.Port), AETitle = dialog.AETitle, Timeout = int.Parse(dialog.Timeout) } }.ToList());
+                Ui.Find<Button>(panel, "AddServer_button").PerformClick();
+                Ui.WhenShown(f => f != form, f => f.Close(), panel.SaveSettings);
             }
-            StringAssert.Contains(answer, string.Format(Resources.StringDicomServerDialog_VerificationWorkerCompleted_Server_Answered, "Archive", "localhost", "104", "ARCHIVE"));
+            StringAssert.Contains(answers[0], string.Format(Resources.StringDicomServerDialog_VerificationWorkerCompleted_Unknown_Exception, "Simulated failure of the verification"));
+            StringAssert.Contains(answers[1], string.Format(Resources.StringDicomServerDialog_VerificationWorkerCompleted_Server_Answered, "Archive", "localhost", "104", "ARCHIVE"));
             var saved = DexisDicomServer.GetServerByName("Archive");
             Assert.AreEqual("localhost", saved.Peer);
             Assert.AreEqual(104, saved.Port);

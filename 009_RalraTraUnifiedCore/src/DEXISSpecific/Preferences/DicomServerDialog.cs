@@ -183,7 +183,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific.Preferences
                     MessageBoxButtons.OK, MessageBoxIcon.Warning);
             else if (e.Error != null)
                 MessageBox.Show(string.Format(RalraTra.Unified_Core.Properties.Resources.StringDicomServerDialog_VerificationWorkerCompleted_Unknown_Exception, 
-                    FriendlyName, Peer, Port, AETitle, e.Error.Message ?? "Unknown error."), 
+                    e.Error.Message ?? "Unknown error."), 
                     RalraTra.Unified_Core.Properties.Resources.StringDicomServerDialog_OK_Click_Error,  MessageBoxButtons.OK, MessageBoxIcon.Warning);
             else
                 MessageBox.Show(string.Format(RalraTra.Unified_Core.Properties.Resources.StringDicomServerDialog_VerificationWorkerCompleted_Server_Answered,
