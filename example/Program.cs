@@ -33,6 +33,9 @@ namespace Example
                 return;
 
             Application.EnableVisualStyles();
+            // An exception in a menu or dialog is shown and the program runs on, as WinForms does
+            // by default on .NET Framework (Mono would close every window and run on without any).
+            Application.ThreadException += (s, e) => MessageBox.Show(e.Exception.Message, e.Exception.GetType().Name);
             var mainForm = new MainForm();
             Host.Start(mainForm, args);
             Application.Run(mainForm);
