@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using RalraTra.DataLayer;
 using RalraTra.DexBusinessObjects;
 using RalraTra.Unified_Core;
+using RalraTra.Unified_Core.Acquisition;
 using RalraTra.Unified_Core.Database;
 using RalraTra.Unified_Core.DEXISSpecific;
 using RalraTra.Unified_Core.DEXISSpecific.Preferences;
@@ -152,6 +153,52 @@ namespace Example
             services.DropDownItems.Add(new ToolStripMenuItem("System &info exported...", null, (s, e) => Show(owner, new SysInfoExportDialog())) { Name = "SysInfoExport" });
             services.DropDownItems.Add(new ToolStripMenuItem("&Launch claims program", null, (s, e) => new ProcessLauncher().LaunchDexClaim()) { Name = "LaunchDexClaim" });
             menu.Items.Add(services);
+        }
+
+        /// <summary>
+        /// The audio note menu over Waveform: record a new note or open a WAV file, stop, play
+        /// from the start, save as a WAV file, close; the title shows the note's state.
+        /// </summary>
+        public static ToolStripMenuItem AudioNoteMenu(Form owner)
+        {
+            var note = new ToolStripMenuItem("Audio &note");
+            Action<string, Func<bool>> add = (text, action) => note.DropDownItems.Add(new ToolStripMenuItem(text, null, (s, e) =>
+            {
+                string error;
+                if (!action() && Waveform.GetLastError(out error))
+                    MessageBox.Show(owner, error, "Audio note");
+                owner.Text = string.Format("Example - audio note: {0}, {1} of {2} ms", Waveform.GetStatusMode(), Waveform.GetStatusPosition(), Waveform.GetStatusLength());
+            }) { Name = "AudioNote" + text.Replace("&", "").Replace(".", "") });
+            add("&Record", () => { Waveform.Close(); return Waveform.OpenNewWav() && Waveform.Record(); });
+            add("&Open...", () =>
+            {
+                string file = AskWaveFile(owner, new OpenFileDialog());
+                if (file == null) return true;
+                Waveform.Close();
+                return Waveform.OpenExistingWav(file);
+            });
+            add("&Stop", Waveform.Stop);
+            add("&Play", () => Waveform.Seek(0) && Waveform.Play());
+            add("&Save...", () =>
+            {
+                string file = AskWaveFile(owner, new SaveFileDialog());
+                if (file == null) return true;
+                // Waveform saves under the file's short path, which only a file that exists has.
+                File.Create(file).Dispose();
+                return Waveform.Save(file);
+            });
+            add("&Close", Waveform.Close);
+            return note;
+        }
+
+        private static string AskWaveFile(IWin32Window owner, FileDialog dialog)
+        {
+            using (dialog)
+            {
+                dialog.Filter = "Wave files|*.wav";
+                dialog.InitialDirectory = DEXISPreferences.Data.DataDirectory;
+                return dialog.ShowDialog(owner) == DialogResult.OK ? dialog.FileName : null;
+            }
         }
 
         private static void Show(IWin32Window owner, Form dialog)

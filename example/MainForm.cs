@@ -29,6 +29,7 @@ namespace Example
             var acquire = new ToolStripMenuItem("&Acquire");
             acquire.DropDownItems.Add(new ToolStripMenuItem("&X-ray from sensor", null, (s, e) => AcquireXray()) { Name = "AcquireXray" });
             acquire.DropDownItems.Add(new ToolStripMenuItem("&Picture (TWAIN)...", null, (s, e) => AcquirePicture()) { Name = "AcquirePicture" });
+            acquire.DropDownItems.Add(Host.AudioNoteMenu(this));
             menu.Items.Add(acquire);
             var tools = new ToolStripMenuItem("&Tools");
             tools.DropDownItems.Add(new ToolStripMenuItem("&Preferences...", null, (s, e) => ShowPreferences()) { Name = "Preferences" });
