@@ -38,10 +38,12 @@ namespace Example
         }
 
         /// <summary>
-        /// Runs the bridge of this start's command line and of each later start's.
+        /// Connects the configured datastore and runs the bridge of this start's command line
+        /// and of each later start's.
         /// </summary>
         public static void Start(Form mainForm, string[] args)
         {
+            mainForm.Shown += (s, e) => ConnectConfigured(mainForm);
             DexisIpcServer.Server.StartupSecondInstance += (s, e) => mainForm.BeginInvoke((Action)(() =>
             {
                 mainForm.Activate();
@@ -50,6 +52,22 @@ namespace Example
             if (args.Length > 1)
                 mainForm.Shown += (s, e) => RunBridge(mainForm, args);
         }
+
+        /// <summary>
+        /// Connects the datastore that data.config in the data folder names, when there is one
+        /// that is not connected yet: at start and after the preferences have saved a new one.
+        /// </summary>
+        public static void ConnectConfigured(IWin32Window owner)
+        {
+            string file = Path.Combine(DEXISPreferences.Data.DataDirectory, "data.config");
+            string config = File.Exists(file) ? File.ReadAllText(file) : null;
+            if (config == null || config == _connectedConfig) return;
+            _connectedConfig = config;
+            DexLayer.DefaultFactory = null;
+            Connect(owner);
+        }
+
+        private static string _connectedConfig;
 
         /// <summary>
         /// Connects to the datastore once; false (after saying why) when it cannot.

@@ -161,6 +161,7 @@ namespace Example
                 if (dialog.ShowDialog(this) == DialogResult.OK && dialog.SettingsChanged)
                     DEXISPreferences.SetCulture();
             }
+            Host.ConnectConfigured(this);
         }
     }
 }

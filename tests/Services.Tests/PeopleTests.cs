@@ -1,8 +1,11 @@
 using System.Linq;
+using System.Windows.Forms;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using RalraTra.DataLayer;
 using RalraTra.DexBusinessObjects;
 using RalraTra.Unified_Core.Database;
+using RalraTra.Unified_Core.DEXISSpecific;
+using RalraTra.Unified_Core.DEXISSpecific.Preferences.PreferencePanels;
 
 namespace Services.Tests
 {
@@ -142,6 +145,29 @@ namespace Services.Tests
             }
             Assert.IsNull(DexPatient.GetPatientByID(second, PersonAccessType.None));
             Assert.IsNull(DexPatient.GetPatientByExternalId("FG-2"));
+        }
+
+        /// <summary>
+        /// The host connects the datastore of data.config when it starts, so the Patient
+        /// Administration page's Providers... (laid out beside Logo..., not under it) finds it.
+        /// </summary>
+        [TestMethod]
+        public void PatientAdministrationPage_ProvidersOnTheDatastoreTheHostConnected()
+        {
+            DexLayer.DefaultFactory = null;
+            Example.Host.ConnectConfigured(null);
+            using (var form = new Form())
+            using (var panel = new PatientAdministrationPanel())
+            {
+                form.Controls.Add(panel);
+                form.Show();
+                panel.LoadSettings();
+                var providers = Ui.Find<Button>(panel, "buttonProvider");
+                Assert.IsFalse(providers.Bounds.IntersectsWith(Ui.Find<Button>(panel, "buttonLogo").Bounds));
+                Form shown = null;
+                Ui.WhenShown(f => f is ProvidersDialog, f => { shown = f; f.Close(); }, providers.PerformClick);
+                Assert.IsNotNull(shown);
+            }
         }
 
         internal static int AddPatient(string first, string last, string externalId)
