@@ -8,6 +8,7 @@ using RalraTra.Unified_Core;
 using RalraTra.Unified_Core.Acquisition;
 using RalraTra.Unified_Core.Database;
 using RalraTra.Unified_Core.DEXISSpecific;
+using RalraTra.Unified_Core.DEXISSpecific.ExternalHooks;
 using RalraTra.Unified_Core.DEXISSpecific.Preferences;
 using RalraTra.Unified_Core.InterProcessCommunication;
 using RalraTra.Unified_Core.PatientBridge;
@@ -38,12 +39,17 @@ namespace Example
         }
 
         /// <summary>
-        /// Connects the configured datastore and runs the bridge of this start's command line
-        /// and of each later start's.
+        /// Connects the configured datastore, starts the claims monitor on the data folder and
+        /// runs the bridge of this start's command line and of each later start's.
         /// </summary>
         public static void Start(Form mainForm, string[] args)
         {
             mainForm.Shown += (s, e) => ConnectConfigured(mainForm);
+            // The claims item says when claims are waiting.
+            Directory.CreateDirectory(Path.Combine(DEXISPreferences.Data.DataDirectory, "claims"));
+            var monitor = new DEXClaimMonitor(DEXISPreferences.Data.DataDirectory);
+            monitor.ClaimModified += (s, e) => mainForm.BeginInvoke((Action)(() => _claims.Text = e.HasClaims ? "&Launch claims program (claims waiting)" : "&Launch claims program"));
+            mainForm.Shown += (s, e) => monitor.CheckNow();
             DexisIpcServer.Server.StartupSecondInstance += (s, e) => mainForm.BeginInvoke((Action)(() =>
             {
                 mainForm.Activate();
@@ -169,7 +175,7 @@ namespace Example
             services.DropDownItems.Add(new ToolStripMenuItem("&DICOM server...", null, (s, e) => Show(owner, new DicomServerDialog(name => false))) { Name = "DicomServer" });
             services.DropDownItems.Add(new ToolStripMenuItem("&Print text file...", null, (s, e) => PrintTextFile(owner)) { Name = "PrintTextFile" });
             services.DropDownItems.Add(new ToolStripMenuItem("System &info exported...", null, (s, e) => Show(owner, new SysInfoExportDialog())) { Name = "SysInfoExport" });
-            services.DropDownItems.Add(new ToolStripMenuItem("&Launch claims program", null, (s, e) => new ProcessLauncher().LaunchDexClaim()) { Name = "LaunchDexClaim" });
+            services.DropDownItems.Add(_claims = new ToolStripMenuItem("&Launch claims program", null, (s, e) => new ProcessLauncher().LaunchDexClaim()) { Name = "LaunchDexClaim" });
             menu.Items.Add(services);
         }
 
@@ -218,6 +224,8 @@ namespace Example
                 return dialog.ShowDialog(owner) == DialogResult.OK ? dialog.FileName : null;
             }
         }
+
+        private static ToolStripMenuItem _claims;
 
         private static void Show(IWin32Window owner, Form dialog)
         {
