@@ -12,7 +12,6 @@ using RalraTra.Unified_Core.DEXISSpecific.ExternalHooks;
 using RalraTra.Unified_Core.DEXISSpecific.Preferences;
 using RalraTra.Unified_Core.InterProcessCommunication;
 using RalraTra.Unified_Core.PatientBridge;
-using RalraTra.Unified_Core.Printing;
 
 namespace Example
 {
@@ -167,14 +166,9 @@ namespace Example
             people.DropDownItems.Add(new ToolStripMenuItem("Edit first pa&tient...", null, (s, e) => EditPatient(owner, true)) { Name = "EditPatient" });
             people.DropDownItems.Add(new ToolStripMenuItem("New &referrer...", null, (s, e) => EditReferrer(owner, false)) { Name = "NewReferrer" });
             people.DropDownItems.Add(new ToolStripMenuItem("&Edit first referrer...", null, (s, e) => EditReferrer(owner, true)) { Name = "EditReferrer" });
-            people.DropDownItems.Add(new ToolStripMenuItem("Bridge &conflicts...", null, (s, e) => ShowConflicts(owner)) { Name = "BridgeConflicts" });
             menu.Items.Add(people);
 
             var services = new ToolStripMenuItem("&Services");
-            services.DropDownItems.Add(new ToolStripMenuItem("&Address text...", null, (s, e) => Show(owner, new AddressTextDialog())) { Name = "AddressText" });
-            services.DropDownItems.Add(new ToolStripMenuItem("&DICOM server...", null, (s, e) => Show(owner, new DicomServerDialog(name => false))) { Name = "DicomServer" });
-            services.DropDownItems.Add(new ToolStripMenuItem("&Print text file...", null, (s, e) => PrintTextFile(owner)) { Name = "PrintTextFile" });
-            services.DropDownItems.Add(new ToolStripMenuItem("System &info exported...", null, (s, e) => Show(owner, new SysInfoExportDialog())) { Name = "SysInfoExport" });
             services.DropDownItems.Add(_claims = new ToolStripMenuItem("&Launch claims program", null, (s, e) => new ProcessLauncher().LaunchDexClaim()) { Name = "LaunchDexClaim" });
             menu.Items.Add(services);
         }
@@ -276,27 +270,6 @@ namespace Example
             using (var service = id.HasValue ? (IEditablePhysicianService)new UpdateReferrerService(id.Value) : new NewReferrerService())
             using (var dialog = new EditReferrerDialog { ReferrerService = service })
                 dialog.ShowDialog(owner);
-        }
-
-        /// <summary>
-        /// The conflicts of the last bridge session (none started: the finder's own entries).
-        /// </summary>
-        private static void ShowConflicts(IWin32Window owner)
-        {
-            var session = Session;
-            var finder = session == null ? new PatientBridgeConflictFinder(null, null, null, null, null, null)
-                : new PatientBridgeConflictFinder(session.Parameters, session.Patient, session.Provider, session.Referrer, null, null);
-            using (var dialog = new PatientBridgeConflictDialog { Conflicts = finder.PatientBridgeConflicts })
-                dialog.ShowDialog(owner);
-        }
-
-        private static void PrintTextFile(IWin32Window owner)
-        {
-            using (var dialog = new OpenFileDialog { Filter = "Text files|*.txt|All files|*.*", InitialDirectory = DEXISPreferences.Data.DataDirectory })
-            {
-                if (dialog.ShowDialog(owner) == DialogResult.OK)
-                    new TextFilePrinter(dialog.FileName, owner).Print();
-            }
         }
     }
 }
