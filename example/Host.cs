@@ -5,12 +5,13 @@ using System.Windows.Forms;
 using RalraTra.DataLayer;
 using RalraTra.DexBusinessObjects;
 using RalraTra.Unified_Core;
+using RalraTra.Unified_Core.Acquisition;
 using RalraTra.Unified_Core.Database;
 using RalraTra.Unified_Core.DEXISSpecific;
+using RalraTra.Unified_Core.DEXISSpecific.ExternalHooks;
 using RalraTra.Unified_Core.DEXISSpecific.Preferences;
 using RalraTra.Unified_Core.InterProcessCommunication;
 using RalraTra.Unified_Core.PatientBridge;
-using RalraTra.Unified_Core.Printing;
 
 namespace Example
 {
@@ -37,10 +38,17 @@ namespace Example
         }
 
         /// <summary>
-        /// Runs the bridge of this start's command line and of each later start's.
+        /// Connects the configured datastore, starts the claims monitor on the data folder and
+        /// runs the bridge of this start's command line and of each later start's.
         /// </summary>
         public static void Start(Form mainForm, string[] args)
         {
+            mainForm.Shown += (s, e) => ConnectConfigured(mainForm);
+            // The claims item says when claims are waiting.
+            Directory.CreateDirectory(Path.Combine(DEXISPreferences.Data.DataDirectory, "claims"));
+            var monitor = new DEXClaimMonitor(DEXISPreferences.Data.DataDirectory);
+            monitor.ClaimModified += (s, e) => mainForm.BeginInvoke((Action)(() => _claims.Text = e.HasClaims ? "&Launch claims program (claims waiting)" : "&Launch claims program"));
+            mainForm.Shown += (s, e) => monitor.CheckNow();
             DexisIpcServer.Server.StartupSecondInstance += (s, e) => mainForm.BeginInvoke((Action)(() =>
             {
                 mainForm.Activate();
@@ -49,6 +57,22 @@ namespace Example
             if (args.Length > 1)
                 mainForm.Shown += (s, e) => RunBridge(mainForm, args);
         }
+
+        /// <summary>
+        /// Connects the datastore that data.config in the data folder names, when there is one
+        /// that is not connected yet: at start and after the preferences have saved a new one.
+        /// </summary>
+        public static void ConnectConfigured(IWin32Window owner)
+        {
+            string file = Path.Combine(DEXISPreferences.Data.DataDirectory, "data.config");
+            string config = File.Exists(file) ? File.ReadAllText(file) : null;
+            if (config == null || config == _connectedConfig) return;
+            _connectedConfig = config;
+            DexLayer.DefaultFactory = null;
+            Connect(owner);
+        }
+
+        private static string _connectedConfig;
 
         /// <summary>
         /// Connects to the datastore once; false (after saying why) when it cannot.
@@ -142,17 +166,60 @@ namespace Example
             people.DropDownItems.Add(new ToolStripMenuItem("Edit first pa&tient...", null, (s, e) => EditPatient(owner, true)) { Name = "EditPatient" });
             people.DropDownItems.Add(new ToolStripMenuItem("New &referrer...", null, (s, e) => EditReferrer(owner, false)) { Name = "NewReferrer" });
             people.DropDownItems.Add(new ToolStripMenuItem("&Edit first referrer...", null, (s, e) => EditReferrer(owner, true)) { Name = "EditReferrer" });
-            people.DropDownItems.Add(new ToolStripMenuItem("Bridge &conflicts...", null, (s, e) => ShowConflicts(owner)) { Name = "BridgeConflicts" });
             menu.Items.Add(people);
 
             var services = new ToolStripMenuItem("&Services");
-            services.DropDownItems.Add(new ToolStripMenuItem("&Address text...", null, (s, e) => Show(owner, new AddressTextDialog())) { Name = "AddressText" });
-            services.DropDownItems.Add(new ToolStripMenuItem("&DICOM server...", null, (s, e) => Show(owner, new DicomServerDialog(name => false))) { Name = "DicomServer" });
-            services.DropDownItems.Add(new ToolStripMenuItem("&Print text file...", null, (s, e) => PrintTextFile(owner)) { Name = "PrintTextFile" });
-            services.DropDownItems.Add(new ToolStripMenuItem("System &info exported...", null, (s, e) => Show(owner, new SysInfoExportDialog())) { Name = "SysInfoExport" });
-            services.DropDownItems.Add(new ToolStripMenuItem("&Launch claims program", null, (s, e) => new ProcessLauncher().LaunchDexClaim()) { Name = "LaunchDexClaim" });
+            services.DropDownItems.Add(_claims = new ToolStripMenuItem("&Launch claims program", null, (s, e) => new ProcessLauncher().LaunchDexClaim()) { Name = "LaunchDexClaim" });
             menu.Items.Add(services);
         }
+
+        /// <summary>
+        /// The audio note menu over Waveform: record a new note or open a WAV file, stop, play
+        /// from the start, save as a WAV file, close; the title shows the note's state.
+        /// </summary>
+        public static ToolStripMenuItem AudioNoteMenu(Form owner)
+        {
+            var note = new ToolStripMenuItem("Audio &note");
+            Action<string, Func<bool>> add = (text, action) => note.DropDownItems.Add(new ToolStripMenuItem(text, null, (s, e) =>
+            {
+                string error;
+                if (!action() && Waveform.GetLastError(out error))
+                    MessageBox.Show(owner, error, "Audio note");
+                owner.Text = string.Format("Example - audio note: {0}, {1} of {2} ms", Waveform.GetStatusMode(), Waveform.GetStatusPosition(), Waveform.GetStatusLength());
+            }) { Name = "AudioNote" + text.Replace("&", "").Replace(".", "") });
+            add("&Record", () => { Waveform.Close(); return Waveform.OpenNewWav() && Waveform.Record(); });
+            add("&Open...", () =>
+            {
+                string file = AskWaveFile(owner, new OpenFileDialog());
+                if (file == null) return true;
+                Waveform.Close();
+                return Waveform.OpenExistingWav(file);
+            });
+            add("&Stop", Waveform.Stop);
+            add("&Play", () => Waveform.Seek(0) && Waveform.Play());
+            add("&Save...", () =>
+            {
+                string file = AskWaveFile(owner, new SaveFileDialog());
+                if (file == null) return true;
+                // Waveform saves under the file's short path, which only a file that exists has.
+                File.Create(file).Dispose();
+                return Waveform.Save(file);
+            });
+            add("&Close", Waveform.Close);
+            return note;
+        }
+
+        private static string AskWaveFile(IWin32Window owner, FileDialog dialog)
+        {
+            using (dialog)
+            {
+                dialog.Filter = "Wave files|*.wav";
+                dialog.InitialDirectory = DEXISPreferences.Data.DataDirectory;
+                return dialog.ShowDialog(owner) == DialogResult.OK ? dialog.FileName : null;
+            }
+        }
+
+        private static ToolStripMenuItem _claims;
 
         private static void Show(IWin32Window owner, Form dialog)
         {
@@ -203,27 +270,6 @@ namespace Example
             using (var service = id.HasValue ? (IEditablePhysicianService)new UpdateReferrerService(id.Value) : new NewReferrerService())
             using (var dialog = new EditReferrerDialog { ReferrerService = service })
                 dialog.ShowDialog(owner);
-        }
-
-        /// <summary>
-        /// The conflicts of the last bridge session (none started: the finder's own entries).
-        /// </summary>
-        private static void ShowConflicts(IWin32Window owner)
-        {
-            var session = Session;
-            var finder = session == null ? new PatientBridgeConflictFinder(null, null, null, null, null, null)
-                : new PatientBridgeConflictFinder(session.Parameters, session.Patient, session.Provider, session.Referrer, null, null);
-            using (var dialog = new PatientBridgeConflictDialog { Conflicts = finder.PatientBridgeConflicts })
-                dialog.ShowDialog(owner);
-        }
-
-        private static void PrintTextFile(IWin32Window owner)
-        {
-            using (var dialog = new OpenFileDialog { Filter = "Text files|*.txt|All files|*.*", InitialDirectory = DEXISPreferences.Data.DataDirectory })
-            {
-                if (dialog.ShowDialog(owner) == DialogResult.OK)
-                    new TextFilePrinter(dialog.FileName, owner).Print();
-            }
         }
     }
 }
