@@ -194,8 +194,6 @@ static uint32_t command_open(char **tok, int n)
         if (!alias)
             return MCIERR_NEW_REQUIRES_ALIAS;
         dev.length = 0;
-    } else if (strcasecmp(tok[1], "type") == 0 || strcasecmp(tok[1], "alias") == 0) {
-        return MCIERR_FILENAME_REQUIRED;
     } else if ((result = open_wave(tok[1])) != 0) {
         return result;
     }
@@ -247,11 +245,7 @@ uint32_t mciSendString(const char *command, char *returnString, uint32_t returnS
             if (dev.mode == PAUSED)
                 dev.mode = dev.paused;
         } else if (strcasecmp(tok[0], "seek") == 0) {
-            if (n == 4 && strcasecmp(tok[2], "to") == 0 && strcasecmp(tok[3], "start") == 0)
-                to = 0;
-            else if (n == 4 && strcasecmp(tok[2], "to") == 0 && strcasecmp(tok[3], "end") == 0)
-                to = dev.length;
-            else if (n != 4 || strcasecmp(tok[2], "to") != 0 || !number(tok[3], &to))
+            if (n != 4 || strcasecmp(tok[2], "to") != 0 || !number(tok[3], &to))
                 result = MCIERR_UNRECOGNIZED_KEYWORD;
             if (result == 0 && (to < 0 || to > dev.length))
                 result = MCIERR_OUTOFRANGE;
