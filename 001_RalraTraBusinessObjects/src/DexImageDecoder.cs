@@ -22,7 +22,7 @@ namespace RalraTra.BusinessObjects
             {
                 // A zero pointer means the read failed, and the method returns null.
                 IntPtr image = XfileMethods.XfileReadImg(_path);
-                if (image.ToInt32() == 0)
+                if (image == IntPtr.Zero)
                 {
                     return null;
                 }
