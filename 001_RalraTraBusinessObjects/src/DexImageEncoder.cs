@@ -87,7 +87,12 @@ namespace RalraTra.BusinessObjects
 			img.Width = image.PixelWidth;
 			img.Height = image.PixelHeight;
 			img.BitsPerPixel = image.Format.BitsPerPixel;
-			img.IsGray = true;
+			img.IsGray = image.Format == System.Windows.Media.PixelFormats.Gray8 ||
+				image.Format == System.Windows.Media.PixelFormats.Gray16 ||
+				image.Format == System.Windows.Media.PixelFormats.Gray2 ||
+				image.Format == System.Windows.Media.PixelFormats.Gray4 ||
+				image.Format == System.Windows.Media.PixelFormats.Gray32Float ||
+				image.Format == System.Windows.Media.PixelFormats.BlackWhite;
 			// Row stride in bytes, with no padding; for example 1000 pixels at 16 bits give 2000
 			// bytes.
 			img.WBys = img.Width * img.BitsPerPixel / Constants.BitsPerByte;
