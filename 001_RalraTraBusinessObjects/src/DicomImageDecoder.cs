@@ -190,17 +190,19 @@ namespace RalraTra.BusinessObjects
             // null.
             if (exposureTags.Any(dataset.ExistsWithValue) && imageValues.Exposure == null)
                 imageValues.Exposure = new DBExposure();
+            // Decimal strings use a dot; files the encoder wrote under a comma culture hold a
+            // comma, which is read as the same decimal point.
             if (dataset.ExistsWithValue(CStdTags.ImageAndFluoroscopyAreaDoseProduct))
-                imageValues.Exposure.DAP = double.Parse(dataset.GetString(CStdTags.ImageAndFluoroscopyAreaDoseProduct));
+                imageValues.Exposure.DAP = double.Parse(dataset.GetString(CStdTags.ImageAndFluoroscopyAreaDoseProduct).Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
 
             if (dataset.ExistsWithValue(CStdTags.KVP))
-                imageValues.Exposure.PeakKilovoltage = double.Parse(dataset.GetString(CStdTags.KVP));
+                imageValues.Exposure.PeakKilovoltage = double.Parse(dataset.GetString(CStdTags.KVP).Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
 
             if (dataset.ExistsWithValue(CStdTags.XRayTubeCurrent))
-                imageValues.Exposure.Milliamps = double.Parse(dataset.GetString(CStdTags.XRayTubeCurrent));
+                imageValues.Exposure.Milliamps = double.Parse(dataset.GetString(CStdTags.XRayTubeCurrent).Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
 
             if (dataset.ExistsWithValue(CStdTags.ExposureTime))
-                imageValues.Exposure.Milliseconds = double.Parse(dataset.GetString(CStdTags.ExposureTime));
+                imageValues.Exposure.Milliseconds = double.Parse(dataset.GetString(CStdTags.ExposureTime).Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
         }
 
         private static void ComputeImageCategory(CDataSet dataset, TwoDImageValues imageValues)
@@ -469,9 +471,9 @@ namespace RalraTra.BusinessObjects
 
             var columns = int.Parse(imagePixels.Columns);
             var rows = int.Parse(imagePixels.Rows);
-            // Bytes per row with no padding, e.g. 640 columns of 8-bit RGB gives 640 * 1 * 3 =
+            // Bytes per row with no padding, e.g. 640 columns of 8-bit RGB (Bgr24) gives 640 * 3 =
             // 1920.
-            var stride = (columns * (bitsAllocated / 8) * samplesPerPixel);
+            var stride = (columns * (pixelFormat.BitsPerPixel / 8));
 
 
 
