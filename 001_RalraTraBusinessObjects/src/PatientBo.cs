@@ -98,9 +98,10 @@ namespace RalraTra.BusinessObjects
       get { return _patient.Settings; }
       set 
       { 
-        // The replacement settings object is not hooked to OnChanged, so later edits inside it do
-        // not mark the patient changed.
-        _patient.Settings = value;
+        // The replacement settings object is hooked to OnChanged, so later edits inside it
+        // mark the patient changed.
+        _patient.Settings = value ?? new DBSettings();
+        _patient.Settings.SetOnChanged(OnChanged);
         OnChanged();
       }
     }
@@ -521,9 +522,8 @@ namespace RalraTra.BusinessObjects
     /// </summary>
     public Uri GetPatientImageUri(FileFormat format)
     {
-      // Unlike the other image members this does not check PatientImage for null and throws when
-      // there is no image record.
-      return _patient.PatientImage.GetURI(FileExtensions.GetExtension(format));
+      // Like the other image members this returns null when there is no image record.
+      return _patient.PatientImage == null ? null : _patient.PatientImage.GetURI(FileExtensions.GetExtension(format));
     }
 
     /// <summary>
