@@ -81,8 +81,8 @@ namespace RalraTra.BusinessObjects
 
         public void CopyLogo(Uri logo)
         {
-            // Unlike DeleteLogo, this does not check LogoImage for null first.
-            if (_practice.LogoImage.CopyFromURI(logo))
+            // Like DeleteLogo, this checks LogoImage for null first.
+            if (_practice.LogoImage != null && _practice.LogoImage.CopyFromURI(logo))
                 UpdateModifiedDate();
         }
 
