@@ -253,7 +253,7 @@ namespace RalraTra.BusinessObjects
                                                 {
                                                     RawMin = Convert.ToUInt16(matches3.Groups[1].Value),
                                                     RawMax = Convert.ToUInt16(matches3.Groups[2].Value),
-                                                    RawGamma = Convert.ToDouble(matches3.Groups[3].Value)
+                                                    RawGamma = Convert.ToDouble(matches3.Groups[3].Value, System.Globalization.CultureInfo.InvariantCulture)
                                                 };
                             }
                             catch (Exception ex)
@@ -361,7 +361,7 @@ namespace RalraTra.BusinessObjects
             // Image values are written only when at least one of them is non-zero. Gamma uses
             // "#.00", so 0.45 is written as ".45", the form rxRange3 reads back.
             if (imageValues.ImageParams != null && (imageValues.ImageParams.RawMin != 0 || imageValues.ImageParams.RawMax != 0 || imageValues.ImageParams.RawGamma != 0))
-                sImageValues = string.Format("{0} {1} ({2:#.00})", imageValues.ImageParams.RawMin,
+                sImageValues = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} {1} ({2:#.00})", imageValues.ImageParams.RawMin,
                                                                    imageValues.ImageParams.RawMax,
                                                                    imageValues.ImageParams.RawGamma);
 
