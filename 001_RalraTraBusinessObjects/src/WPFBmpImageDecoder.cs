@@ -2,6 +2,7 @@ namespace RalraTra.BusinessObjects
 {
     using System.Drawing;
     using System.IO;
+    using System.Runtime.InteropServices;
     using System.Windows;
     using System.Windows.Interop;
     using System.Windows.Media.Imaging;
@@ -16,6 +17,10 @@ namespace RalraTra.BusinessObjects
     {
         // The file we are loaded from
         private readonly Stream _imageFile;
+
+        [DllImport("gdi32.dll")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool DeleteObject(System.IntPtr hObject);
 
         public WPFBmpImageDecoder(Stream imageFile)
         {
@@ -32,18 +37,28 @@ namespace RalraTra.BusinessObjects
             using (Stream bmpStream = _imageFile)
             {
                 // Convert to BitmapSource using some cumbersome (but functional) code.
-                var image = new Bitmap(_imageFile);
-                // The HBITMAP from GetHbitmap is a GDI handle that is not released here, and the
-                // Bitmap is not disposed.
-                BitmapSource source = Imaging.CreateBitmapSourceFromHBitmap(
-                    image.GetHbitmap(),
-                    System.IntPtr.Zero,
-                    Int32Rect.Empty,
-                    BitmapSizeOptions.FromEmptyOptions());
-                // Freezing makes the bitmap read-only, so other threads can use it.
-                source.Freeze();
+                using (var image = new Bitmap(_imageFile))
+                {
+                    // The HBITMAP from GetHbitmap is a GDI handle that is released once the
+                    // BitmapSource has been created, and the Bitmap is disposed.
+                    System.IntPtr hBitmap = image.GetHbitmap();
+                    try
+                    {
+                        BitmapSource source = Imaging.CreateBitmapSourceFromHBitmap(
+                            hBitmap,
+                            System.IntPtr.Zero,
+                            Int32Rect.Empty,
+                            BitmapSizeOptions.FromEmptyOptions());
+                        // Freezing makes the bitmap read-only, so other threads can use it.
+                        source.Freeze();
 
-                return source;
+                        return source;
+                    }
+                    finally
+                    {
+                        DeleteObject(hBitmap);
+                    }
+                }
             }
         }
     
