@@ -41,10 +41,9 @@ namespace RalraTra.BusinessObjects
             }
             catch (Exception ex)
             {
-                // Errors are logged and swallowed, so callers get no sign that the file was not
-                // written.
+                // Errors are logged and passed on, so callers know the file was not written.
                 Log.Error(ex.GetType().Name, ex);
-                // Silent fail!
+                throw;
             }
         }
 
