@@ -61,8 +61,8 @@ public class FirstNameList_Accessor :
     }
     
     /// <summary>
-    /// Maps a key to a PatientList; the getter casts the raw dictionary to the accessor type and
-    /// does not convert its values.
+    /// Maps a key to a PatientList; the getter copies the raw dictionary into a new one whose
+    /// values are wrapped in the accessor type.
     /// </summary>
     [Shadowing("_nameList")]
     public System.Collections.Generic.Dictionary<string, RalraTra.DentrixInterface.PatientList_Accessor> _nameList
@@ -77,7 +77,19 @@ public class FirstNameList_Accessor :
                 field = fieldType.GetMethod("AttachShadow").Invoke(null, new object[] {
                             field});
             }
-            return ((System.Collections.Generic.Dictionary<string, RalraTra.DentrixInterface.PatientList_Accessor>)(field));
+            if (field == null)
+            {
+                return null;
+            }
+            System.Collections.Generic.Dictionary<string, RalraTra.DentrixInterface.PatientList> source = ((System.Collections.Generic.Dictionary<string, RalraTra.DentrixInterface.PatientList>)(field));
+            System.Collections.Generic.Dictionary<string, RalraTra.DentrixInterface.PatientList_Accessor> result = new System.Collections.Generic.Dictionary<string, RalraTra.DentrixInterface.PatientList_Accessor>(source.Comparer);
+            System.Reflection.MethodInfo attach = typeof(RalraTra.DentrixInterface.PatientList_Accessor).GetMethod("AttachShadow");
+            foreach (System.Collections.Generic.KeyValuePair<string, RalraTra.DentrixInterface.PatientList> pair in source)
+            {
+                result.Add(pair.Key, ((RalraTra.DentrixInterface.PatientList_Accessor)(attach.Invoke(null, new object[] {
+                            pair.Value}))));
+            }
+            return result;
         }
     }
 }
