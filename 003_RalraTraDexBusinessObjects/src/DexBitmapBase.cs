@@ -171,9 +171,14 @@ namespace RalraTra.DexBusinessObjects
         /// <returns>System.Drawing.Bitmap</returns>
         public Bitmap ToGdiBitmap()
         {
-            // GDI+ uses the given pointer without copying it. Passing a copy keeps the Bitmap
-            // valid after this object frees Scan.
-            return new Bitmap(Width, Height, Stride, GetGdiPixelFormat(), GetScanCopy());
+            // GDI+ would use a given pointer without copying it, so the rows are copied into a
+            // Bitmap that owns its own memory.
+            Bitmap bitmap = new Bitmap(Width, Height, GetGdiPixelFormat());
+            System.Drawing.Imaging.BitmapData data = bitmap.LockBits(new Rectangle(0, 0, Width, Height), System.Drawing.Imaging.ImageLockMode.WriteOnly, bitmap.PixelFormat);
+            for (int y = 0; y < Height; y++)
+                MoveMemory(data.Scan0 + y * data.Stride, Scan + y * Stride, Math.Min(Stride, data.Stride));
+            bitmap.UnlockBits(data);
+            return bitmap;
         }
 
         /// <summary>
