@@ -30,10 +30,11 @@ namespace RalraTra.DexBusinessObjects
         }
 
         /// <summary>
-        /// Wraps existing pixel memory, with no palette assigned and IsGray false.
+        /// Wraps existing pixel memory, with a black-and-white palette and IsGray false.
         /// </summary>
         public DexBitmapColor1(Size size, int stride, IntPtr scan) : base(size, stride, scan)
         {
+            Palette = BitmapPalettes.BlackAndWhite;
         }
 
         public override int BitsPerPixel { get { return 1; } }
