@@ -431,8 +431,7 @@ namespace RalraTra.SQLDataAccess
                                                   " and Image.VisualID = Visual.VisualID" +
                                                   " and Series.SeriesID = Visual.SeriesID" +
                                                   " and Study.StudyRecordID = Series.StudyRecordID" +
-                                                  " and Study.PatientID = @PatientID" +
-                                                  " and RemovedDate is null",
+                                                  " and Study.PatientID = @PatientID",
                                                     connection))
             {
                 command.Parameters.AddWithValue("@PatientID", patientId);
@@ -470,7 +469,7 @@ namespace RalraTra.SQLDataAccess
 
         /// <summary>
         /// Counts matching rows and reports whether any exist. Removed images are included here,
-        /// unlike the other per-patient queries.
+        /// as in GetAllImagesForPatient.
         /// </summary>
         public bool AreAnyImagesModifiedSinceDateForPatientInternal(int patientId, DateTime modifiedDate)
         {
