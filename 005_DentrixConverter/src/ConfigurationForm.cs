@@ -967,9 +967,19 @@ namespace DentrixConverter
             SetControlDefaultText(audioPathTextBox, _dentrixConfig.Audio);
             SetControlDefaultText(notesPathTextBox, _dentrixConfig.Notes);
             SetControlDefaultText(dentrixDataPathTextBox, _dentrixConfig.Data);
-            // Unlike the fields above, the dates are overwritten on every load, so saved
-            // ImportFromDate and ImportToDate are not shown again.
+            // The dates start from the default range and are replaced by the saved
+            // ImportFromDate and ImportToDate only when a date range was saved.
             SetInitialDateRange();
+            if (!Settings.Default.ImportAllImages)
+            {
+                DatePickerFrom.Value = Settings.Default.ImportFromDate;
+                DatePickerTo.Value = Settings.Default.ImportToDate;
+            }
+            RadioButtonAllIamges.Checked = Settings.Default.ImportAllImages;
+            RadioButtonDateRangeImages.Checked = !Settings.Default.ImportAllImages;
+            CheckBoxSkipPatientsWithNoImages.Checked = Settings.Default.SkipPatientsWithNoImages;
+            radioButtonDentrixUsesFlippedViewMode.Checked = Settings.Default.DentrixUsesFlippedViewMode;
+            radioButtonDentrixUsesStandardViewMode.Checked = !Settings.Default.DentrixUsesFlippedViewMode;
         }
 
         /// <summary>
