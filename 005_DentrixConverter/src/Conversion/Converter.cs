@@ -72,6 +72,7 @@ namespace DentrixConverter.Conversion
         private int _totalAddedPatients;
         private int _totalAddedVisuals;
         private StringBuilder strImgId;
+        private bool _imageTransferred;
 
         public Converter(IConvertStatusUpdate statusUpdate, ILogger logger, IPatientDataProvider provider, ConverterSettings settings)
         {
@@ -163,10 +164,9 @@ namespace DentrixConverter.Conversion
             }
             finally
             {
-                // The finally block assumes _progressEstimator was created. If reading
-                // PatientCount throws first, this line throws a NullReferenceException from within
-                // finally.
-                _progressEstimator.ProgressUpdate -= _statusUpdate.ProgressUpdate;
+                // _progressEstimator may not exist when reading PatientCount threw first.
+                if (_progressEstimator != null)
+                    _progressEstimator.ProgressUpdate -= _statusUpdate.ProgressUpdate;
                 WriteConversionStatistics(encounteredProblem);
                 _statusUpdate.ConversionComplete(_cancelWork || encounteredProblem);
             }
@@ -515,8 +515,7 @@ namespace DentrixConverter.Conversion
                 }
 
                 // A zero handle here leaves _mPatHandle at IntPtr.Zero. AddImage then skips the
-                // image transfer for this patient, but the image is still logged and counted as
-                // added.
+                // image transfer for this patient, and the image is not counted as added.
                 if (IntPtr.Zero == _mPatHandle)
                 {
                     _logger.Log(LogType.Error, patInfo._mstrPatID + " not added.");
@@ -555,6 +554,7 @@ namespace DentrixConverter.Conversion
 
                     if (success)
                     {
+                        _imageTransferred = true;
                         string successMessage = string.Format("{0} is transferred", stImgInfo._mstrPath);
                         _logger.Log(LogType.Success, successMessage);
                     }
@@ -562,7 +562,10 @@ namespace DentrixConverter.Conversion
                         _logger.Log(LogType.Info, string.Format("{0} is not transferred", stImgInfo._mstrPath));
                 }
                 else
+                {
+                    _imageTransferred = true;
                     _logger.Log(LogType.Info, string.Format("{0} already added.", stImgInfo._mstrPath));
+                }
 
             }
             catch (Exception ex)
@@ -664,6 +667,7 @@ namespace DentrixConverter.Conversion
                         using (var bitmap = LoadImage(imageFilePath + extension))
                         {
                             pressureApplier.AddPressure((int) bitmap.Height*bitmap.Stride);
+                            _imageTransferred = false;
 
                             if (IntPtr.Zero != _mPatHandle)
                             {
@@ -753,10 +757,12 @@ namespace DentrixConverter.Conversion
                                 }
                             }
 
-                            // strImgId is whatever the last TransferImage left. When no transfer
-                            // ran for this image, it can still carry the id of an earlier image.
-                            AddAudioFile(strImgId, image);
-                            LogSuccess(imageFilePath, ref stImgParam, image);
+                            // strImgId is whatever this image's TransferImage left.
+                            if (_imageTransferred)
+                            {
+                                AddAudioFile(strImgId, image);
+                                LogSuccess(imageFilePath, ref stImgParam, image);
+                            }
                             
                             // stImgInfo is one struct reused by reference for every image of the
                             // run. These fields are reset here so values do not carry over to the
@@ -773,7 +779,7 @@ namespace DentrixConverter.Conversion
 
                             // The 1 ms sleep yields the worker thread between images.
                             Thread.Sleep(1);
-                            success = true;
+                            success = _imageTransferred;
                             break;
                         }
                     }
