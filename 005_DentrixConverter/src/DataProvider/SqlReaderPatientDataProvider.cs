@@ -197,9 +197,8 @@ namespace DentrixConverter.DataProvider
             {
                 using (var command = new SqlCommand())
                 {
-                    // The left joins can return null doctor columns; DoctorID is cast straight to
-                    // int, so a series with no matching doctor fails on read, while the coalesce
-                    // calls turn missing template counts into 0.
+                    // The left joins can return null doctor columns; a null DoctorID is read as 0,
+                    // while the coalesce calls turn missing template counts into 0.
                     command.CommandText = @"select s.SeriesID, d.doctorid as DoctorID, d.Name as Doctor, d.Practice, coalesce(x.NumberOfRightMaxillaryXrays, 0) as NumberOfRightMaxillaryXrays, coalesce(x.NumberOfCenterMaxillaryXrays, 0) as NumberOfCenterMaxillaryXrays, coalesce(x.NumberOfLeftMaxillaryXrays, 0) as NumberOfLeftMaxillaryXrays, coalesce(x.NumberOfRightBitewingXrays, 0) as NumberOfRightBitewingXrays, coalesce(x.NumberOfLeftBitewingXrays, 0) as NumberOfLeftBitewingXrays, coalesce(x.NumberOfRightMandibularXrays, 0) as NumberOfRightMandibularXrays, coalesce(x.NumberOfCenterMandibularXrays, 0) as NumberOfCenterMandibularXrays, coalesce(x.NumberOfLeftMandibularXrays, 0) as NumberOfLeftMandibularXrays from Series s left join doctor d on (s.performingdoctorid = d.doctorid) left join imagesource i on (s.imagesourceid = i.imagesourceid) left join XraySeriesTemplate as x on (s.XraySeriesTemplateID = x.XraySeriesTemplateID) where studyid = @studyid";
 
                     command.Connection = connection;
@@ -214,7 +213,7 @@ namespace DentrixConverter.DataProvider
                             {
                                 SeriesId = (int)reader["SeriesID"],
                                 Doctor = reader["Doctor"] as string ?? string.Empty,
-                                DoctorID = (int)reader["DoctorID"],
+                                DoctorID = reader["DoctorID"] is DBNull ? 0 : (int)reader["DoctorID"],
                                 Practice = reader["Practice"] as string ?? string.Empty,
                                 NumberOfRightMaxillaryXrays = (int)reader["NumberOfRightMaxillaryXrays"],
                                 NumberOfCenterMaxillaryXrays = (int)reader["NumberOfCenterMaxillaryXrays"],
