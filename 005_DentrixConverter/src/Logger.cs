@@ -154,7 +154,7 @@ namespace DentrixConverter
             // interleave mid-line and the counts stay exact.
             lock (_lockObject)
             {
-                this.EnsureSessionStarted();
+                if (this._importLog == null) this.StartNewSession();
 
                 // A summary line goes to summary.log as given, without the type and time prefix.
                 // It still reaches import.log with the prefix below.
