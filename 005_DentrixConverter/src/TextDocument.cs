@@ -24,7 +24,7 @@ namespace DentrixConverter
             // and at 80 in portrait.
             int pageWidth = (isLandscape) ? PrinterOrientation.Landscape : PrinterOrientation.Portrait;
 
-            string[] lines = documentText.Split(Environment.NewLine.ToCharArray());
+            string[] lines = documentText.Split(new[] { "\r\n", "\r", "\n" }, StringSplitOptions.None);
 
             // do word wrap on the string for a page width of approx 80 chars for portrait, 130 chars
             // for landscape
