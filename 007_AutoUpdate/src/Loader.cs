@@ -142,7 +142,7 @@ namespace AutoUpdate
 		static void Main(string[] args)
 		{
             //check to see if the user is using it for just an update
-            if (args != null && args.Length > 0)
+            if (args != null && args.Length > 0 && args[0] == UPDATE_ONLY)
             {
                 if (args[0] == UPDATE_ONLY)
                 {
@@ -320,6 +320,7 @@ namespace AutoUpdate
             }
             catch (Exception Ex)
             {
+                successful = false;
                 AutoUpdate.Configuration.ErrorLog.AddToLocalErrorLog(
                                       AutoUpdate.Configuration.ConfigurationControl.instance.AppDirectory,
                                       this.Name,
@@ -504,7 +505,7 @@ namespace AutoUpdate
                 }
             }
 
-            if (maxReleaseID != "")
+            if (maxReleaseID != "" && successful)
             {
                 Configuration.ConfigurationControl.instance.ReleaseID = maxReleaseID;
             }
@@ -650,6 +651,7 @@ namespace AutoUpdate
             }
             catch (Exception Ex)
             {
+                successful = false;
                 AutoUpdate.Configuration.ErrorLog.AddToLocalErrorLog(
                      AutoUpdate.Configuration.ConfigurationControl.instance.AppDirectory,
                      this.Name,
