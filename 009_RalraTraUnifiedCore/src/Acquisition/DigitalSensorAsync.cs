@@ -60,15 +60,23 @@ namespace RalraTra.Unified_Core.Acquisition
         }
 
         /// <summary>
-        /// Initialization and start are not locked or caught. An exception here escapes on a pool
-        /// thread and ends the process.
+        /// Initialization and start are not locked. An exception here returns the device to the
+        /// opened state and is reported through the Error event.
         /// </summary>
         private void WorkerDoWork(object state)
         {
-            OnDeviceInitializing();
-            DigitalSensor.InitializeSensor();
-            OnDeviceWaitingForImage();
-            DigitalSensor.StartAcquisitionAsync();
+            try
+            {
+                OnDeviceInitializing();
+                DigitalSensor.InitializeSensor();
+                OnDeviceWaitingForImage();
+                DigitalSensor.StartAcquisitionAsync();
+            }
+            catch (Exception e)
+            {
+                State = DeviceState.DeviceOpened;
+                OnError(e);
+            }
         }
 
         private void DigitalSensorTriggered(object sender, EventArgs e)
@@ -91,6 +99,7 @@ namespace RalraTra.Unified_Core.Acquisition
 
         private void DigitalSensorAcquisitionComplete(object sender, EventArgs e)
         {
+            State = DeviceState.DeviceOpened;
             OnAcquisitionComplete();
         }
     }
