@@ -169,8 +169,10 @@ namespace RalraTra.Unified_Core.Acquisition
             var buffer = new StringBuilder(256);
             Kernel32.GetShortPathName(filename, buffer, buffer.Capacity);
 
-            // Uses the same short-path conversion as opening, with the same effect when it fails.
-            return SendMciString("save {0} {1}", Alias, buffer.ToString());
+            // Uses the same short-path conversion as opening; a file that does not exist yet has
+            // no short path, so the full name is passed in quotes instead.
+            var path = buffer.Length == 0 ? "\"" + filename + "\"" : buffer.ToString();
+            return SendMciString("save {0} {1}", Alias, path);
         }
 
         /// <summary>

@@ -205,7 +205,7 @@ static uint32_t command_open(char **tok, int n)
 
 uint32_t mciSendString(const char *command, char *returnString, uint32_t returnSize, void *callback)
 {
-    char *copy, *tok[16], *save = NULL, *word;
+    char *copy, *tok[16], *word, *end;
     int n = 0;
     int64_t from = 0, to = 0;
     uint32_t result = 0;
@@ -214,8 +214,14 @@ uint32_t mciSendString(const char *command, char *returnString, uint32_t returnS
         returnString[0] = '\0';
     if (!command || !(copy = strdup(command)))
         return MCIERR_MISSING_COMMAND_STRING;
-    for (word = strtok_r(copy, " \t", &save); word && n < 16; word = strtok_r(NULL, " \t", &save))
+    /* words split at blanks; a word in double quotes (a file name with blanks) is one word */
+    for (word = copy + strspn(copy, " \t"); *word && n < 16; word = end + 1 + strspn(end + 1, " \t")) {
+        end = *word == '"' ? strchr(++word, '"') : word + strcspn(word, " \t");
         tok[n++] = word;
+        if (!end || !*end)
+            break;
+        *end = '\0';
+    }
 
     if (n == 0)
         result = MCIERR_MISSING_COMMAND_STRING;
