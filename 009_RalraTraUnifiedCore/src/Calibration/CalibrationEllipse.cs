@@ -125,7 +125,7 @@ namespace RalraTra.Unified_Core.Calibration
 
         public CalibrationObjMode Mode
         {
-            get { return SelectionModes.Selected == SelectionMode ? CalibrationObjMode.Selected : CalibrationObjMode.None; }
+            get { return SelectionModes.Selected == (SelectionMode & SelectionModes.Selected) ? CalibrationObjMode.Selected : CalibrationObjMode.None; }
         }
 
         public SelectionModes SelectionMode { get; protected set; }
@@ -280,6 +280,8 @@ namespace RalraTra.Unified_Core.Calibration
         public void CancelDragging()
         {
             _dragOffset = new SizeF();
+            DragMode = DragModes.None;
+            SelectionMode &= ~SelectionModes.Dragging;
         }
 
         public bool OnMouseDown(MouseEventArgs e, PointF imagePoint)
