@@ -79,7 +79,7 @@ namespace RalraTra.Unified_Core.CosmeticObjects
 
 					// The tab text is the folder name, and it is combined with the library folder
 					// again when the tab is shown.
-					tabControl.TabPages.Add(Path.GetFileNameWithoutExtension(directory));
+					tabControl.TabPages.Add(Path.GetFileName(directory));
 				}
 			}
 
