@@ -416,7 +416,7 @@ namespace RalraTra.Unified_Core.CosmeticObjects
                 _thumbnails.Add(new Thumbnail(filename));
             ResetAutoScrollMinSize();
 
-            for (Int32 curObj = dirtyStart; curObj < _thumbnails.Count - 1; ++curObj)
+            for (Int32 curObj = dirtyStart; curObj < _thumbnails.Count; ++curObj)
             {
                 SetThumbnailBounds(curObj);
                 if (IsThumbnailVisible(curObj))
