@@ -238,9 +238,9 @@ namespace RalraTra.Unified_Core.DEXISSpecific
 
 			try
 			{
-				// Each filter is searched separately, so a file matching two filters is loaded
-				// twice. One unreadable file is logged and skipped without stopping the rest.
-				foreach (string path in fileFilters.Select(fileFilter => Directory.GetFiles(folder, fileFilter)).SelectMany(paths => paths))
+				// Each filter is searched separately, and a file matching two filters is loaded
+				// only once. One unreadable file is logged and skipped without stopping the rest.
+				foreach (string path in fileFilters.Select(fileFilter => Directory.GetFiles(folder, fileFilter)).SelectMany(paths => paths).Distinct())
 				{
 					try
 					{
