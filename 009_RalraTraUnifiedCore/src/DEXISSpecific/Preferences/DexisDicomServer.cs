@@ -135,7 +135,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific.Preferences
             if (server.FriendlyName == friendlyName)
               return server;
           }
-          catch (DicomPacsException ex)
+          catch (DicomException ex)
           {
             Log.Error( string.Format("GetServerByName(): failed to parse entry {0}.", s), ex );
           }
@@ -162,7 +162,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific.Preferences
             var server = new DexisDicomServer(s);
             list.Add(server);
           }
-          catch (DicomPacsException ex)
+          catch (DicomException ex)
           {
             Log.Error( string.Format("ReadListFromIniFile(): failed to parse entry {0}.", s), ex );
           }
