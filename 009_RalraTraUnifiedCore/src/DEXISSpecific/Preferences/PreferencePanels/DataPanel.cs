@@ -642,6 +642,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.PreferencePanels
         private void TextBoxDataDirectoryChanged(object sender, EventArgs e)
         {
             TextBoxTextChanged(sender, e);
+            _repairedInstanceId = null;
             // "--" is shown when no remote system name can be extracted from the path.
             textBoxRemoteComputer.Text = _remoteNameExtracter.GetRemoteSystemName(textBoxDataDirectory.Text) ?? "--";
             // Each data directory has its own archive, so picking another directory reloads the
