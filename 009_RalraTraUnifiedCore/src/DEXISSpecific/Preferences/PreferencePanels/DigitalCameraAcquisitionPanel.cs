@@ -38,9 +38,11 @@ namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.PreferencePanels
         protected override void SaveSettingsInternal()
         {
             base.SaveSettingsInternal();
-            // Needs a selected item, but DisplayActiveDevice selects nothing when the stored key
-            // matches no listed device.
-            DEXISPreferences.DigitalCameraAcquisition.DigitalCameraDevice = ((DeviceItem)comboBoxDigitalCamera.SelectedItem).PreferenceKey;
+            // The stored device is kept when nothing is selected, as DisplayActiveDevice selects
+            // nothing when the stored key matches no listed device.
+            var selectedDevice = comboBoxDigitalCamera.SelectedItem as DeviceItem;
+            if (selectedDevice != null)
+                DEXISPreferences.DigitalCameraAcquisition.DigitalCameraDevice = selectedDevice.PreferenceKey;
             DEXISPreferences.DigitalCameraAcquisition.MemoryCardFolder = textBoxMemoryCardFolder.Text;
             DEXISPreferences.DigitalCameraAcquisition.FrameRemoval = comboBoxFrameRemoval.SelectedIndex;
         }
