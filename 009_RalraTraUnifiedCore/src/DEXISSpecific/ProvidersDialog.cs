@@ -63,10 +63,9 @@ namespace RalraTra.Unified_Core.DEXISSpecific
         {
             get
             {
-                // This reads from the search service's Providers array, not from the row-to-ID map
-                // that the buttons use. The two must list providers in the same order for the ID
-                // to match the row.
-                return _listViewProvider.SelectedIndices.Count > 0 ? _ProviderListService.Providers[this._listViewProvider.SelectedIndices[0]].ID : (int?)null;
+                // This reads from the row-to-ID map that the buttons use, so the ID matches the
+                // selected row.
+                return _listViewProvider.SelectedIndices.Count > 0 ? this._listViewProvidersDictionary[this._listViewProvider.SelectedIndices[0]] : (int?)null;
             }
 
             set
