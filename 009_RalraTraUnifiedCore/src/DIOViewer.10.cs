@@ -300,6 +300,7 @@ namespace RalraTra.Unified_Core
                 // be restored.
                 Utility.SafeDispose(_commitBackup);
                 Utility.SafeDispose(_clearCommitBackup);
+                _clearCommitBackup = null;
                 _commitBackup = null;
 
                 // Backup current image
