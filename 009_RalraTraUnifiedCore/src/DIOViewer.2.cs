@@ -292,7 +292,7 @@ namespace RalraTra.Unified_Core
 			// The image object gets the key first. Special tools and annotation editing come next,
 			// then the external handler. Returning false lets the key go on to default handling,
 			// such as scroll bars.
-			if (_dio.ArrowKeyHandler(key)) return true;
+			if (null != _dio && _dio.ArrowKeyHandler(key)) return true;
 			// having special critiria apply also
 			else if ((SpecialToolMode != SpecialToolModes.None) || (AnnotationMode == AnnotationModes.Edit))
 			{
