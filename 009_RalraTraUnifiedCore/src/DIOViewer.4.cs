@@ -90,8 +90,9 @@ namespace RalraTra.Unified_Core
                                 m2.Translate(0f, -ellipseRect.Height / 2f);
                                 if (angle > 0f)
                                     m2.RotateAt(angle, pt);
-                                // This replaces the Graphics transform outright and it is not
-                                // restored before the method returns.
+                                // This replaces the Graphics transform until the marker is drawn,
+                                // after which the previous transform is restored.
+                                Matrix oldTransform = e.Graphics.Transform;
                                 e.Graphics.Transform = m2;
 
                                 e.Graphics.DrawEllipse(LinePen, ellipseRect);
@@ -101,6 +102,8 @@ namespace RalraTra.Unified_Core
                                 ellipseRect = new RectangleF(ellipseRect.X, ellipseRect.Y + ellipseRect.Height / 2f, 0f, 0f);
                                 ellipseRect.Inflate(2f, 2f);
                                 e.Graphics.FillRectangle(Brushes.Red, ellipseRect);
+                                e.Graphics.Transform = oldTransform;
+                                oldTransform.Dispose();
                             }
                         }
                         break;
@@ -161,6 +164,7 @@ namespace RalraTra.Unified_Core
             e.Graphics.DrawImage(bitmap, imageRect.X, imageRect.Y, imageRect.Width, imageRect.Height);
             bitmap.Dispose();
             g.Dispose();
+            pixel.Dispose();
         }
         #endregion
 
