@@ -448,14 +448,14 @@ namespace RalraTra.Unified_Core
             else if (e.Button == MouseButtons.Right) // end the polygon and create a selection region
             {
                 // A right click with only one vertex adds a second vertex instead of closing,
-                // because one point cannot form a region. With no vertices at all this falls
-                // through to the closing branch.
+                // because one point cannot form a region. With no vertices at all the click is
+                // ignored.
                 if (_polygonSelectionPoints.Count == 1)
                 {
                     _rubberbandEndPoint = ClientPointToImage(e.Location);
                     _polygonSelectionPoints.Add(_rubberbandEndPoint);
                 }
-                else
+                else if (_polygonSelectionPoints.Count > 1)
                 {
                     // With two vertices the right-click position becomes the third, so the closed
                     // polygon has at least three distinct corners.
