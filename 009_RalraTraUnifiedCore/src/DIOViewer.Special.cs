@@ -125,7 +125,9 @@ namespace RalraTra.Unified_Core
                     = new Leadtools.ImageProcessing.Color.HistogramEqualizeCommand();
                 heCommand.Type = Leadtools.ImageProcessing.Color.HistogramEqualizeType.Gray;
                 heCommand.Run(raster);
+                Bitmap unequalizedSpot = lastSpot.SpotImage;
                 lastSpot.SpotImage = (Bitmap)raster.ConvertToGdiPlusImage();
+                Utility.SafeDispose(unequalizedSpot);
             }
             //--- Invalidate the new place...
             InvalidateSpot(lastSpot);
