@@ -62,6 +62,8 @@ namespace RalraTra.Unified_Core
         public void ExportFile(DexImage dexImage, string filename)
         {
             DexBitmapBase bitmap = dexImage.LoadImage();
+            try
+            {
             TwoDImageValues imageValues = dexImage.UpdateImageValues();
 
             // IF not verified then GeneratedXXXUids in DexImage are used and not ****FromDicomHeader** (can result in incomplete data sets for the dicom encoder)
@@ -121,6 +123,11 @@ namespace RalraTra.Unified_Core
 
                 default:
                     throw new ArgumentOutOfRangeException();
+            }
+            }
+            finally
+            {
+                bitmap.Dispose();
             }
         }
 
