@@ -197,9 +197,9 @@ namespace RalraTra.Unified_Core.Implants
 
             bool allArtworkEnabled = false;
 
-            // Assigned before the file is read, so if opening or parsing throws, later calls see
-            // an empty, unsorted list and do not retry.
-            _implants = new List<Implant>();
+            // Filled locally and stored only after a successful read, so if opening or parsing
+            // throws, the next call tries the load again.
+            List<Implant> implants = new List<Implant>();
 
             using (FileStream srStream = new FileStream(Filename, FileMode.Open, FileAccess.Read, FileShare.Read, 4096))
             {
@@ -228,7 +228,7 @@ namespace RalraTra.Unified_Core.Implants
                         // Becomes true as soon as one implant lacks the Deprecated attribute; its
                         // value is ignored, only its presence counts.
                         allArtworkEnabled |= !isDeprecated;
-                        _implants.Add(null == sydaviaImplantModelName ?
+                        implants.Add(null == sydaviaImplantModelName ?
                             new Implant(id, Id, isDeprecated, name, productCode) :
                             new Implant(id, Id, isDeprecated, name, productCode, sydaviaImplantModelName));
                     }
@@ -241,7 +241,8 @@ namespace RalraTra.Unified_Core.Implants
 
             // Sorting happens after all elements are read, so every list accessor and GetImplant
             // see size order, not file order.
-            _implants.Sort(Implant.CompareBySize);
+            implants.Sort(Implant.CompareBySize);
+            _implants = implants;
         }
     }
 }
