@@ -119,7 +119,8 @@ namespace RalraTra.Unified_Core
             {
                 // An image counts as new when it carries no study, series or image UID, or when
                 // its format differs from the native format read at construction.
-                if (((string.Empty == ImageTagValues.StudyInstanceUID) &&
+                if ((null == ImageTagValues) ||
+                    ((string.Empty == ImageTagValues.StudyInstanceUID) &&
                      (string.Empty == ImageTagValues.SeriesInstanceUID) &&
                      (string.Empty == ImageTagValues.ImageInstanceUID)) ||
                      (_fileFormat != _nativeFormat))
@@ -243,6 +244,9 @@ namespace RalraTra.Unified_Core
             }
             else
                 personName = new DexPersonName();
+
+            if (null == _toPatient)
+                return retValue;
 
             if (!DoesDestinationPatientNameMatch(false))
             {
@@ -384,7 +388,12 @@ namespace RalraTra.Unified_Core
                 }
 
                 ImageImported = DexImage.GetImageByUID(imageUID);
-                if (!ImageImported.CopyImageFromfile(FileName))
+                // An instance built from a bitmap has no file to copy, so its bitmap is written
+                // into the record instead.
+                if (string.Empty == FileName)
+                    using (var bitmap = DexBitmap.Create(ImageBitmap))
+                        ImageImported.SaveImage(bitmap, _nativeFormat);
+                else if (!ImageImported.CopyImageFromfile(FileName))
                 {
                     Log.Info("ImportImage::ImportNewImage copy image from file failed");
                     return false;
@@ -489,8 +498,8 @@ namespace RalraTra.Unified_Core
                 {
                     // Unit size is the pixel count times 1,000,000. For example, an 800 x 600
                     // bitmap gives X = 800,000,000 and Y = 600,000,000.
-                    ImageTagValues.UnitSize.X = (data.Size.Width * 1000000);
-                    ImageTagValues.UnitSize.Y = (data.Size.Height * 1000000);
+                    ImageTagValues.UnitSize.X = (data.Size.Width * 1000000L);
+                    ImageTagValues.UnitSize.Y = (data.Size.Height * 1000000L);
                 }
             }
             catch (Exception ex)
