@@ -20,8 +20,8 @@ namespace RalraTra.Unified_Core
 
     /// <summary>
     /// Owns one unmanaged pixel buffer in Scan, allocated with AllocHGlobal and released by Dispose
-    /// or the finalizer. Rows are packed with no padding, so Stride is always BitsPerPixel / 8 *
-    /// Width, except when it is copied from a source.
+    /// or the finalizer. Rows are packed with no padding, so Stride is always the row width in
+    /// whole bytes, except when it is copied from a source.
     /// </summary>
     public unsafe class RasterImage : IDisposable
     {
@@ -87,7 +87,7 @@ namespace RalraTra.Unified_Core
                 case PixelFormat.Format32bppArgb: BitsPerPixel = 32; break;
                 default: throw new Exception(Resources.StringPixelFormatNotSupported);
             }
-            Stride = BitsPerPixel / 8 * Width;
+            Stride = (BitsPerPixel * Width + 7) / 8;
             Scan = (byte*)Marshal.AllocHGlobal(Stride * Height);
             BitmapData data = bitmap.LockBits(new Rectangle(0, 0, Width, Height), ImageLockMode.ReadOnly, bitmap.PixelFormat);
             byte* pSrc = (byte*)data.Scan0;
@@ -139,7 +139,7 @@ namespace RalraTra.Unified_Core
                     Scan = (byte*)Marshal.AllocHGlobal(Stride * Height);
                     int scanIndex = 0;
                     foreach (PreviewData data in previewData)
-                        for (int i = 0; i < data.Width; i++)
+                        for (int i = 0; i < data.Width * data.Height; i++)
                             Scan[scanIndex++] = data.Data[i];
                     break;
                 case PreviewType.BottomToTop:
@@ -149,7 +149,7 @@ namespace RalraTra.Unified_Core
                     Scan = (byte*)Marshal.AllocHGlobal(Stride * Height);
                     scanIndex = 0;
                     for (int d = previewData.Length - 1; d >= 0; d--)
-                        for (int i = 0; i < previewData[d].Width; i++)
+                        for (int i = 0; i < previewData[d].Width * previewData[d].Height; i++)
                             Scan[scanIndex++] = previewData[d].Data[i];
                     break;
                 case PreviewType.LeftToRight:
@@ -482,8 +482,8 @@ namespace RalraTra.Unified_Core
             switch (BitsPerPixel)
             {
                 case 8: for (int i = 0; i < Stride * Height; i++) hist[Scan[i]]++; break;
-                // Counts only the first byte of each 2-byte pixel.
-                case 16: for (int i = 0; i < Stride * Height; i += 2) hist[Scan[i]]++; break;
+                // Counts only the second byte of each 2-byte pixel, the high byte of a little-endian value.
+                case 16: for (int i = 0; i < Stride * Height; i += 2) hist[Scan[i + 1]]++; break;
                 // Color pixels are binned by the average of their three channels. Other depths
                 // leave every bin at zero.
                 case 24: for (int i = 0; i < Stride * Height; i += 3) hist[(Scan[i] + Scan[i + 1] + Scan[i + 2]) / 3]++; break;
