@@ -1631,6 +1631,8 @@ namespace RalraTra.Unified_Core
 			Size stretch, float rotAngle)
         {
 			// The stretch is applied first, by resampling to the original size plus the stretch.
+			// A copy is sized so that the caller's bitmap stays intact.
+			src = (Bitmap) src.Clone ();
 			SizeBitmap (ref src, new Size (src.Width + stretch.Width, src.Height + stretch.Height));
 
 			System.Drawing.SizeF sizeFRect = new System.Drawing.SizeF (
