@@ -66,7 +66,10 @@ namespace RalraTra.Unified_Core.DEXISSpecific
       private void CalibrationLineInputDialog_FormClosing(object sender, FormClosingEventArgs e)
       {
          if (invalidValue)
+         {
             e.Cancel = true;
+            invalidValue = false;
+         }
       }
    }
    #endregion // public class CalibrationLineInputDialog
