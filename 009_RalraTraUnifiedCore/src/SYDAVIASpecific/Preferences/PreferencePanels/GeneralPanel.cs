@@ -132,8 +132,9 @@ namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.PreferencePanels
             textBoxInstallPath.Text = Application.StartupPath;
 
             // Culture
-            foreach (var c in Utility.GetInstalledCultures())
-                comboBoxCulture.Items.Add(c);
+            if (comboBoxCulture.Items.Count == 0)
+                foreach (var c in Utility.GetInstalledCultures())
+                    comboBoxCulture.Items.Add(c);
             // FindStringExact returns -1 when the stored culture is not in the list, leaving
             // nothing selected.
             comboBoxCulture.SelectedIndex = comboBoxCulture.FindStringExact(DEXISPreferences.DEXIS.Culture);
