@@ -378,9 +378,9 @@ namespace RalraTra.Unified_Core.DEXISSpecific
                         rotateFlipx = true;
                     }
 
-                    // Quadrants 1 and 4 are the patient's right side. One tooth there is enough.
-                    if (quad == 1 || quad == 4 ||
-                        quad2 == 1 || quad2 == 4)
+                    // Quadrants 1, 4, 5 and 8 are the patient's right side. One tooth there is enough.
+                    if (quad == 1 || quad == 4 || quad == 5 || quad == 8 ||
+                        quad2 == 1 || quad2 == 4 || quad2 == 5 || quad2 == 8)
                     {
                         rotateFlipy = true;
                     }
