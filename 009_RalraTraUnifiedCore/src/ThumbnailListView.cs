@@ -409,9 +409,9 @@ namespace RalraTra.Unified_Core
                     pointer.Draw(graphics, new Rectangle(mousePos.X + l - pointer.HotSpot.X, mousePos.Y + t - pointer.HotSpot.Y, pointer.Size.Width, pointer.Size.Height));
                 }
                 
-                // The hotspot Y is pointer.HotSpot.Y, while the arrow is drawn at mousePos.Y + t -
+                // The hotspot Y is mousePos.Y + t, matching the arrow drawn at mousePos.Y + t -
                 // HotSpot.Y.
-                return new CustomCursor(cursorBitmap, mousePos.X + l, pointer.HotSpot.Y);
+                return new CustomCursor(cursorBitmap, mousePos.X + l, mousePos.Y + t);
             }
         }
 
