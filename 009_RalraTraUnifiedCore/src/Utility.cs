@@ -1222,14 +1222,13 @@ namespace RalraTra.Unified_Core
             BITMAPINFOHEADER bi = (BITMAPINFOHEADER)Marshal.PtrToStructure(dibPtr, typeof(BITMAPINFOHEADER));
             if (bi.BitCount == 24 || bi.BitCount == 32)
             {
-                // The pixel data starts right after the header. Taking ToInt32 of the address
-                // assumes a 32-bit pointer.
-                IntPtr bPtr = new IntPtr(dibPtr.ToInt32() + bi.Size);
-                // Builds a bottom-up DIB with its stride taken as BitCount/8*Width and no row
-                // padding. So a 24-bit DIB is read correctly only when Width*3 is a multiple of 4.
+                // The pixel data starts right after the header.
+                IntPtr bPtr = new IntPtr(dibPtr.ToInt64() + bi.Size);
+                // Builds a bottom-up DIB with its stride rounded up to the 4-byte row padding of
+                // a DIB.
                 // The colour table is skipped, so only headers whose Size leads straight to the
                 // pixels fit.
-                Bitmap temp = new Bitmap(bi.Width, bi.Height, bi.BitCount / 8 * bi.Width,
+                Bitmap temp = new Bitmap(bi.Width, bi.Height, ((bi.Width * bi.BitCount + 31) / 32) * 4,
                     bi.BitCount == 24 ? PixelFormat.Format24bppRgb : PixelFormat.Format32bppPArgb, bPtr);
                 // Copies the pixels into a bitmap that owns its own memory. temp only wraps
                 // dibPtr, so it has to be disposed before the caller frees the DIB.
