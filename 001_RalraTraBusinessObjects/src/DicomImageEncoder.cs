@@ -350,10 +350,10 @@ namespace RalraTra.BusinessObjects
             {
                 // Zero is treated as "not measured", so dose and exposure tags are written only
                 // for non-zero values.
-                if (_imageValues.Exposure.DAP != 0.0)               dose.ImageAndFluoroscopyAreaDoseProduct = _imageValues.Exposure.DAP.ToString();
-                if (_imageValues.Exposure.Milliseconds != 0.0)      dose.ExposureTime                       = _imageValues.Exposure.Milliseconds.ToString();
-                if (_imageValues.Exposure.PeakKilovoltage != 0.0)   dose.Kvp                                = _imageValues.Exposure.PeakKilovoltage.ToString();
-                if (_imageValues.Exposure.Milliamps != 0.0)         dose.XRayTubeCurrent                    = _imageValues.Exposure.Milliamps.ToString();
+                if (_imageValues.Exposure.DAP != 0.0)               dose.ImageAndFluoroscopyAreaDoseProduct = _imageValues.Exposure.DAP.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                if (_imageValues.Exposure.Milliseconds != 0.0)      dose.ExposureTime                       = _imageValues.Exposure.Milliseconds.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                if (_imageValues.Exposure.PeakKilovoltage != 0.0)   dose.Kvp                                = _imageValues.Exposure.PeakKilovoltage.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                if (_imageValues.Exposure.Milliamps != 0.0)         dose.XRayTubeCurrent                    = _imageValues.Exposure.Milliamps.ToString(System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 
