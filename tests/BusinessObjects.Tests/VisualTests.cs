@@ -107,5 +107,16 @@ namespace BusinessObjects.Tests
             DexReport.Delete(report.ID);
             Assert.IsFalse(DexReport.GetAllReports().Any());
         }
+
+        [TestMethod]
+        public void AllImagesOfAPatientIncludeTheRemovedOnes()
+        {
+            DexLayer.DefaultFactory = Datastores.Create("RemovedImages");
+            int patientId = AddPatient();
+            var image = new DexImage { PatientID = patientId, AcquisitionDate = DateTime.Now, ImageCategory = ImageCategory.Xray };
+            DexImage.AddToDatastore(image);
+            DexImage.GetImageByID(image.ID).Remove();
+            Assert.AreEqual(image.ID, DexImage.GetAllImagesForPatient(patientId).Single().ID);
+        }
     }
 }
