@@ -88,5 +88,14 @@ namespace BusinessObjects.Tests
             Assert.AreEqual("AB_C_D", DexPatient.GetNormalizedExternalId("ab.c d"));
             Assert.AreEqual(string.Empty, DexPatient.GetNormalizedExternalId(null));
         }
+
+        [TestMethod]
+        public void EditsInsideNewSettingsMarkThePatientChanged()
+        {
+            var patient = new PatientBo { Settings = new DBSettings() };
+            PatientBo.AddToDatastoreReadOnly(Datastores.Main, patient);
+            patient.Settings.SetInt("LastLaunchMode", 2);
+            Assert.IsTrue(patient.Changed);
+        }
     }
 }
