@@ -1,4 +1,6 @@
+extern alias qt;
 using System.IO;
+using System.Linq;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using RalraTra.DentrixInterface;
 using Version = RalraTra.DentrixInterface.DentrixReaderFactory.DentrixVersion;
@@ -91,6 +93,14 @@ namespace DentrixInterface.Tests
             Assert.AreEqual(Version.Unknown, DentrixReaderFactory_Accessor.DetermineVersion("11.0"));
             Assert.AreEqual(Version.None, DentrixReaderFactory_Accessor.DetermineVersion(string.Empty));
             Assert.IsNull(DentrixReaderFactory.CreatePatientOps(Version.None, PatientFile()));
+        }
+
+        [TestMethod]
+        public void TheFirstNameListAccessorShowsItsLists()
+        {
+            var list = new FirstNameList_Accessor(new qt::Microsoft.VisualStudio.TestTools.UnitTesting.PrivateObject(FirstNameList_Accessor.ShadowedType.ReferencedType.Assembly.FullName, FirstNameList_Accessor.ShadowedType.ReferencedType.FullName));
+            list.Add(Find(Version.G4, JohnUid, "John", 'Q', "Smith").PatientData);
+            Assert.AreEqual("101", list._nameList["JOHN"].Patients.Single().Id);
         }
     }
 }
