@@ -45,6 +45,20 @@ namespace Acquisition.Tests
         }
 
         [TestMethod]
+        public void Save_NewFileWithABlankInItsName_IsWritten()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "WaveformTests " + Guid.NewGuid().ToString("N") + ".wav");
+            Assert.IsTrue(Waveform.OpenNewWav());
+            Assert.IsTrue(Waveform.Record());
+            Thread.Sleep(100);
+            Assert.IsTrue(Waveform.Stop());
+            Assert.IsTrue(Waveform.Save(file));
+            Assert.IsTrue(Waveform.Close());
+            Assert.AreEqual("RIFF", Encoding.ASCII.GetString(File.ReadAllBytes(file), 0, 4));
+            File.Delete(file);
+        }
+
+        [TestMethod]
         public void OpenNewWav_NoSoundDevice_FailsAndTellsWhy()
         {
             Environment.SetEnvironmentVariable("STANDIN_NO_SOUND_DEVICE", "1");
