@@ -119,6 +119,27 @@ namespace Acquisition.Tests
         }
 
         [TestMethod]
+        public void DigitalSensorAsync_AfterAnAcquisition_AcquiresAgainAndCloses()
+        {
+            var done = new AutoResetEvent(false);
+            var errors = new List<string>();
+            var sensor = new DigitalSensorAsync();
+            sensor.AcquisitionComplete += (s, e) => done.Set();
+            sensor.Error += (s, e) => errors.Add(e.Error.Message);
+
+            sensor.OpenPlugin(SensorEntry());
+            sensor.OpenDevice("48x40");
+            sensor.StartAcquisition();
+            Assert.IsTrue(done.WaitOne(20000), "the first acquisition completes");
+            sensor.StartAcquisition();
+            CollectionAssert.AreEqual(new string[0], errors);
+            Assert.IsTrue(done.WaitOne(20000), "the second acquisition completes");
+            sensor.CloseDevice();
+            Assert.AreEqual(DigitalSensorAsync.DeviceState.DeviceClosed, sensor.State);
+            CollectionAssert.AreEqual(new string[0], errors);
+        }
+
+        [TestMethod]
         public void OpenDevice_PluginReportsAnError_ErrorEventAndDeviceStaysClosed()
         {
             var errors = new List<string>();
