@@ -150,6 +150,23 @@ namespace AutoUpdate.Tests
 		}
 
 		[TestMethod]
+		public void FailedWrite_KeepsTheReleaseIdSoTheNextRunWritesTheFile()
+		{
+			WriteConfig("missing.exe", 3);
+			AddRelease(5, "notes", "new");
+			Directory.CreateDirectory(_app + "notes");
+			StartServer();
+
+			// A folder of the file's name stands in the way: the write fails and is logged.
+			Assert.IsFalse(RunAutoUpdate("UpdateOnly"));
+			StringAssert.Contains(Config, "key=\"ReleaseID\" value=\"3\"");
+			Directory.Delete(_app + "notes");
+			Assert.IsFalse(RunAutoUpdate("UpdateOnly"));
+			Assert.AreEqual("new", File.ReadAllText(_app + "notes"));
+			StringAssert.Contains(Config, "key=\"ReleaseID\" value=\"5\"");
+		}
+
+		[TestMethod]
 		public void Updater_ListsTopFolderFilesWithMatchingVersions()
 		{
 			string folder = Path.Combine(_root, "listed") + Path.DirectorySeparatorChar;
