@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -70,6 +71,41 @@ namespace DentrixConverter.Tests
             StringAssert.Contains(info, "Importing Image IMG00009");
             Assert.IsFalse(info.Contains("Importing Image IMG00001"));
             StringAssert.Contains(File.ReadAllText(Logger.Instance.SummaryLogfilename), "Patients added:  2");
+        }
+
+        [TestMethod]
+        public void ASeriesWithoutADoctorIsConverted()
+        {
+            // Eve Green gets a second series that no doctor performed.
+            Sql("insert into series values (7, 4, null, 1, null, 3)");
+            try
+            {
+                Thread.Sleep(1100);
+                Logger.Instance.StartNewSession();
+                var status = new Status();
+                new Converter(status, Logger.Instance, new PatientDataProviderFactory().GetProvider(ConnectionString, "", PracticeManagementSystemEnum.None, Logger.Instance), new ConverterSettings
+                {
+                    DentrixImagePath = Path.Combine(Data, "Images"),
+                    ImportAllImages = true
+                }).Start();
+                Assert.IsTrue(status.Done.WaitOne(60000));
+                Logger.Instance.EndSession();
+                StringAssert.Contains(File.ReadAllText(Logger.Instance.SummaryLogfilename), "Result:  Completed");
+            }
+            finally
+            {
+                Sql("delete from series where SeriesID = 7");
+            }
+        }
+
+        static void Sql(string text)
+        {
+            using (var connection = new SqlConnection(ConnectionString))
+            using (var command = new SqlCommand(text, connection))
+            {
+                connection.Open();
+                command.ExecuteNonQuery();
+            }
         }
 
         [TestMethod]
