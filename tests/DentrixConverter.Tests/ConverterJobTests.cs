@@ -119,6 +119,32 @@ namespace DentrixConverter.Tests
             Assert.AreEqual("ViperData", Settings.Default.LatestDBName);
         }
 
+        [TestMethod]
+        public void J2_SettingsShowTheSavedImportChoices()
+        {
+            Settings.Default.ImportAllImages = false;
+            Settings.Default.ImportFromDate = new DateTime(2020, 1, 2);
+            Settings.Default.ImportToDate = new DateTime(2021, 3, 4);
+            Settings.Default.SkipPatientsWithNoImages = true;
+            Settings.Default.DentrixUsesFlippedViewMode = true;
+            try
+            {
+                using (var form = new ConfigurationForm(PracticeManagementSystemEnum.Dentrix))
+                {
+                    Assert.AreEqual(0, Answering(form.Show).Count);
+                    Assert.IsTrue(Find<RadioButton>(form, "RadioButtonDateRangeImages").Checked);
+                    Assert.AreEqual(new DateTime(2020, 1, 2), Find<DateTimePicker>(form, "DatePickerFrom").Value);
+                    Assert.AreEqual(new DateTime(2021, 3, 4), Find<DateTimePicker>(form, "DatePickerTo").Value);
+                    Assert.IsTrue(Find<CheckBox>(form, "CheckBoxSkipPatientsWithNoImages").Checked);
+                    Assert.IsTrue(Find<RadioButton>(form, "radioButtonDentrixUsesFlippedViewMode").Checked);
+                }
+            }
+            finally
+            {
+                Settings.Default.Reload();
+            }
+        }
+
         class Status : IConvertStatusUpdate
         {
             public readonly ManualResetEvent Done = new ManualResetEvent(false);
