@@ -151,6 +151,8 @@ namespace RalraTra.Unified_Core.Calibration
         public void CancelDragging()
         {
             _dragOffset = SizeF.Empty;
+            DragMode = DragModes.None;
+            SelectionMode &= ~SelectionModes.Dragging;
         }
 
         /// <summary>
