@@ -52,7 +52,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific
             {
                 MessageBox.Show(Properties.Resources.StringErrorInvalidCalibrationValue,
                     Properties.Resources.StringError, MessageBoxButtons.OK, MessageBoxIcon.Hand);
-                // The flag stays set until a later OK click with a positive value clears it.
+                // The flag cancels only the close that this click starts.
                 invalidValue = true;
             }
             else
@@ -62,9 +62,12 @@ namespace RalraTra.Unified_Core.DEXISSpecific
         private void CalibrationLineInputDialog_FormClosing(object sender, FormClosingEventArgs e)
         {
             // The OK button's DialogResult closes the form, so cancelling here keeps it open after
-            // a rejected value. While the flag is set, every other way of closing is blocked too.
+            // a rejected value. The flag is cleared, so Cancel or the close box still close it.
             if (invalidValue)
+            {
                 e.Cancel = true;
+                invalidValue = false;
+            }
         }
         #endregion // Events
         #region Component Designer generated code
