@@ -77,6 +77,15 @@ namespace UnifiedCore.Tests
         }
 
         [TestMethod]
+        public void AServerSlotThatDoesNotParseIsSkipped()
+        {
+            DEXISPreferences.DicomPacs.Server1 = "Archive";
+            DEXISPreferences.DicomPacs.Server2 = "Pacs(localhost,104,5,PACS,False)";
+            Assert.AreEqual("Pacs", DexisDicomServer.ReadListFromIniFile().Single().FriendlyName);
+            Assert.AreEqual("localhost", DexisDicomServer.GetServerByName("Pacs").Peer);
+        }
+
+        [TestMethod]
         public void UserFileOverridesApplicationFileWhichOverridesTheDefault()
         {
             Assert.AreEqual(50, DEXISPreferences.DEXIS.IntraoralGraySize);
