@@ -86,6 +86,23 @@ namespace UnifiedCore.Tests
         }
 
         [TestMethod]
+        public void CameraPanelSavesWhenTheStoredCameraIsNotListed()
+        {
+            DEXISPreferences.DigitalCameraAcquisition.DigitalCameraDevice = "Unplugged camera";
+            using (var form = new Form())
+            using (var panel = new DigitalCameraAcquisitionPanel())
+            {
+                form.Controls.Add(panel);
+                form.Show();
+                panel.LoadSettings();
+                Settings.Find<TextBox>(panel, "textBoxMemoryCardFolder").Text = Settings.Folder;
+                panel.SaveSettings();
+            }
+            Assert.AreEqual(Settings.Folder, DEXISPreferences.DigitalCameraAcquisition.MemoryCardFolder);
+            Assert.AreEqual("Unplugged camera", DEXISPreferences.DigitalCameraAcquisition.DigitalCameraDevice);
+        }
+
+        [TestMethod]
         public void UserFileOverridesApplicationFileWhichOverridesTheDefault()
         {
             Assert.AreEqual(50, DEXISPreferences.DEXIS.IntraoralGraySize);
