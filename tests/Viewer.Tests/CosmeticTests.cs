@@ -6,6 +6,8 @@ using System.Linq;
 using System.Windows.Forms;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using RalraTra.Unified_Core;
+using RalraTra.Unified_Core.CosmeticObjects;
+using RalraTra.Unified_Core.DEXISSpecific.Preferences;
 
 namespace Viewer.Tests
 {
@@ -207,6 +209,34 @@ namespace Viewer.Tests
             }
         }
     
+        /// <summary>
+        /// A smile library whose one folder, "Set.1", holds a.png and b.png; the picker is shown.
+        /// </summary>
+        private static CosmeticObjectViewerDialog SmileLibraryPicker()
+        {
+            string library = Path.Combine(TestViewer.FreshSettings(), "Smiles");
+            Directory.CreateDirectory(Path.Combine(library, "Set.1"));
+            foreach (string name in new[] { "a.png", "b.png" })
+                using (var smile = new Bitmap(20, 10))
+                    smile.Save(Path.Combine(library, "Set.1", name), ImageFormat.Png);
+            DEXISPreferences.PatientAdministration.SmileLibraryFolder = library;
+            var dialog = new CosmeticObjectViewerDialog();
+            dialog.Show();
+            return dialog;
+        }
+
+        [TestMethod]
+        public void SmileLibrary_AFolderWithADotInItsNameListsItsObjects()
+        {
+            using (var dialog = SmileLibraryPicker())
+            {
+                var tabs = (TabControl)dialog.Controls.Find("tabControl", true).Single();
+                tabs.SelectedIndex = 1;
+                Assert.AreEqual("Set.1", tabs.SelectedTab.Text);
+                Assert.AreEqual(2, ((SmileObjectThumbnailViewer)dialog.Controls.Find("thumbnailViewer", true).Single()).Thumbnails.Length);
+            }
+        }
+
         private static void AssertStrokeChanges(TestViewer viewer, Action stroke, Point under, Point beside)
         {
             Color before = viewer.Shown(under.X, under.Y), besideBefore = viewer.Shown(beside.X, beside.Y);
