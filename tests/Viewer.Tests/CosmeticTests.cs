@@ -237,6 +237,18 @@ namespace Viewer.Tests
             }
         }
 
+        [TestMethod]
+        public void SmileLibrary_EveryObjectHasItsPlace()
+        {
+            using (var dialog = SmileLibraryPicker())
+            {
+                ((TabControl)dialog.Controls.Find("tabControl", true).Single()).SelectedIndex = 1;
+                var thumbnails = ((SmileObjectThumbnailViewer)dialog.Controls.Find("thumbnailViewer", true).Single()).Thumbnails;
+                Assert.AreEqual(2, thumbnails.Length);
+                Assert.IsFalse(thumbnails.Any(t => t.Bounds.IsEmpty));
+            }
+        }
+
         private static void AssertStrokeChanges(TestViewer viewer, Action stroke, Point under, Point beside)
         {
             Color before = viewer.Shown(under.X, under.Y), besideBefore = viewer.Shown(beside.X, beside.Y);
