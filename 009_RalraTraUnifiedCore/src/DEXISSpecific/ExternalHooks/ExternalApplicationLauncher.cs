@@ -345,12 +345,12 @@ namespace RalraTra.Unified_Core.DEXISSpecific.ExternalHooks
 
             try
             {
-                var img = e.ActiveImage.LoadImage();
                 var writer = new ExportImageWriter(Path.Combine(xprogsDir, command.File));
                 var format = FileExtensions.GetFormat(command.File);
                 if (format == FileFormat.Unknown) return;
                 var values = e.ActiveImage.UpdateImageValues();
-                WriteImage(writer, img, format, values);
+                using (var img = e.ActiveImage.LoadImage())
+                    WriteImage(writer, img, format, values);
                 FileExport(this, new FileExportedEventArgs(command.File, true));
             }
             catch(Exception)
