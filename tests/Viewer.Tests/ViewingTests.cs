@@ -97,5 +97,22 @@ namespace Viewer.Tests
                 Assert.AreEqual((2 * 29.5 + 24.5 + 20) * 100 / 255, viewer.AverageDensity, 0.01);
             }
         }
+
+        [TestMethod]
+        public void Region_RightClickBeforeAnyCorner_IsIgnored()
+        {
+            using (var viewer = new TestViewer(TestViewer.Gray(), null))
+            {
+                viewer.SpotlightRegionMode = DIOViewer.SpotlightRegionModes.PseudoColor;
+                viewer.SpecialToolMode = DIOViewer.SpecialToolModes.Region;
+                viewer.Down(40, 40, MouseButtons.Right);
+                // Corners at (10, 10), (70, 10) and (70, 70); the right click closes the region.
+                viewer.Down(10, 10);
+                viewer.Down(70, 10);
+                viewer.Down(70, 70, MouseButtons.Right);
+                Assert.AreNotEqual(TestViewer.Value(60, 20), viewer.Shown(60, 20).R, "inside the region");
+                Assert.AreEqual(TestViewer.Value(20, 60), viewer.Shown(20, 60).R, "outside it");
+            }
+        }
     }
 }
