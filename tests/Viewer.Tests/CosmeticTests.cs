@@ -73,6 +73,24 @@ namespace Viewer.Tests
         }
     
         [TestMethod]
+        public void CommitClearCommit_ThenRestore_KeepsTheLastCommit()
+        {
+            using (var viewer = new TestViewer(Teeth(), null))
+            {
+                viewer.DrawColor = Color.Blue;
+                viewer.DrawMode = DIOViewer.DrawModes.Draw;
+                viewer.Down(10, 10);
+                viewer.Move(30, 10, MouseButtons.Left);
+                viewer.Up(30, 10);
+                viewer.CommitCosmetic();
+                viewer.ClearCosmeticCommit();
+                viewer.CommitCosmetic();
+                viewer.RestoreCosmeticCommit();
+                Assert.AreEqual(Color.Blue.ToArgb(), Pixel(viewer.DIO.ProcessedImage, 20, 10).ToArgb());
+            }
+        }
+
+        [TestMethod]
         public void WhitenAndAdjustColour_WithNothingSelected_EndAtTheViewersMessage()
         {
             int messages = 0;
