@@ -6,6 +6,8 @@ using System.Linq;
 using System.Windows.Forms;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using RalraTra.Unified_Core;
+using RalraTra.Unified_Core.CosmeticObjects;
+using RalraTra.Unified_Core.DEXISSpecific.Preferences;
 
 namespace Viewer.Tests
 {
@@ -70,6 +72,24 @@ namespace Viewer.Tests
             }
         }
     
+        [TestMethod]
+        public void CommitClearCommit_ThenRestore_KeepsTheLastCommit()
+        {
+            using (var viewer = new TestViewer(Teeth(), null))
+            {
+                viewer.DrawColor = Color.Blue;
+                viewer.DrawMode = DIOViewer.DrawModes.Draw;
+                viewer.Down(10, 10);
+                viewer.Move(30, 10, MouseButtons.Left);
+                viewer.Up(30, 10);
+                viewer.CommitCosmetic();
+                viewer.ClearCosmeticCommit();
+                viewer.CommitCosmetic();
+                viewer.RestoreCosmeticCommit();
+                Assert.AreEqual(Color.Blue.ToArgb(), Pixel(viewer.DIO.ProcessedImage, 20, 10).ToArgb());
+            }
+        }
+
         [TestMethod]
         public void WhitenAndAdjustColour_WithNothingSelected_EndAtTheViewersMessage()
         {
@@ -207,6 +227,46 @@ namespace Viewer.Tests
             }
         }
     
+        /// <summary>
+        /// A smile library whose one folder, "Set.1", holds a.png and b.png; the picker is shown.
+        /// </summary>
+        private static CosmeticObjectViewerDialog SmileLibraryPicker()
+        {
+            string library = Path.Combine(TestViewer.FreshSettings(), "Smiles");
+            Directory.CreateDirectory(Path.Combine(library, "Set.1"));
+            foreach (string name in new[] { "a.png", "b.png" })
+                using (var smile = new Bitmap(20, 10))
+                    smile.Save(Path.Combine(library, "Set.1", name), ImageFormat.Png);
+            DEXISPreferences.PatientAdministration.SmileLibraryFolder = library;
+            var dialog = new CosmeticObjectViewerDialog();
+            dialog.Show();
+            return dialog;
+        }
+
+        [TestMethod]
+        public void SmileLibrary_AFolderWithADotInItsNameListsItsObjects()
+        {
+            using (var dialog = SmileLibraryPicker())
+            {
+                var tabs = (TabControl)dialog.Controls.Find("tabControl", true).Single();
+                tabs.SelectedIndex = 1;
+                Assert.AreEqual("Set.1", tabs.SelectedTab.Text);
+                Assert.AreEqual(2, ((SmileObjectThumbnailViewer)dialog.Controls.Find("thumbnailViewer", true).Single()).Thumbnails.Length);
+            }
+        }
+
+        [TestMethod]
+        public void SmileLibrary_EveryObjectHasItsPlace()
+        {
+            using (var dialog = SmileLibraryPicker())
+            {
+                ((TabControl)dialog.Controls.Find("tabControl", true).Single()).SelectedIndex = 1;
+                var thumbnails = ((SmileObjectThumbnailViewer)dialog.Controls.Find("thumbnailViewer", true).Single()).Thumbnails;
+                Assert.AreEqual(2, thumbnails.Length);
+                Assert.IsFalse(thumbnails.Any(t => t.Bounds.IsEmpty));
+            }
+        }
+
         private static void AssertStrokeChanges(TestViewer viewer, Action stroke, Point under, Point beside)
         {
             Color before = viewer.Shown(under.X, under.Y), besideBefore = viewer.Shown(beside.X, beside.Y);
