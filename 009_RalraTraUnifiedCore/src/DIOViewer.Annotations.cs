@@ -28,14 +28,14 @@ namespace RalraTra.Unified_Core
     {
         public event EventHandler AnnotationSelectedChanged
         {
-            add { dn += value; }
-            remove { dn -= value; }
+            add { _annotationSelectedChanged += value; }
+            remove { _annotationSelectedChanged -= value; }
         }
 
         public event EventHandler<MeasurementEventArgs> MeasurementEvent
         {
-            add { dp += value; }
-            remove { dp -= value; }
+            add { _measurementEvent += value; }
+            remove { _measurementEvent -= value; }
         }
 
         private void UpdateCloneCurrentPoint(PointF newPoint)
@@ -123,11 +123,11 @@ namespace RalraTra.Unified_Core
         {
             get
             {
-                return ed;
+                return _annotationTypeForEdit;
             }
             set
             {
-                ed = value;
+                _annotationTypeForEdit = value;
             }
         }
 
@@ -159,8 +159,8 @@ namespace RalraTra.Unified_Core
                 Invalidate();
                 if (_annotationSelected != null)
                     Cursor = GetCursorFromAnnotationType(_annotationSelected.AnnotationType);
-                if (dn != null)
-                    dn(this, EventArgs.Empty);
+                if (_annotationSelectedChanged != null)
+                    _annotationSelectedChanged(this, EventArgs.Empty);
             }
         }
 
@@ -206,8 +206,8 @@ namespace RalraTra.Unified_Core
 
         public bool InvalidImplants
         {
-            get { return ee; }
-            protected set { ee = value; }
+            get { return _invalidImplants; }
+            protected set { _invalidImplants = value; }
         }
 
         /// <summary>DEX Image Editor implementation was hardwired to base annotation pen sizes at 800 pixels, would

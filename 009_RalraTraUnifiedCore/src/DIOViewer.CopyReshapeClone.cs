@@ -582,7 +582,7 @@ namespace RalraTra.Unified_Core {
 			_cosmeticMode = CosmeticModes.CopyReshape;
 			_copyReshapeMode = CopyReshapeModes.MoveSizeRotate;
 			this.Cursor = Cursors.Default;
-			if( dr != null ) dr( this, EventArgs.Empty );
+			if( _cosmeticModeChanged != null ) _cosmeticModeChanged( this, EventArgs.Empty );
 			this.Refresh();
 		} // LoadCosmeticObjectWithViewport
 		#endregion

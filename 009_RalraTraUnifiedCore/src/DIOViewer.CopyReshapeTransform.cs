@@ -170,7 +170,7 @@ namespace RalraTra.Unified_Core
             this.Cursor = Cursors.Default;
 
             // Cause OnImageCosmeticModeChanged() to be executed
-            if (dr != null) dr(this, EventArgs.Empty);
+            if (_cosmeticModeChanged != null) _cosmeticModeChanged(this, EventArgs.Empty);
             this.Refresh();
         }
 

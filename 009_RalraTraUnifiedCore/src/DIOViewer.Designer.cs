@@ -9,17 +9,17 @@ namespace RalraTra.Unified_Core
     public partial class DIOViewer
     {
         #region Backing fields of the events and properties
-        private EventHandler dg;	// BlendModeChanged
-        private EventHandler dh;	// SelectionModeChanged
-        private EventHandler di;	// SelectionModeChangedViaRightClick
-        private EventHandler dj;	// PullModeChanged
-        private EventHandler dn;	// AnnotationSelectedChanged
-        private EventHandler<MeasurementEventArgs> dp;	// MeasurementEvent
-        private EventHandler dq;	// WhitenModeChanged
-        private EventHandler dr;	// CosmeticModeChanged
-        private SpotSizes dz;	// SpotSize
-        private AnnotationType ed;	// AnnotationTypeForEdit
-        private bool ee;	// InvalidImplants
+        private EventHandler _blendModeChanged;
+        private EventHandler _selectionModeChanged;
+        private EventHandler _selectionModeChangedViaRightClick;
+        private EventHandler _pullModeChanged;
+        private EventHandler _annotationSelectedChanged;
+        private EventHandler<MeasurementEventArgs> _measurementEvent;
+        private EventHandler _whitenModeChanged;
+        private EventHandler _cosmeticModeChanged;
+        private SpotSizes _spotSize;
+        private AnnotationType _annotationTypeForEdit;
+        private bool _invalidImplants;
         private float _averageDensity;
         private Implant _selectedImplant;
         private bool _implantReplaceMode;

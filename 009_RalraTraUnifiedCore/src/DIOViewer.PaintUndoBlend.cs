@@ -339,11 +339,11 @@ namespace RalraTra.Unified_Core
 		{
 			add
 			{
-				this.dg += value;
+				this._blendModeChanged += value;
 			}
 			remove
 			{
-				this.dg -= value;
+				this._blendModeChanged -= value;
 			}
 		}
 
@@ -367,7 +367,7 @@ namespace RalraTra.Unified_Core
 				}
 				// The field is set before the event is raised, so subscribers read the new mode.
 				_blendMode = value;
-				if (dg != null) dg(this, EventArgs.Empty);
+				if (_blendModeChanged != null) _blendModeChanged(this, EventArgs.Empty);
 			}
 		}
 		/// <summary>
@@ -461,11 +461,11 @@ namespace RalraTra.Unified_Core
 		{
 			add
 			{
-				this.dh += value;
+				this._selectionModeChanged += value;
 			}
 			remove
 			{
-				this.dh -= value;
+				this._selectionModeChanged -= value;
 			}
 		}
 		/// <summary>
@@ -475,11 +475,11 @@ namespace RalraTra.Unified_Core
 		{
 			add
 			{
-				this.di += value;
+				this._selectionModeChangedViaRightClick += value;
 			}
 			remove
 			{
-				this.di -= value;
+				this._selectionModeChangedViaRightClick -= value;
 			}
 		}
 
@@ -548,7 +548,7 @@ namespace RalraTra.Unified_Core
 				// The event and the refresh run after the switch, so handlers see the new mode and
 				// its prepared state.
 				_selectionMode = value;
-				if (dh != null) dh(this, EventArgs.Empty);
+				if (_selectionModeChanged != null) _selectionModeChanged(this, EventArgs.Empty);
 				if (_selectionMode != SelectionModes.None) Refresh();	// may need to draw selection area
 			}
 		}
@@ -658,9 +658,9 @@ namespace RalraTra.Unified_Core
 							else if (e.Button == MouseButtons.Right)
 							{
 								SelectionMode = SelectionModes.PolygonSelection;
-								// di tells listeners that the mode changed by right click rather
+								// _selectionModeChangedViaRightClick tells listeners that the mode changed by right click rather
 								// than from outside.
-								if (di != null) di(this, EventArgs.Empty);
+								if (_selectionModeChangedViaRightClick != null) _selectionModeChangedViaRightClick(this, EventArgs.Empty);
 							}
 							break;
 						case RectangleSelectionModes.RubberbandRectangle:
@@ -716,7 +716,7 @@ namespace RalraTra.Unified_Core
 						if (_polygonSelectionPoints.Count == 0)
 						{
 							SelectionMode = SelectionModes.RectangleSelection;
-							if (di != null) di(this, EventArgs.Empty);
+							if (_selectionModeChangedViaRightClick != null) _selectionModeChangedViaRightClick(this, EventArgs.Empty);
 						}
 						else if (_polygonSelectionPoints.Count == 1)
 						{

@@ -417,8 +417,8 @@ namespace RalraTra.Unified_Core
         ]
         public SpotSizes SpotSize
         {
-            get { return dz; }
-            set { dz = value; }
+            get { return _spotSize; }
+            set { _spotSize = value; }
         }
 
         /// <summary>

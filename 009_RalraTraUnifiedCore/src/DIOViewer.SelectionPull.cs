@@ -560,8 +560,8 @@ namespace RalraTra.Unified_Core
 
         public event EventHandler PullModeChanged
         {
-            add { dj += value; }
-            remove { dj -= value; }
+            add { _pullModeChanged += value; }
+            remove { _pullModeChanged -= value; }
         }
 
         #region Pull Events
@@ -585,8 +585,8 @@ namespace RalraTra.Unified_Core
                     this.Cursor = GetPenCursor(_brushType, _brushSize);
                 }
                 _pullMode = value;
-                if (this.dj != null)
-                    this.dj(this, EventArgs.Empty);
+                if (this._pullModeChanged != null)
+                    this._pullModeChanged(this, EventArgs.Empty);
             }
         }
 

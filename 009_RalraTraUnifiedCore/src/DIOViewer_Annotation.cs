@@ -273,16 +273,16 @@ namespace RalraTra.Unified_Core {
         /// attached.
         /// </summary>
         private void FireDistanceMeasurementComplete(List<PointF> points) {
-            if (null != dp)
-                dp(null, new MeasurementEventArgs(MeasurementEventArgs.EventType.DistanceMeasurementComplete, points));
+            if (null != _measurementEvent)
+                _measurementEvent(null, new MeasurementEventArgs(MeasurementEventArgs.EventType.DistanceMeasurementComplete, points));
         }
         private void FireAngleMeasurementComplete(List<PointF> points) {
-            if (null != dp)
-                dp(null, new MeasurementEventArgs(MeasurementEventArgs.EventType.AngleMeasurementComplete, points));
+            if (null != _measurementEvent)
+                _measurementEvent(null, new MeasurementEventArgs(MeasurementEventArgs.EventType.AngleMeasurementComplete, points));
         }
         private void FireRootCanalMeasurementComplete(List<PointF> points) {
-            if (null != dp)
-                dp(null, new MeasurementEventArgs(MeasurementEventArgs.EventType.RootCanalMeasurementComplete, points));
+            if (null != _measurementEvent)
+                _measurementEvent(null, new MeasurementEventArgs(MeasurementEventArgs.EventType.RootCanalMeasurementComplete, points));
         }
         #endregion
         #endregion

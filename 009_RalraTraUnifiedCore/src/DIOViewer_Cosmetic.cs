@@ -24,8 +24,8 @@ namespace RalraTra.Unified_Core {
         #region Event and Delegate declarations
         #region Delegates and events
         public event EventHandler CosmeticModeChanged {
-            add { dr += value; }
-            remove { dr -= value; }
+            add { _cosmeticModeChanged += value; }
+            remove { _cosmeticModeChanged -= value; }
         }
         #endregion
         #endregion
@@ -220,8 +220,8 @@ namespace RalraTra.Unified_Core {
 
                 // Set the value of CosmeticMode then invoke the event handler
                 _cosmeticMode = value;
-                if (dr != null)
-                    dr(this, EventArgs.Empty);
+                if (_cosmeticModeChanged != null)
+                    _cosmeticModeChanged(this, EventArgs.Empty);
             }
         }
         [Deco(DB.Hidden)]

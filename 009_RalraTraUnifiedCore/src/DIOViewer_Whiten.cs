@@ -31,11 +31,11 @@ namespace RalraTra.Unified_Core {
         #region Event and Delegate declarations
         #region Delegates and events
         /// <summary>
-        /// Backed by the dq delegate, which is raised only when the whiten mode actually changes.
+        /// Backed by the _whitenModeChanged delegate, which is raised only when the whiten mode actually changes.
         /// </summary>
         public event EventHandler WhitenModeChanged {
-            add { dq += value; }
-            remove { dq -= value; }
+            add { _whitenModeChanged += value; }
+            remove { _whitenModeChanged -= value; }
         }
         #endregion
 
@@ -88,8 +88,8 @@ namespace RalraTra.Unified_Core {
                         Cursor = Cursors.Default;
                     }
                     _whitenMode = value;
-                    if (dq != null)
-                        dq(this, EventArgs.Empty);
+                    if (_whitenModeChanged != null)
+                        _whitenModeChanged(this, EventArgs.Empty);
                 }
             }
         }
