@@ -27,8 +27,8 @@ namespace RalraTra.Unified_Core.DEXISSpecific
         /// </summary>
         public IEnumerable<PatientBridgeConflictEntry> Conflicts
         {
-            get { return ht; }
-            set { ht = value; }
+            get { return _conflicts; }
+            set { _conflicts = value; }
         }
 
         /// <summary>
@@ -83,7 +83,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific
                 textBoxMessage.Text = PatientBridgeResources.StringConflictResolvableMessage;
             }
         }
-        private IEnumerable<PatientBridgeConflictEntry> ht;
+        private IEnumerable<PatientBridgeConflictEntry> _conflicts;
 
         private void ConflictListMouseDown(object sender, MouseEventArgs e)
         {

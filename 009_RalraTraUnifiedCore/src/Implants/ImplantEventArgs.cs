@@ -20,7 +20,7 @@ namespace RalraTra.Unified_Core.Implants
         #endregion
 
         #region Class Variables
-        private EventType et;
+        private EventType eventType;
         private MouseEventArgs mouseArgs;
         #endregion
 
@@ -43,12 +43,12 @@ namespace RalraTra.Unified_Core.Implants
         {
             get
             {
-                return et;
+                return eventType;
             }
             // Protected, so only derived classes can change the values after construction.
             protected set
             {
-                et = value;
+                eventType = value;
             }
         }
 
