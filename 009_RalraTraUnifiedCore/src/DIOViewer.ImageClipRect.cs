@@ -22,8 +22,6 @@ using UserControl = System.Windows.Forms.UserControl;
 using PaintEventArgs = System.Windows.Forms.PaintEventArgs;
 using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 using DialogResult = System.Windows.Forms.DialogResult;
-using Deco = System.ComponentModel.DesignerSerializationVisibilityAttribute;
-using DB = System.ComponentModel.DesignerSerializationVisibility;
 
 namespace RalraTra.Unified_Core {
     public partial class DIOViewer : UserControl {

@@ -1,5 +1,3 @@
-using Deco = System.ComponentModel.DesignerSerializationVisibilityAttribute;
-using DB = System.ComponentModel.DesignerSerializationVisibility;
 
 using System;
 using System.Collections.Generic;

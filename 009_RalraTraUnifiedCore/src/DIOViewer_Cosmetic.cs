@@ -16,8 +16,6 @@ using DialogResult = System.Windows.Forms.DialogResult;
 using UserControl = System.Windows.Forms.UserControl;
 using PaintEventArgs = System.Windows.Forms.PaintEventArgs;
 using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
-using Deco = System.ComponentModel.DesignerSerializationVisibilityAttribute;
-using DB = System.ComponentModel.DesignerSerializationVisibility;
 
 namespace RalraTra.Unified_Core {
     public partial class DIOViewer : UserControl {
@@ -35,7 +33,7 @@ namespace RalraTra.Unified_Core {
         /// Flattens the cosmetic object onto a GDI+ copy of the processed image. With no object,
         /// the processed image itself is returned, not a copy.
         /// </summary>
-        [Deco(DB.Hidden)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         [System.ComponentModel.Browsable(false)]
         public RasterImage CosmeticComposedImage {
             get {
@@ -67,7 +65,7 @@ namespace RalraTra.Unified_Core {
         #endregion
 
         #region Properties
-        [Deco(DB.Hidden)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         [Browsable(false)]
         public CosmeticModes CosmeticMode {
             get { return _cosmeticMode; }
@@ -224,7 +222,7 @@ namespace RalraTra.Unified_Core {
                     _cosmeticModeChanged(this, EventArgs.Empty);
             }
         }
-        [Deco(DB.Hidden)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         [Browsable(false)]
         public bool AllowCosmeticPaint {
             get { return (_allowCosmeticPaint == 0); }
@@ -233,13 +231,13 @@ namespace RalraTra.Unified_Core {
             // and blocks painting.
             set { if (value) _allowCosmeticPaint--; else _allowCosmeticPaint++; }
         }
-        [Deco(DB.Hidden)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         [System.ComponentModel.Browsable(false)]
         public double CosmeticScaleFactor {
             // Uses the horizontal scale only, which assumes equal X and Y scaling.
             get { return CurrentXScaleFactor; }
         }
-        [Deco(DB.Hidden)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         [System.ComponentModel.Browsable(false)]
         public Bitmap CosmeticObjectBitmap {
             get {
@@ -276,13 +274,13 @@ namespace RalraTra.Unified_Core {
                 return bitmap;
             }
         }
-        [Deco(DB.Hidden)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         [Browsable(false)]
         public BrushTypes BrushType {
             get { return _brushType; }
             set { _brushType = value; }
         }
-        [Deco(DB.Hidden)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         [Browsable(false)]
         public BrushSizes BrushSize {
             get { return _brushSize; }

@@ -23,8 +23,6 @@ using UserControl = System.Windows.Forms.UserControl;
 using PaintEventArgs = System.Windows.Forms.PaintEventArgs;
 using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 using DialogResult = System.Windows.Forms.DialogResult;
-using Deco = System.ComponentModel.DesignerSerializationVisibilityAttribute;
-using DB = System.ComponentModel.DesignerSerializationVisibility;
 
 namespace RalraTra.Unified_Core {
     public partial class DIOViewer {
@@ -71,7 +69,7 @@ namespace RalraTra.Unified_Core {
         #endregion
 
         #region Properties
-        [Deco(DB.Hidden)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         [Browsable(false)]
         public WhitenModes WhitenMode {
             get { return _whitenMode; }
@@ -94,7 +92,7 @@ namespace RalraTra.Unified_Core {
             }
         }
         [Browsable(false)]
-        [Deco(DB.Hidden)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public double WhitenAutoDetectTolerance {
             get { return _whitenAutoDetectTolerance; }
             set {
@@ -119,7 +117,7 @@ namespace RalraTra.Unified_Core {
                 Update();
             }
         }
-        [Deco(DB.Hidden)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         [Browsable(false)]
         public int WhitenAmount {
             // Each whiten mode keeps its own amount. With mode None it reads 0.
