@@ -12,10 +12,8 @@ using System.Drawing;
 using RalraTra.DexBusinessObjects;
 using RalraTra.Unified_Core.Database;
 
-using DataRasterCodec = RalraTra.Unified_Core.RasterImage;
 using RalraTra.Unified_Core;
 
-using Bitmap = RalraTra.DexBusinessObjects.DexBitmapBase;
 using System.Globalization;
 
 namespace DentrixConverter.Conversion
@@ -707,7 +705,7 @@ namespace DentrixConverter.Conversion
                                 stImgParam._strComment = GetNotes(image.NoteFile);
                                 if (!String.IsNullOrEmpty(stImgParam._mstrPath))
                                 {
-                                    using (var leadRasterImage = new DataRasterCodec(bitmap))
+                                    using (var leadRasterImage = new RasterImage(bitmap))
                                     {
                                         // Each source object is disposed as soon as the next stage
                                         // wraps it, to cut peak memory for large images. The outer
@@ -723,7 +721,7 @@ namespace DentrixConverter.Conversion
                                                                         leadRasterImage.Stride);
 
                                             process.NormalizeImageForDEXIS();
-                                            using (Bitmap newBitMap = process.ProcessedImage.CreateDexBitmap())
+                                            using (DexBitmapBase newBitMap = process.ProcessedImage.CreateDexBitmap())
                                             {
                                                 pressureApplier.AddPressure((int) newBitMap.Height*newBitMap.Stride);
 
@@ -827,7 +825,7 @@ namespace DentrixConverter.Conversion
             }
         }
 
-        private SydaviaImageType GetImageCategory(DentrixImageType dentrixImageType, Bitmap bitmap, int dexTeeth)
+        private SydaviaImageType GetImageCategory(DentrixImageType dentrixImageType, DexBitmapBase bitmap, int dexTeeth)
         {
             // IntraoralXray is the default for any Dentrix type not listed in the switch.
             var dexImageType = SydaviaImageType.IntraoralXray;
@@ -879,13 +877,13 @@ namespace DentrixConverter.Conversion
             return dexImageType;
         }
 
-        private Bitmap LoadImage(string fileName)
+        private DexBitmapBase LoadImage(string fileName)
         {
             using (var rawImg = _imageLoader.LoadImage(fileName))
             {
-                using (DataRasterCodec codec1 = new DataRasterCodec(rawImg))
+                using (RasterImage image = new RasterImage(rawImg))
                 {
-                    return codec1.CreateDexBitmap();
+                    return image.CreateDexBitmap();
                 }
             }
         }
