@@ -3,8 +3,6 @@ using System.Drawing.Imaging;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Size = System.Drawing.Size;
-using pxf = System.Windows.Media.PixelFormat;
-using pxf2 = System.Drawing.Imaging.PixelFormat;
 
 namespace RalraTra.DexBusinessObjects
 {
@@ -40,14 +38,14 @@ namespace RalraTra.DexBusinessObjects
         public override int BitsPerPixel { get { return 1; } }
         public override bool IsGray { get { return _isGray; } }
 
-        protected override pxf GetPixelFormat()
+        protected override System.Windows.Media.PixelFormat GetPixelFormat()
         {
             return PixelFormats.Indexed1;
         }
 
-        protected override pxf2 GetGdiPixelFormat()
+        protected override System.Drawing.Imaging.PixelFormat GetGdiPixelFormat()
         {
-            return pxf2.Format1bppIndexed;
+            return System.Drawing.Imaging.PixelFormat.Format1bppIndexed;
         }
     }
 }
