@@ -12,7 +12,7 @@ using RalraTra.Unified_Device_Interface;
 namespace Acquisition.Tests
 {
     /// <summary>
-    /// J22 sensor plug-ins: found by PluginScanner, loaded and acquired through DigitalSensor
+    /// Sensor plug-ins: found by PluginScanner, loaded and acquired through DigitalSensor
     /// (polling) and DigitalSensorAsync (plug-in events), and a plug-in that fails to open.
     /// </summary>
     [TestClass]

@@ -10,7 +10,7 @@ using RalraTra.Unified_Core.DEXISSpecific.Preferences;
 namespace Acquisition.Tests
 {
     /// <summary>
-    /// J22 TWAIN pictures: New in the picture acquisition dialog scans from the TWAIN device chosen
+    /// TWAIN pictures: New in the picture acquisition dialog scans from the TWAIN device chosen
     /// in the preferences, takes the frame off and Select hands the picture to the host.
     /// </summary>
     [TestClass]

@@ -8,7 +8,7 @@ using RalraTra.Unified_Core.Acquisition;
 namespace Acquisition.Tests
 {
     /// <summary>
-    /// J22 audio notes: Waveform over MCI, on the sound device of the winmm stand-in and on a
+    /// Audio notes: Waveform over MCI, on the sound device of the winmm stand-in and on a
     /// machine with no sound device (STANDIN_NO_SOUND_DEVICE).
     /// </summary>
     [TestClass]

@@ -9,7 +9,7 @@ using AutoUpdate.HelperFunctions;
 namespace AutoUpdate.Tests
 {
 	/// <summary>
-	/// J7 and J8: AutoUpdate.exe run as a user runs it, against the update stand-in.
+	/// AutoUpdate.exe run as a user runs it, against the update stand-in.
 	/// </summary>
 	[TestClass]
 	public class AutoUpdateTests

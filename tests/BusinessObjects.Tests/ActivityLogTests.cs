@@ -5,7 +5,7 @@ using RalraTra.DexBusinessObjects;
 
 namespace BusinessObjects.Tests
 {
-    /// <summary>J13: the activity log and the schema version.</summary>
+    /// <summary>The activity log and the schema version.</summary>
     [TestClass]
     public class ActivityLogTests
     {

@@ -8,7 +8,7 @@ using RalraTra.DexBusinessObjects;
 
 namespace BusinessObjects.Tests
 {
-    /// <summary>J14: ConvertDB copies a whole datastore into another.</summary>
+    /// <summary>ConvertDB copies a whole datastore into another.</summary>
     [TestClass]
     public class ConvertDBTests
     {

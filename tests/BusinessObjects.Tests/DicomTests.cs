@@ -11,7 +11,7 @@ using RalraTra.Dicom.VR;
 namespace BusinessObjects.Tests
 {
     /// <summary>
-    /// J15: a data set built the way DicomImageEncoder builds an intraoral X-ray, saved through
+    /// A data set built the way DicomImageEncoder builds an intraoral X-ray, saved through
     /// RalraTra.Dicom and read back the way DicomImageDecoder reads it. The encoder and decoder
     /// classes themselves take WPF bitmaps, which Mono lacks, so they are not loaded here.
     /// </summary>

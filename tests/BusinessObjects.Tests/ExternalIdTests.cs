@@ -6,7 +6,7 @@ using RalraTra.DexBusinessObjects;
 namespace BusinessObjects.Tests
 {
     /// <summary>
-    /// J17: ExternalIDGenerator over the patients of a datastore. (DexBitmap's pixel buffers
+    /// ExternalIDGenerator over the patients of a datastore. (DexBitmap's pixel buffers
     /// carry WPF types, which Mono lacks; they are followed through the code, not run.)
     /// </summary>
     [TestClass]

@@ -10,7 +10,7 @@ using RalraTra.DexBusinessObjects;
 
 namespace BusinessObjects.Tests
 {
-    /// <summary>J11: providers, referrers and their practice with its logo file.</summary>
+    /// <summary>Providers, referrers and their practice with its logo file.</summary>
     [TestClass]
     public class PhysicianTests
     {

@@ -10,7 +10,7 @@ using RalraTra.DexBusinessObjects;
 
 namespace BusinessObjects.Tests
 {
-    /// <summary>J12: studies, series, images, movies and reports with their files.</summary>
+    /// <summary>Studies, series, images, movies and reports with their files.</summary>
     [TestClass]
     public class VisualTests
     {

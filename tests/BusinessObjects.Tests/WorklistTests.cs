@@ -10,7 +10,7 @@ using RalraTra.DexBusinessObjects;
 
 namespace BusinessObjects.Tests
 {
-    /// <summary>J16: DICOM worklist lines become a study; patient changes reach every watcher.</summary>
+    /// <summary>DICOM worklist lines become a study; patient changes reach every watcher.</summary>
     [TestClass]
     public class WorklistTests
     {

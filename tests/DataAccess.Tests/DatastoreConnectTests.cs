@@ -8,7 +8,7 @@ using Tests.Shared;
 namespace DataAccess.Tests
 {
     /// <summary>
-    /// J9: a data.config points at the SQL stand-in (stubs/SqlServer), which these tests start
+    /// A data.config points at the SQL stand-in (stubs/SqlServer), which these tests start
     /// themselves under mono on a free loopback port with a temporary data folder; the schema
     /// script shipped with 004 creates the datastore.
     /// </summary>

@@ -14,7 +14,7 @@ using static DentrixConverter.Tests.PracticeFixture;
 namespace DentrixConverter.Tests
 {
     /// <summary>
-    /// J1–J5 of DentrixConverter over the practice data of stubs/PracticeData.
+    /// DentrixConverter over the practice data of stubs/PracticeData.
     /// </summary>
     [TestClass]
     public class ConverterJobTests

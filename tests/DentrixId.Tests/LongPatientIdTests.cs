@@ -10,7 +10,7 @@ using Microsoft.Win32;
 namespace DentrixId.Tests
 {
     /// <summary>
-    /// J6: the converter resolves a long practice patient id through DentrixIDClass, DentrixID.dll
+    /// The converter resolves a long practice patient id through DentrixIDClass, DentrixID.dll
     /// (stubs/native libDentrixID.so), 006 and RalraTra.DentrixInterface over the G4 patient file
     /// of stubs/PracticeData, which the practice program's registry settings point at.
     /// The converter's classes are internal, so its form check and its provider are reached by

@@ -8,7 +8,7 @@ using Version = RalraTra.DentrixInterface.DentrixReaderFactory.DentrixVersion;
 namespace DentrixInterface.Tests
 {
     /// <summary>
-    /// J31: patient search by uid and by name in the G4 patient file and the G5 database of
+    /// Patient search by uid and by name in the G4 patient file and the G5 database of
     /// stubs/PracticeData (the G5 data source comes from stubs/PracticeData/setup-odbc.sh).
     /// </summary>
     [TestClass]

@@ -9,7 +9,7 @@ using RalraTra.Unified_Core.DEXISSpecific.Preferences;
 namespace ImagingCore.Tests
 {
     /// <summary>
-    /// J29 image tools (SYDAVIATools) and the DynamicImageObject operations they rest on.
+    /// Image tools (SYDAVIATools) and the DynamicImageObject operations they rest on.
     /// </summary>
     [TestClass]
     public class ImageToolsTests

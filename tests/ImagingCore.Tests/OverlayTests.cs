@@ -13,7 +13,7 @@ using RalraTra.Unified_Core.Interfaces;
 namespace ImagingCore.Tests
 {
     /// <summary>
-    /// J19 core: annotations stored and read back with rotation and mirror, calibration scales,
+    /// Annotations stored and read back with rotation and mirror, calibration scales,
     /// implants from the library folder on the image.
     /// </summary>
     [TestClass]

@@ -13,7 +13,7 @@ using RalraTra.Unified_Core.Properties;
 namespace Services.Tests
 {
     /// <summary>
-    /// J25: the patient bridge as the host runs it (Example.Host): bridge file → conflicts with the
+    /// The patient bridge as the host runs it (Example.Host): bridge file → conflicts with the
     /// datastore → conflict dialog → patient updated → session.
     /// </summary>
     [TestClass]

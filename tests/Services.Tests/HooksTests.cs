@@ -21,7 +21,7 @@ using RalraTra.Unified_Core.Properties;
 namespace Services.Tests
 {
     /// <summary>
-    /// J28: sibling programs, external application hooks, the claims monitor, DICOM server
+    /// Sibling programs, external application hooks, the claims monitor, DICOM server
     /// settings with their verification, and the PDF help. (Printing: PrintingTests. The
     /// system-info export needs WMI, which Mono lacks: not run here.)
     /// </summary>

@@ -8,7 +8,7 @@ using RalraTra.Unified_Core.InterProcessCommunication;
 namespace Services.Tests
 {
     /// <summary>
-    /// J26: a second start of the program hands its command line to the first over IPC.
+    /// A second start of the program hands its command line to the first over IPC.
     /// </summary>
     [TestClass]
     public class IpcTests

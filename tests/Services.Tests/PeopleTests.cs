@@ -10,7 +10,7 @@ using RalraTra.Unified_Core.DEXISSpecific.Preferences.PreferencePanels;
 namespace Services.Tests
 {
     /// <summary>
-    /// J24: providers, referrers and patients added and edited through the services that the
+    /// Providers, referrers and patients added and edited through the services that the
     /// edit dialogs use, and found again through the list services.
     /// </summary>
     [TestClass]

@@ -8,7 +8,7 @@ using RalraTra.Unified_Core.DEXISSpecific.Preferences.ComponentLicensing;
 namespace Services.Tests
 {
     /// <summary>
-    /// J28: a text file printed (TextFilePrinter, from the licence details dialog). Needs the
+    /// A text file printed (TextFilePrinter, from the licence details dialog). Needs the
     /// file printer that setup-printer.sh makes the default: its jobs land in /tmp/printed/out.prn.
     /// </summary>
     [TestClass]

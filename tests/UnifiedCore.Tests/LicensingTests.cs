@@ -11,7 +11,7 @@ using RalraTra.Unified_Core.DEXISSpecific.Preferences.Security;
 namespace UnifiedCore.Tests
 {
     /// <summary>
-    /// J27: component licensing (the licence stand-in refuses every component) and security
+    /// Component licensing (the licence stand-in refuses every component) and security
     /// gating through CommandEnforcer.
     /// </summary>
     [TestClass]

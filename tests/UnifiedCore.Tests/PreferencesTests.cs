@@ -15,7 +15,7 @@ using RalraTra.Unified_Core.DEXISSpecific.Preferences.PreferencePanels;
 namespace UnifiedCore.Tests
 {
     /// <summary>
-    /// J23: Tools and Preferences with the example's panels; INI read/write; culture.
+    /// Tools and Preferences with the example's panels; INI read/write; culture.
     /// </summary>
     [TestClass]
     public class PreferencesTests

@@ -15,7 +15,7 @@ using RalraTra.Unified_Core.Interfaces;
 namespace Viewer.Tests
 {
     /// <summary>
-    /// J19: annotations and measurements drawn with the mouse, calibrations through their dialogs
+    /// Annotations and measurements drawn with the mouse, calibrations through their dialogs
     /// and an implant placed, dragged and deleted; all saved into the image's annotations when the
     /// viewer lets the image go, and loaded back by the next viewer.
     /// </summary>

@@ -12,7 +12,7 @@ using RalraTra.Unified_Core.DEXISSpecific.Preferences;
 namespace Viewer.Tests
 {
     /// <summary>
-    /// J20: cosmetic editing on a colour picture through the viewer's mouse handlers, committed
+    /// Cosmetic editing on a colour picture through the viewer's mouse handlers, committed
     /// into the image and undone.
     /// </summary>
     [TestClass]

@@ -10,7 +10,7 @@ using Tests.Shared;
 namespace Viewer.Tests
 {
     /// <summary>
-    /// J21. ImageExporter, ImportImage and the image encoders and decoders hold WPF bitmaps, which
+    /// ImageExporter, ImportImage and the image encoders and decoders hold WPF bitmaps, which
     /// Mono lacks, so they cannot be loaded here; the steps they take through the viewer and the
     /// data store are run the way they take them.
     /// </summary>

@@ -9,7 +9,7 @@ using RalraTra.Unified_Core.Annotations;
 namespace Viewer.Tests
 {
     /// <summary>
-    /// J18: the viewer shows the image as the image object turns, mirrors, undoes and restores it,
+    /// The viewer shows the image as the image object turns, mirrors, undoes and restores it,
     /// and draws the grid and the special tools over it.
     /// </summary>
     [TestClass]
