@@ -100,7 +100,7 @@ namespace AutoUpdate.Tests
 		}
 
 		[TestMethod]
-		public void J7_UpdateWritesNewerFilesAndReleaseIdThenStartsTheApplication()
+		public void UpdateWritesNewerFilesAndReleaseIdThenStartsTheApplication()
 		{
 			File.WriteAllText(_app + "start.sh", "#!/bin/sh\necho started > \"$(dirname \"$0\")/started.txt\"\n");
 			Process.Start("chmod", "+x \"" + _app + "start.sh\"").WaitForExit();
@@ -130,7 +130,7 @@ namespace AutoUpdate.Tests
 		}
 
 		[TestMethod]
-		public void J8_UnreachableServerOrFaultIsShownLoggedAndExits()
+		public void UnreachableServerOrFaultIsShownLoggedAndExits()
 		{
 			WriteConfig("missing.exe", 3);
 

@@ -41,7 +41,7 @@ namespace DentrixConverter.Tests
         }
 
         [TestMethod]
-        public void J1_MainWindowOpensWithItsChoices()
+        public void MainWindowOpensWithItsChoices()
         {
             string window;
             using (Process program = StartProgram(out window))
@@ -71,7 +71,7 @@ namespace DentrixConverter.Tests
         }
 
         [TestMethod]
-        public void J2_SettingsListDatabasesCheckFoldersAndStopAtTheAccessKey()
+        public void SettingsListDatabasesCheckFoldersAndStopAtTheAccessKey()
         {
             string images = Path.Combine(Data, "Images");
             using (var form = new ConfigurationForm(PracticeManagementSystemEnum.Dentrix))
@@ -168,7 +168,7 @@ namespace DentrixConverter.Tests
         }
 
         [TestMethod]
-        public void J3_ConversionReadsThePracticeDataAndLogsEachPatient()
+        public void ConversionReadsThePracticeDataAndLogsEachPatient()
         {
             // Begun behind the licence gate: the imaging database stays closed (Global._mDexisDb is
             // zero), so every write into it fails at the SDK stand-in and is logged.
@@ -213,7 +213,7 @@ namespace DentrixConverter.Tests
         }
 
         [TestMethod]
-        public void J4_LogViewerShowsTheRunsLogs()
+        public void LogViewerShowsTheRunsLogs()
         {
             // A session's folder is named to the second; the run gets one of its own.
             Thread.Sleep(1100);
@@ -236,7 +236,7 @@ namespace DentrixConverter.Tests
         }
 
         [TestMethod]
-        public void J5_F1AsksTheSystemToOpenTheHelpFile()
+        public void F1AsksTheSystemToOpenTheHelpFile()
         {
             // The help file here is a script, which the system opens by running it.
             string help = Path.Combine(StartFolder, Resources.StringHelpPath);

@@ -88,7 +88,7 @@ namespace DentrixId.Tests
 
         // A library that cannot be loaded makes the form's check ask in a message box.
         [TestMethod, Timeout(60000)]
-        public void J6_LongPatientIdIsResolvedFromThePracticeData()
+        public void LongPatientIdIsResolvedFromThePracticeData()
         {
             CheckIdLibrary(DataFolder);
             object patient = UpdatePatient(DataFolder, JohnUid, "Smith", "John", "Quincy");
