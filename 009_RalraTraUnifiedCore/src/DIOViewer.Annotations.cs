@@ -76,7 +76,7 @@ namespace RalraTra.Unified_Core
         /// example of forwards compatibility!
         /// </summary>
         /// <param name="legacyAnnotation"></param>
-        /// <returns>The annotation, terminated with CR-LF where required (DEX-2507)</returns>
+        /// <returns>The annotation, terminated with CR-LF where required</returns>
         private static string CorrectLegacyAnnotation(string legacyAnnotation)
         {
             IEnumerable<char> acceptableAnnotationTypes = new List<char> { 'A', 'K', 'P', 'D', 'L', 'R' };
@@ -224,7 +224,7 @@ namespace RalraTra.Unified_Core
             // The cap applies only after upscaling, so the small-image loop can only shrink from
             // at most 15.
             pen = Math.Min(pen, 15);
-            // ADDDED pen resize to meet DCIM for big images - BugId: DEX-2115 Ortho images!!!
+            // ADDDED pen resize to meet DCIM for big images - Ortho images!!!
             while (size < 400)
             {
                 pen = pen / 2 + 1;
@@ -456,7 +456,6 @@ namespace RalraTra.Unified_Core
 
                     if (ao != null)
                     {
-                        // ADDED 3/12/2010, which was to fix DEX-2507
                         if (ao.DeSerialize(CorrectLegacyAnnotation(annotationSerial)))
                         {
                             // Load applies the stored orientation: mirror first, then one quarter

@@ -852,7 +852,7 @@ namespace RalraTra.Unified_Core
 
             if (enable)
             {
-                //needed to fix the WPF redraw issues. see DN2010-1315 and DN2010-4776
+                //needed to fix the WPF redraw issues.
                 User32.RedrawWindow(handle, IntPtr.Zero, IntPtr.Zero,
                                     User32.RedrawWindowFlags.Invalidate | User32.RedrawWindowFlags.Erase | User32.RedrawWindowFlags.AllChildren | User32.RedrawWindowFlags.Frame);
             }
