@@ -402,7 +402,7 @@ namespace RalraTra.Unified_Core
                 // Records are separated by BEL characters. Empty pieces, such as those from a
                 // leading or trailing separator, are skipped, so Substring(0,1) below always has a
                 // character.
-                foreach (var annotationSerial in annotations.Split(new[] { "\a" }, StringSplitOptions.None))
+                foreach (var annotationSerial in annotations.Split(new[] { DexisAnnotationDelimiter }, StringSplitOptions.None))
                 {
                     if (String.IsNullOrEmpty(annotationSerial))
                         continue;   
@@ -622,7 +622,7 @@ namespace RalraTra.Unified_Core
                 annotations.Add(implants);
 
             // Image.Get also adds a \r\n so we do not need an extra trailing Newline!
-            var serial = string.Join("\a", annotations.ToArray());
+            var serial = string.Join(DexisAnnotationDelimiter, annotations.ToArray());
             return serial;
         }
 

@@ -585,7 +585,7 @@ namespace RalraTra.Unified_Core
 
         public string SerializeCalibrations()
         {
-            return string.Join("\a", _calibrationLines.Select(l => l.Serialize()).Concat(_calibrationEllipses.Select(e => e.Serialize())).ToArray());
+            return string.Join(DIOViewer.DexisAnnotationDelimiter, _calibrationLines.Select(l => l.Serialize()).Concat(_calibrationEllipses.Select(e => e.Serialize())).ToArray());
         }
 
         public void OnCalibrationPaint(PaintEventArgs e, Matrix transform)
@@ -730,7 +730,7 @@ namespace RalraTra.Unified_Core
 
         public string SerializeImplants()
         {
-            return string.Join("\a", _implants.Select(i => i.Serialize()).ToArray());
+            return string.Join(DIOViewer.DexisAnnotationDelimiter, _implants.Select(i => i.Serialize()).ToArray());
         }
 
         /// <summary>
