@@ -676,7 +676,7 @@ namespace RalraTra.Unified_Core
                 // so repeated drags never stack distortion. Twist is a quarter of the drag
                 // distance and is clamped. North allows only values from -Rotate3DMaxTwist to 0,
                 // so dragging down by 40 gives -10.
-                twist = Math.Max(-Rotate3DMaxTwist, Math.Min(0, (_rotate3DStartPoint.Y - pt.Y) / 4));
+                twist = Math.Max(-Rotate3DMaxTwist, Math.Min(0, (_rotate3DStartPoint.Y - pt.Y) / Rotate3DMouseRes));
                 RasterOperations.WarpImage(_rotate3DObjectSource, _objectBitmap, _rotate3DMaskSource,
                     _objectMask, _rotate3DClipMaskSource, _objectClipMask, 90, twist, Rotate3DModes.Rotate3DN);
                 // The warp rewrites the mask, so the alpha channel has to be rebuilt afterwards or
@@ -686,7 +686,7 @@ namespace RalraTra.Unified_Core
             case Rotate3DModes.Rotate3DS:
                 // South allows only values from 0 to Rotate3DMaxTwist. Dragging up by 40 gives a
                 // twist of 10.
-                twist = Math.Min(Rotate3DMaxTwist, Math.Max(0, (_rotate3DStartPoint.Y - pt.Y) / 4));
+                twist = Math.Min(Rotate3DMaxTwist, Math.Max(0, (_rotate3DStartPoint.Y - pt.Y) / Rotate3DMouseRes));
                 RasterOperations.WarpImage(_rotate3DObjectSource, _objectBitmap, _rotate3DMaskSource,
                     _objectMask, _rotate3DClipMaskSource, _objectClipMask, 90, twist, Rotate3DModes.Rotate3DS);
                 RasterOperations.MaskToAlpha(_objectMask, _objectBitmap); // set alpha channel from new mask
@@ -694,13 +694,13 @@ namespace RalraTra.Unified_Core
             case Rotate3DModes.Rotate3DE:
                 // East counts leftward drag as positive and west counts rightward drag as
                 // positive. Both are clamped to the range 0 to Rotate3DMaxTwist.
-                twist = Math.Min(Rotate3DMaxTwist, Math.Max(0, (_rotate3DStartPoint.X - pt.X) / 4));
+                twist = Math.Min(Rotate3DMaxTwist, Math.Max(0, (_rotate3DStartPoint.X - pt.X) / Rotate3DMouseRes));
                 RasterOperations.WarpImage(_rotate3DObjectSource, _objectBitmap, _rotate3DMaskSource,
                     _objectMask, _rotate3DClipMaskSource, _objectClipMask, 0, twist, Rotate3DModes.Rotate3DE);
                 RasterOperations.MaskToAlpha(_objectMask, _objectBitmap); // set alpha channel from new mask
                 break;
             case Rotate3DModes.Rotate3DW:
-                twist = Math.Min(Rotate3DMaxTwist, Math.Max(0, (pt.X - _rotate3DStartPoint.X) / 4));
+                twist = Math.Min(Rotate3DMaxTwist, Math.Max(0, (pt.X - _rotate3DStartPoint.X) / Rotate3DMouseRes));
                 RasterOperations.WarpImage(_rotate3DObjectSource, _objectBitmap, _rotate3DMaskSource,
                     _objectMask, _rotate3DClipMaskSource, _objectClipMask, -180, twist, Rotate3DModes.Rotate3DW);
                 RasterOperations.MaskToAlpha(_objectMask, _objectBitmap); // set alpha channel from new mask
