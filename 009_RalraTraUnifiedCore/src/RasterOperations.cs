@@ -1276,7 +1276,7 @@ namespace RalraTra.Unified_Core
 			// region. It returns the first tolerance that keeps at least 75% of the masked pixels.
 			// If none does, it returns 0. With an empty mask, the first candidate, -0.75, is
 			// returned.
-			for (iterate = -0.75 ; iterate <= 0.75 ; iterate += 0.005)
+			for (iterate = DIOViewer.WhitenToleranceMin ; iterate <= DIOViewer.WhitenToleranceMax ; iterate += DIOViewer.WhitenTolerancePrecision)
 			{
 				tmp_count = 0;
 				for (var y = 0 ; y < bounds.Height ; y++)
@@ -1289,7 +1289,7 @@ namespace RalraTra.Unified_Core
 							pSrc[x].R < (pSrc[x].B * (1.45 + iterate))
 						) tmp_count++;
 				}
-				if (tmp_count >= toothPixelCount * 0.75)
+				if (tmp_count >= toothPixelCount * DIOViewer.WhitenToleranceDetect)
 				{
 					result = iterate;
 					break;
