@@ -1151,7 +1151,7 @@ namespace RalraTra.Unified_Core
                 {
                     pixelColor = image.GetPixel(c, r);
 
-                    total += ((pixelColor.B * 100) / (double)255); //return the grey value
+                    total += ((pixelColor.B * 100) / 255.0); //return the grey value
                 }
             }
 

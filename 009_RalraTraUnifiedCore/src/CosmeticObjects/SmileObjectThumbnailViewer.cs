@@ -23,7 +23,7 @@ namespace RalraTra.Unified_Core.CosmeticObjects
             private Rectangle _bounds;
             private String _filename = String.Empty;
             private Bitmap _image = null;
-            private Font _font = new Font("Arial", (float)8);
+            private Font _font = new Font("Arial", 8f);
             private String _footer1 = String.Empty;
             private String _footer2 = String.Empty;
             private Boolean _disposed = false;
