@@ -421,8 +421,7 @@ namespace RalraTra.BusinessObjects
 
         private static ImagePixel ReadImagePixels(CDataSet dataset)
         {
-            var imagePixels = dataset.GetNewModule<ImagePixel>();
-            return imagePixels;
+            return dataset.GetNewModule<ImagePixel>();
         }
 
 

@@ -81,8 +81,7 @@ namespace RalraTra.BusinessObjects
                                                annotations);
 
                 //convert the unmanaged memory to a CLS string
-                string result = System.Runtime.InteropServices.Marshal.PtrToStringAnsi(ptrDest);
-                return result;
+                return System.Runtime.InteropServices.Marshal.PtrToStringAnsi(ptrDest);
             }
             catch (Exception ex)
             {
@@ -159,8 +158,7 @@ namespace RalraTra.BusinessObjects
                 XfileMethods.XfileMakeOriLuxTag(ptrResult, rotation, imageValues.Lx, imageValues.Ly, imageValues.Ux,
                                         imageValues.Uy, imageValues.Hue, imageValues.Sat);
                 //convert the unmanaged memory to a CLS string
-                string result = System.Runtime.InteropServices.Marshal.PtrToStringAnsi(ptrResult);
-                return result;
+                return System.Runtime.InteropServices.Marshal.PtrToStringAnsi(ptrResult);
             }
             catch (Exception ex) {
                 Log.Error("XfileMethods.XfileMakeOriLuxTag failed", ex);

@@ -132,8 +132,7 @@ namespace RalraTra.SQLDataAccess
         protected NarrowImageData BuildNarrowImage(IDataRecord dataRecord)
         {
             var narrowVisual = BuildNarrowVisual(dataRecord);
-            var narrowImageData = NarrowImageData.Create(ConvertFromDBNullValue<string>(dataRecord[UIDColumn]), new AssociatedImgFileManager(SqlAccessFactory.ImageRootDir, ImagesDir, narrowVisual.Id), new AssociatedImgFileManager(SqlAccessFactory.ImageRootDir, ThumbnailsDir, narrowVisual.Id), narrowVisual);
-            return narrowImageData;
+            return NarrowImageData.Create(ConvertFromDBNullValue<string>(dataRecord[UIDColumn]), new AssociatedImgFileManager(SqlAccessFactory.ImageRootDir, ImagesDir, narrowVisual.Id), new AssociatedImgFileManager(SqlAccessFactory.ImageRootDir, ThumbnailsDir, narrowVisual.Id), narrowVisual);
         }
 
         /// <summary>

@@ -622,8 +622,7 @@ namespace RalraTra.Unified_Core
                 annotations.Add(implants);
 
             // Image.Get also adds a \r\n so we do not need an extra trailing Newline!
-            var serial = string.Join(DexisAnnotationDelimiter, annotations.ToArray());
-            return serial;
+            return string.Join(DexisAnnotationDelimiter, annotations.ToArray());
         }
 
         /// <summary> Used by DicomManager.dll and internalized caller InsertAsDicomSecondaryCapture(JpgPath) that gets called from

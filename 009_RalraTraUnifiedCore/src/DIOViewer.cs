@@ -435,8 +435,7 @@ namespace RalraTra.Unified_Core
 			get
 			{
 				//NCrunch: no coverage start
-				var result = Transform.Elements[3];
-				return result;
+				return Transform.Elements[3];
 				//NCrunch: no coverage end
 			}
 		}

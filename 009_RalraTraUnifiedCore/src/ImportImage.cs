@@ -298,8 +298,7 @@ namespace RalraTra.Unified_Core
 
             // A non-empty DexVisualId means the instance was built from a DexImage record, so that
             // record is restored instead of a new one being added.
-            var retValue = DexVisualId != string.Empty ? UndeleteImage() : ImportNewImage();
-            return retValue;
+            return DexVisualId != string.Empty ? UndeleteImage() : ImportNewImage();
         }
 
         public ImageCategory GetImageCategory()

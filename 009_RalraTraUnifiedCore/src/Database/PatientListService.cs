@@ -205,8 +205,7 @@ namespace RalraTra.Unified_Core.Database
                    searchTerm = _searchString.Substring(1);
                 }
 
-                var patientIndex = DexNarrowPatient.GetPatientIndexByExternalId(_showHiddenPatients, searchTerm);
-                return patientIndex;
+                return DexNarrowPatient.GetPatientIndexByExternalId(_showHiddenPatients, searchTerm);
             }
 
             // Handle last/given names. Interrupted names will prevent the 
