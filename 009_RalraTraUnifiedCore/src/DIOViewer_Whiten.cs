@@ -23,19 +23,17 @@ using UserControl = System.Windows.Forms.UserControl;
 using PaintEventArgs = System.Windows.Forms.PaintEventArgs;
 using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 using DialogResult = System.Windows.Forms.DialogResult;
-using Deco = System.ComponentModel.DesignerSerializationVisibilityAttribute;
-using DB = System.ComponentModel.DesignerSerializationVisibility;
 
 namespace RalraTra.Unified_Core {
     public partial class DIOViewer {
         #region Event and Delegate declarations
         #region Delegates and events
         /// <summary>
-        /// Backed by the dq delegate, which is raised only when the whiten mode actually changes.
+        /// Backed by the _whitenModeChanged delegate, which is raised only when the whiten mode actually changes.
         /// </summary>
         public event EventHandler WhitenModeChanged {
-            add { dq += value; }
-            remove { dq -= value; }
+            add { _whitenModeChanged += value; }
+            remove { _whitenModeChanged -= value; }
         }
         #endregion
 
@@ -71,7 +69,7 @@ namespace RalraTra.Unified_Core {
         #endregion
 
         #region Properties
-        [Deco(DB.Hidden)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         [Browsable(false)]
         public WhitenModes WhitenMode {
             get { return _whitenMode; }
@@ -88,13 +86,13 @@ namespace RalraTra.Unified_Core {
                         Cursor = Cursors.Default;
                     }
                     _whitenMode = value;
-                    if (dq != null)
-                        dq(this, EventArgs.Empty);
+                    if (_whitenModeChanged != null)
+                        _whitenModeChanged(this, EventArgs.Empty);
                 }
             }
         }
         [Browsable(false)]
-        [Deco(DB.Hidden)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public double WhitenAutoDetectTolerance {
             get { return _whitenAutoDetectTolerance; }
             set {
@@ -119,7 +117,7 @@ namespace RalraTra.Unified_Core {
                 Update();
             }
         }
-        [Deco(DB.Hidden)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         [Browsable(false)]
         public int WhitenAmount {
             // Each whiten mode keeps its own amount. With mode None it reads 0.

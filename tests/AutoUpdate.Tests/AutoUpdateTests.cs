@@ -9,7 +9,7 @@ using AutoUpdate.HelperFunctions;
 namespace AutoUpdate.Tests
 {
 	/// <summary>
-	/// J7 and J8: AutoUpdate.exe run as a user runs it, against the update stand-in.
+	/// AutoUpdate.exe run as a user runs it, against the update stand-in.
 	/// </summary>
 	[TestClass]
 	public class AutoUpdateTests
@@ -100,7 +100,7 @@ namespace AutoUpdate.Tests
 		}
 
 		[TestMethod]
-		public void J7_UpdateWritesNewerFilesAndReleaseIdThenStartsTheApplication()
+		public void UpdateWritesNewerFilesAndReleaseIdThenStartsTheApplication()
 		{
 			File.WriteAllText(_app + "start.sh", "#!/bin/sh\necho started > \"$(dirname \"$0\")/started.txt\"\n");
 			Process.Start("chmod", "+x \"" + _app + "start.sh\"").WaitForExit();
@@ -130,7 +130,7 @@ namespace AutoUpdate.Tests
 		}
 
 		[TestMethod]
-		public void J8_UnreachableServerOrFaultIsShownLoggedAndExits()
+		public void UnreachableServerOrFaultIsShownLoggedAndExits()
 		{
 			WriteConfig("missing.exe", 3);
 

@@ -28,14 +28,14 @@ namespace RalraTra.Unified_Core
     {
         public event EventHandler AnnotationSelectedChanged
         {
-            add { dn += value; }
-            remove { dn -= value; }
+            add { _annotationSelectedChanged += value; }
+            remove { _annotationSelectedChanged -= value; }
         }
 
         public event EventHandler<MeasurementEventArgs> MeasurementEvent
         {
-            add { dp += value; }
-            remove { dp -= value; }
+            add { _measurementEvent += value; }
+            remove { _measurementEvent -= value; }
         }
 
         private void UpdateCloneCurrentPoint(PointF newPoint)
@@ -76,7 +76,7 @@ namespace RalraTra.Unified_Core
         /// example of forwards compatibility!
         /// </summary>
         /// <param name="legacyAnnotation"></param>
-        /// <returns>The annotation, terminated with CR-LF where required (DEX-2507)</returns>
+        /// <returns>The annotation, terminated with CR-LF where required</returns>
         private static string CorrectLegacyAnnotation(string legacyAnnotation)
         {
             IEnumerable<char> acceptableAnnotationTypes = new List<char> { 'A', 'K', 'P', 'D', 'L', 'R' };
@@ -123,11 +123,11 @@ namespace RalraTra.Unified_Core
         {
             get
             {
-                return ed;
+                return _annotationTypeForEdit;
             }
             set
             {
-                ed = value;
+                _annotationTypeForEdit = value;
             }
         }
 
@@ -159,8 +159,8 @@ namespace RalraTra.Unified_Core
                 Invalidate();
                 if (_annotationSelected != null)
                     Cursor = GetCursorFromAnnotationType(_annotationSelected.AnnotationType);
-                if (dn != null)
-                    dn(this, EventArgs.Empty);
+                if (_annotationSelectedChanged != null)
+                    _annotationSelectedChanged(this, EventArgs.Empty);
             }
         }
 
@@ -206,8 +206,8 @@ namespace RalraTra.Unified_Core
 
         public bool InvalidImplants
         {
-            get { return ee; }
-            protected set { ee = value; }
+            get { return _invalidImplants; }
+            protected set { _invalidImplants = value; }
         }
 
         /// <summary>DEX Image Editor implementation was hardwired to base annotation pen sizes at 800 pixels, would
@@ -224,7 +224,7 @@ namespace RalraTra.Unified_Core
             // The cap applies only after upscaling, so the small-image loop can only shrink from
             // at most 15.
             pen = Math.Min(pen, 15);
-            // ADDDED pen resize to meet DCIM for big images - BugId: DEX-2115 Ortho images!!!
+            // ADDDED pen resize to meet DCIM for big images - Ortho images!!!
             while (size < 400)
             {
                 pen = pen / 2 + 1;
@@ -402,7 +402,7 @@ namespace RalraTra.Unified_Core
                 // Records are separated by BEL characters. Empty pieces, such as those from a
                 // leading or trailing separator, are skipped, so Substring(0,1) below always has a
                 // character.
-                foreach (var annotationSerial in annotations.Split(new[] { "\a" }, StringSplitOptions.None))
+                foreach (var annotationSerial in annotations.Split(new[] { DexisAnnotationDelimiter }, StringSplitOptions.None))
                 {
                     if (String.IsNullOrEmpty(annotationSerial))
                         continue;   
@@ -456,7 +456,6 @@ namespace RalraTra.Unified_Core
 
                     if (ao != null)
                     {
-                        // ADDED 3/12/2010, which was to fix DEX-2507
                         if (ao.DeSerialize(CorrectLegacyAnnotation(annotationSerial)))
                         {
                             // Load applies the stored orientation: mirror first, then one quarter
@@ -623,8 +622,7 @@ namespace RalraTra.Unified_Core
                 annotations.Add(implants);
 
             // Image.Get also adds a \r\n so we do not need an extra trailing Newline!
-            var serial = string.Join("\a", annotations.ToArray());
-            return serial;
+            return string.Join(DexisAnnotationDelimiter, annotations.ToArray());
         }
 
         /// <summary> Used by DicomManager.dll and internalized caller InsertAsDicomSecondaryCapture(JpgPath) that gets called from
