@@ -120,7 +120,7 @@ namespace DentrixConverter.Tests
         }
 
         [TestMethod]
-        public void J2_SettingsShowTheSavedImportChoices()
+        public void SettingsShowTheSavedImportChoices()
         {
             Settings.Default.ImportAllImages = false;
             Settings.Default.ImportFromDate = new DateTime(2020, 1, 2);
