@@ -201,8 +201,6 @@ namespace Example
             {
                 string file = AskWaveFile(owner, new SaveFileDialog());
                 if (file == null) return true;
-                // Waveform saves under the file's short path, which only a file that exists has.
-                File.Create(file).Dispose();
                 return Waveform.Save(file);
             });
             add("&Close", Waveform.Close);

@@ -25,8 +25,6 @@ namespace Acquisition.Tests
             Assert.IsTrue(Waveform.Stop());
             int length = Waveform.GetStatusLength();
             Assert.IsTrue(length >= 500, "recorded " + length + " ms");
-            // Saving takes the file's short path, which only an existing file has.
-            File.Create(file).Dispose();
             Assert.IsTrue(Waveform.Save(file));
             Assert.IsTrue(Waveform.Close());
             Assert.AreEqual("RIFF", Encoding.ASCII.GetString(File.ReadAllBytes(file), 0, 4));
