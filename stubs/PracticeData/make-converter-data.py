@@ -1,5 +1,5 @@
 #!/usr/bin/env python3
-"""Stand-in for the practice program's imaging data, for 005 DentrixConverter: loads viperdata.sql
+"""Stand-in for the practice program's imaging data, for DentrixConverter: loads viperdata.sql
 into FOLDER/sql/ViperData.sqlite (the SQL Server stand-in serves it: --data FOLDER/sql) and writes
 the files its rows name: small pictures in FOLDER/Images (<name>.VNS or .org, BMP and PNG content;
 IMG00006 is left missing on purpose), sound notes in FOLDER/Audio (<name>.wav) and text notes in

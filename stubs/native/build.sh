@@ -10,5 +10,5 @@ gcc $CFLAGS -o lib/libxdb.so src/xdb.c
 gcc $CFLAGS -o lib/libxfile.so src/xfile.c
 gcc $CFLAGS -o lib/libxlicense.so src/xlicense.c
 gcc $CFLAGS -o lib/libxfilter.so src/xfilter.c
-# DentrixID.dll's exports, forwarded to 006 through Mono's embedding API (headers: libmono-2.0-dev).
+# DentrixID.dll's exports, forwarded to DentrixId through Mono's embedding API (headers: libmono-2.0-dev).
 gcc $CFLAGS $(pkg-config --cflags mono-2) -o lib/libDentrixID.so src/dentrixid.c

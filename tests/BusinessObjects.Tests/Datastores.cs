@@ -9,7 +9,7 @@ namespace BusinessObjects.Tests
 {
     /// <summary>
     /// Starts the SQL stand-in once for the tests and makes datastores on it: a database created
-    /// from 004's schema script and an image folder, connected the way the program does it.
+    /// from RalraTra.SQLDataAccess's schema script and an image folder, connected the way the program does it.
     /// </summary>
     [TestClass]
     public static class Datastores
@@ -36,7 +36,7 @@ namespace BusinessObjects.Tests
         }
 
         /// <summary>
-        /// A new, empty datastore made from the schema script that ships with 004, reached the way
+        /// A new, empty datastore made from the schema script that ships with RalraTra.SQLDataAccess, reached the way
         /// the program's DatastoreFactory reaches it: data.config in the data folder.
         /// </summary>
         public static SQLDataAccessFactory Create(string name)

@@ -8,7 +8,7 @@ using RalraTra.DexBusinessObjects;
 
 namespace BusinessObjects.Tests
 {
-    /// <summary>Patients through 003's facade over the SQL stand-in.</summary>
+    /// <summary>Patients through RalraTra.DexBusinessObjects's facade over the SQL stand-in.</summary>
     [TestClass]
     public class PatientTests
     {

@@ -33,7 +33,7 @@ namespace Codecs.Tests
             }
             finally { File.Delete(mpeg); }
 
-            // What Load asked 008's codec: the info call reports the size, the load call refuses.
+            // What Load asked Leadtools.Codecs.Mpg's codec: the info call reports the size, the load call refuses.
             DefaultCodec codec = (DefaultCodec)Activator.CreateInstance(Type.GetType("Leadtools.Codecs.Mpg.MpgCodec, Leadtools.Codecs.Mpg"), true);
             fixed (byte* data = stream)
             {

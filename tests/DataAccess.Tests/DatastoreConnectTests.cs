@@ -10,7 +10,7 @@ namespace DataAccess.Tests
     /// <summary>
     /// A data.config points at the SQL stand-in (stubs/SqlServer), which these tests start
     /// themselves under mono on a free loopback port with a temporary data folder; the schema
-    /// script shipped with 004 creates the datastore.
+    /// script shipped with RalraTra.SQLDataAccess creates the datastore.
     /// </summary>
     [TestClass]
     public class DatastoreConnectTests

@@ -11,7 +11,7 @@ namespace DentrixId.Tests
 {
     /// <summary>
     /// The converter resolves a long practice patient id through DentrixIDClass, DentrixID.dll
-    /// (stubs/native libDentrixID.so), 006 and RalraTra.DentrixInterface over the G4 patient file
+    /// (stubs/native libDentrixID.so), DentrixId and RalraTra.DentrixInterface over the G4 patient file
     /// of stubs/PracticeData, which the practice program's registry settings point at.
     /// The converter's classes are internal, so its form check and its provider are reached by
     /// reflection. Needs LD_LIBRARY_PATH=stubs/native/lib.

@@ -10,7 +10,7 @@ namespace Services.Tests
 {
     /// <summary>
     /// Does the host program's part once for the tests: settings files and a data folder, the SQL
-    /// stand-in with a datastore made from 004's schema script, data.config in the data folder,
+    /// stand-in with a datastore made from RalraTra.SQLDataAccess's schema script, data.config in the data folder,
     /// and the datastore connected through DatastoreFactory.
     /// </summary>
     [TestClass]

@@ -53,7 +53,7 @@ namespace Tests.Shared
         }
 
         /// <summary>
-        /// A new datastore made from the schema script that ships with 004, and data.config in the
+        /// A new datastore made from the schema script that ships with RalraTra.SQLDataAccess, and data.config in the
         /// data folder naming it, written as SqlParamsArchiver.Save does.
         /// </summary>
         public static void CreateDatastore(string name, string dataDirectory)

@@ -20,7 +20,7 @@ namespace Viewer.Tests
         static string _root;
 
         /// <summary>
-        /// The SQL stand-in with a datastore from 004's schema script, connected through
+        /// The SQL stand-in with a datastore from RalraTra.SQLDataAccess's schema script, connected through
         /// data.config in the data folder as the program does.
         /// </summary>
         [ClassInitialize]

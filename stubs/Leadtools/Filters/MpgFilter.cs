@@ -1,4 +1,4 @@
-// Stand-in for the native MPEG filter behind 008's MpgCodec (compiled into Leadtools.Codecs.Mpg).
+// Stand-in for the native MPEG filter behind Leadtools.Codecs.Mpg's MpgCodec (compiled into Leadtools.Codecs.Mpg).
 // It recognises an MPEG stream by its start code and reports the picture size of its sequence
 // header; it has no decoder, so it refuses to load (or save) pixels.
 namespace Leadtools.Codecs.Mpg

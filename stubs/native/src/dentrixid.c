@@ -1,8 +1,8 @@
 /*
  * A stand-in for the native face of DentrixID.dll (DentrixId_Open, DentrixId_Find,
- * DentrixId_Close as 005's DentrixIDClass declares them), built as libDentrixID.so by
+ * DentrixId_Close as DentrixConverter's DentrixIDClass declares them), built as libDentrixID.so by
  * ../build.sh and mapped with <dllmap> in ../config/DentrixConverter.exe.config. Each export
- * forwards to 006's managed DentrixId.DentrixIdExports in the calling program's running Mono,
+ * forwards to DentrixId's managed DentrixId.DentrixIdExports in the calling program's running Mono,
  * through the embedding API (the symbols bind to the mono executable; no -lmono).
  * Strings are the caller's ANSI buffers (UTF-8 under Mono), passed on as pointers.
  */
@@ -17,7 +17,7 @@
 extern void *mono_threads_enter_gc_unsafe_region(void **stackdata);
 extern void mono_threads_exit_gc_unsafe_region(void *cookie, void **stackdata);
 
-/* DentrixId_Find's answer when the managed side cannot be reached (005: "other" is an error). */
+/* DentrixId_Find's answer when the managed side cannot be reached (DentrixConverter: "other" is an error). */
 #define FIND_ERROR 4
 
 /*
