@@ -169,7 +169,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific.Preferences.IniSections {
         }
 
         /// <summary>
-        /// Value names come from the FootswitchType enum in the SYDAVIASpecific namespace.
+        /// Value names come from the FootswitchType enum in the DEXISSpecific namespace.
         /// </summary>
         [DefaultSettingValue("SingleDownUp")]
         [UserScopedSetting()]
