@@ -100,13 +100,13 @@ namespace RalraTra.BusinessObjects
 
       foreach (KeyValuePair<int, int> personId in personToCheck)
       {
-        // PatientBo.GetPatientById can return null, and patient.Removed is read below without a
-        // check.
+        // PatientBo.GetPatientById returns null for a patient that is already gone; such a
+        // patient is skipped.
         using (PatientBo patient = PatientBo.GetPatientById(factory, personId.Key, PersonAccessType.None))
         {
           // Only a patient already marked removed and with no studies and no reports is deleted;
           // active patients stay even when empty.
-          if ((patient.Removed) && (StudyBo.GetAllStudiesForPatient(personId.Key, factory).Count() == 0) && (ReportBo.GetAllReportsForPatient(personId.Key, factory).Count() == 0))
+          if ((patient != null) && (patient.Removed) && (StudyBo.GetAllStudiesForPatient(personId.Key, factory).Count() == 0) && (ReportBo.GetAllReportsForPatient(personId.Key, factory).Count() == 0))
           {
             PatientBo.Delete(factory, personId.Key);
           }
