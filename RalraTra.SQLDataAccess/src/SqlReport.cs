@@ -175,10 +175,8 @@ namespace RalraTra.SQLDataAccess
                     }
 
 
-                    // The row is committed before the file copy, so a copy failure leaves a
-                    // committed row without its file; the Rollback in the catch then fails because
-                    // the transaction is already committed.
-                    tranroller.Commit();
+                    // The row is committed after the file copy, so an error in the copy rolls the
+                    // row back and is rethrown.
                     newReport.ID = id;
                     newReport.GlobalID = globalID;
                     newReport.LastModifiedDate = modified;
@@ -190,7 +188,7 @@ namespace RalraTra.SQLDataAccess
                     if (null != newReport.Report && newReport.Report.Exists)
                         reportFile.CopyFromURI(newReport.Report.URI);
 
-
+                    tranroller.Commit();
                     newReport.Report = reportFile;
                 }
                 catch
