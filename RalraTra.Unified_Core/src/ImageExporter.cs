@@ -74,10 +74,6 @@ namespace RalraTra.Unified_Core
 
             switch (OutputFileFormat)
             {
-                case FileFormat.Bmp:
-                    encoder.SaveFile(bitmap.ToBitmapSource(), imageValues);
-                    break;
-
                 case FileFormat.Dicom:
                     if (IncludeDrawingsAndImplants)
                     {
@@ -110,11 +106,12 @@ namespace RalraTra.Unified_Core
                     }
                     break;
 
+                case FileFormat.Bmp:
                 case FileFormat.Png:
                 case FileFormat.Jpg:
-                    // PNG and JPEG always get orientation, levels and flip applied, since these
-                    // formats carry no place for the viewing settings; ClearVu is optional here
-                    // but never applied for DICOM.
+                    // BMP, PNG and JPEG always get orientation, levels and flip applied, since
+                    // these formats carry no place for the viewing settings; ClearVu is optional
+                    // here but never applied for DICOM.
                     ApplyToolsToImage(ref bitmap, dexImage, imageValues, ApplyClearVu);
                     if (IncludeDrawingsAndImplants)
                         ApplyDrawingsToImage(ref bitmap, dexImage, imageValues);
