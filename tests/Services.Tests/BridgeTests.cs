@@ -103,5 +103,16 @@ namespace Services.Tests
                 Assert.AreEqual("Q", patient.MiddleName);
             session.Close();
         }
+
+        [TestMethod]
+        public void OverviewSession_StayingInOverview_KeepsItsPatient()
+        {
+            PeopleTests.AddPatient("Ola", "Rask", "BR-9");
+            var session = Example.Host.StartBridge(new[] { "Example.exe", "@" + BridgeFile("PN=BR-9"), "Overview" }, new PatientBridgeConflictDialog());
+            var patient = session.Patient;
+            session.UpdatePatientAccess(SYDAVIALaunchMode.Overview);
+            Assert.AreSame(patient, session.Patient);
+            session.Close();
+        }
     }
 }

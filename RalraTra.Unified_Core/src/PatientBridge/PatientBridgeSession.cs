@@ -165,7 +165,8 @@ namespace RalraTra.Unified_Core.PatientBridge
 		}
 
 		/// <summary>
-		/// Must stay in step with the switch in UpdatePatientAccess.
+		/// Must stay in step with the switch in UpdatePatientAccess. A mode with no imaging lock
+		/// maps to no access, for which UpdatePatientAccess does nothing.
 		/// </summary>
 		private PersonAccessType LaunchModeToAccessType(SYDAVIALaunchMode mode)
 		{
@@ -184,7 +185,7 @@ namespace RalraTra.Unified_Core.PatientBridge
 					return PersonAccessType.ExtraoralColorImageLaunch;
 
 				default:
-					throw new ArgumentOutOfRangeException("mode");
+					return PersonAccessType.None;
 			}
 		}
 	}
