@@ -170,6 +170,27 @@ namespace Services.Tests
             }
         }
 
+        [TestMethod]
+        public void ProvidersDialog_Search_ScrollsTheFoundProviderIntoView()
+        {
+            for (int i = 0; i < 30; i++)
+                using (var service = new NewProviderService())
+                {
+                    service.Physician.FirstName = "Sam";
+                    service.Physician.LastName = "Zeta" + i.ToString("00");
+                    Assert.IsTrue(service.CommitChanges());
+                }
+            using (var dialog = new ProvidersDialog(0))
+            {
+                dialog.Show();
+                var list = Ui.Find<ListView>(dialog, "_listViewProvider");
+                Ui.Find<TextBox>(dialog, "_textBoxSearch").Text = "Sam Zeta25";
+                var found = list.SelectedItems.Cast<ListViewItem>().Single();
+                Assert.AreEqual("Sam Zeta25", found.Text);
+                Assert.IsTrue(list.ClientRectangle.IntersectsWith(found.Bounds), "the found provider is shown");
+            }
+        }
+
         internal static int AddPatient(string first, string last, string externalId)
         {
             using (var service = new NewPatientService(false))

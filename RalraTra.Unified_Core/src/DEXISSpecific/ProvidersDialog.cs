@@ -344,6 +344,7 @@ namespace RalraTra.Unified_Core.DEXISSpecific
             this._listViewProvider.UseCompatibleStateImageBehavior = false;
             this._listViewProvider.View = System.Windows.Forms.View.Details;
             this._listViewProvider.SelectedIndexChanged += new System.EventHandler(this.ListViewProvider_SelectedIndexChanged);
+            this._listViewProvider.ItemSelectionChanged += new System.Windows.Forms.ListViewItemSelectionChangedEventHandler(this.ListViewReferrersItemSelectionChanged);
             // 
             // columnHeaderProvider
             // 
